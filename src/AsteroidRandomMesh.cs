@@ -1,0 +1,50 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Mirror;
+
+public class AsteroidRandomMesh : NetworkBehaviour
+{
+    [UnityEngine.SerializeField] Vector2 randomSize;
+    [UnityEngine.SerializeField] private List<GameObject> go_meshes;
+    [SyncVar] private float size = 0;
+    [HideInInspector] [SyncVar] public int random;
+    [HideInInspector] public bool isInit = false;
+    [HideInInspector] public bool isMaster = false;
+
+    public override void OnStartClient()
+    {
+        // Runs on every client, so each can roll its own mesh and size; SyncVar values from the
+        // server replace them only where they are synced back.
+        random = Random.Range(0, go_meshes.Count);
+        if (isMaster)
+            size = (int)Random.Range(randomSize.x * 5, randomSize.y * 5);
+        else
+            size = (int)Random.Range(randomSize.x, randomSize.y);
+        StartCoroutine(InitAsteroid());
+    }
+
+    WaitForSeconds cd = new WaitForSeconds(0.1f);
+    IEnumerator InitAsteroid()
+    {
+        if (!isInit)
+        {
+            go_meshes[random].SetActive(true);
+            go_meshes[random].transform.localScale = Vector3.one * size;
+            isInit = true;
+        }
+        yield return null;
+    }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (isMaster)
+            return;
+        // The server destroys an uninitialised asteroid on collision, so overlapping spawns get
+        // removed.
+        if (isServer && !isInit)
+        {
+            Destroy(gameObject);
+        }
+    }
+}
