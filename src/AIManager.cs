@@ -331,7 +331,7 @@ public class AIManager : MonoBehaviour
     private bool IsShipAvailable(SP_ShipSystem ship, Team unitTeam)
     {
         // Only pilot-slot ships of the unit's own team and capital with no pilot can be boarded.
-        if (ship.type == SP_ShipSystem.TypeShip.SlotPilot && ship.team == unitTeam && ship.whichCapitol == unitTeam && HavePilot(ship) == false)
+        if (ship.type == SP_ShipSystem.ShipType.HUNTER && ship.team == unitTeam && ship.whichCapitol == unitTeam && HavePilot(ship) == false)
         {
             return true;
         }

@@ -71,7 +71,7 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
         {
             switch (type)
             {
-                case ObjectifType.reactor:
+                case ObjectifType.exterior:
                     NetworkPlayer.Local.uiGlobal.RemoveObjectifLstOnSpace(ref obj);
                     break;
                 case ObjectifType.interior:

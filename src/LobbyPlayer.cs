@@ -16,6 +16,7 @@ public class LobbyPlayer : NetworkBehaviour
 
 
     [SyncVar(hook = nameof(PlayerNameChanged))] public string playerName;
+    public string NetworkplayerName { get => playerName; set => playerName = value; }
 
     public event Action<string> OnPlayerNameChanged = delegate { };
 

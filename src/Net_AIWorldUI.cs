@@ -6,6 +6,7 @@ public class Net_AIWorldUI : NetworkBehaviour
     [Header("Name")]
     [SyncVar]
     public string aiName;
+    public string NetworkaiName { get => aiName; set => aiName = value; }
 
     [Header("World UI")]
     [SerializeField]

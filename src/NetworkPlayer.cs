@@ -14,10 +14,12 @@ public class NetworkPlayer : NetworkBehaviour
     [Header("Player State")]
     [SyncVar(hook = nameof(PlayerStateChanged))]
     public PlayerState playerState = PlayerState.NONE;
+    public PlayerState NetworkplayerState { get => playerState; set => playerState = value; }
 
     [Header("Player Information")]
     [SyncVar(hook = nameof(PlayerTeamChanged))]
     public Team playerTeam = Team.NONE;
+    public Team NetworkplayerTeam { get => playerTeam; set => playerTeam = value; }
 
     [Header("Camera")]
     [SerializeField]
@@ -43,9 +45,11 @@ public class NetworkPlayer : NetworkBehaviour
     public event Action<string> OnPlayerNameChanged;
     [SyncVar(hook = nameof(PlayerKillChanged))]
     public int playerKill = 0;
+    public int NetworkplayerKill { get => playerKill; set => playerKill = value; }
     public event Action<int> OnPlayerKillChanged;
     [SyncVar(hook = nameof(PlayerDeathChanged))]
     public int playerDeath = 0;
+    public int NetworkplayerDeath { get => playerDeath; set => playerDeath = value; }
     public event Action<int> OnPlayerDeathChanged;
     WaitForSeconds delayPing = new WaitForSeconds(1);
 
@@ -58,6 +62,7 @@ public class NetworkPlayer : NetworkBehaviour
     public Quaternion deathCamRotation;
     [SyncVar]
     public GameObject lastAttacker;
+    public GameObject NetworklastAttacker { get => lastAttacker; set => lastAttacker = value; }
     public GameObject lastAttackerInShip;
 
     //UiTabScore
@@ -78,6 +83,7 @@ public class NetworkPlayer : NetworkBehaviour
     //UiFlags
     [SyncVar]
     public string lastFrag;
+    public string NetworklastFrag { get => lastFrag; set => lastFrag = value; }
     public event Action<string> eventUiPlayerKill;
     public event Action<string,string,Team> eventUiPlayerFragInfo;
 
@@ -384,7 +390,7 @@ public class NetworkPlayer : NetworkBehaviour
     {
         switch (groundPlayer.GetComponent<PlayerInteractShip>().currentSlot)
         {
-            case PlayerInteractShip.TypeSlot.NONE:
+            case PlayerInteractShip.TypeSlot.NOTHING:
                 break;
             case PlayerInteractShip.TypeSlot.PILOT:
                 groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().SetController(_b);
@@ -760,4 +766,3 @@ public class NetworkPlayer : NetworkBehaviour
     #endregion
 }
 
-public enum PlayerState { NONE, GROUND, SHIP, DEAD };

@@ -19,9 +19,11 @@ public class PlayerInteractShip : NetworkBehaviour
 
     [Header("Ship")]
     [SyncVar] public GameObject currentShip;
+    public GameObject NetworkcurrentShip { get => currentShip; set => currentShip = value; }
 
     [Header("Turret")]
     [SyncVar] public GameObject currentTurret;
+    public GameObject NetworkcurrentTurret { get => currentTurret; set => currentTurret = value; }
 
     [Header("Place")]
     public SP_Place currentPlace;
@@ -65,7 +67,7 @@ public class PlayerInteractShip : NetworkBehaviour
 
         holdToExitMax = holdInteract;
         holdToExit = 0;
-        whitchCapital = (GetComponent<GroundPlayerSystem>().groundPlayerTeam == Team.BlUE) ? Team.BlUE : Team.RED;
+        whitchCapital = (GetComponent<GroundPlayerSystem>().groundPlayerTeam == Team.BLUE) ? Team.BLUE : Team.RED;
 
         capitalShipBlue = GameObject.Find("@CapitalshipBlue");
         capitalShipRed = GameObject.Find("@CapitalshipRed");

@@ -113,7 +113,7 @@ public class PlayerShipController : NetworkBehaviour
     {
         if (!hasAuthority) { return; }
 
-        if (SP_Systeme.type == ShipSystemType.VAISSEAU)
+        if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)
         {
             if (context.performed)
             {
@@ -129,7 +129,7 @@ public class PlayerShipController : NetworkBehaviour
     {
         if (!hasAuthority) { return; }
 
-        if (SP_Systeme.type == ShipSystemType.VAISSEAU)
+        if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)
         {
             if (context.performed)
             {
@@ -145,7 +145,7 @@ public class PlayerShipController : NetworkBehaviour
     {
         if (!hasAuthority) { return; }
 
-        if (SP_Systeme.type == ShipSystemType.VAISSEAU)
+        if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)
         {
             if (context.performed)
             {
@@ -161,7 +161,7 @@ public class PlayerShipController : NetworkBehaviour
     {
         if (!hasAuthority) { return; }
 
-        if (SP_Systeme.type == ShipSystemType.VAISSEAU)
+        if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)
         {
             if (context.performed)
             {
@@ -177,7 +177,7 @@ public class PlayerShipController : NetworkBehaviour
     {
         if (!hasAuthority) { return; }
 
-        if (SP_Systeme.type == ShipSystemType.VAISSEAU)
+        if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)
         {
             if (context.performed)
             {
@@ -453,7 +453,7 @@ public class PlayerShipController : NetworkBehaviour
             UpdateMouse();
         }
 
-        if (SP_Systeme.type == ShipSystemType.VAISSEAU)
+        if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)
         {
             if (!SP_Systeme.isFreeLook)
             {

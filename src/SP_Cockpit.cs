@@ -41,7 +41,7 @@ public class SP_Cockpit : MonoBehaviour, IInteractable
             {
                 if (_interacter.GetComponent<PlayerInteractShip>() != null)
                 {
-                    if (ship.GetComponent<SP_ShipSystem>().type == SP_ShipSystem.ShipType.MELEE)
+                    if (ship.GetComponent<SP_ShipSystem>().type == SP_ShipSystem.ShipType.HUNTER)
                     {
                         outline.SetActive(false);
                         // Set before the command is sent so the preview outline stops reappearing

@@ -61,6 +61,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
     public bool isOccupiedByPilot;                                  //check if ship is occupied by player
     [SyncVar]
     public GameObject currentPilot;                                 //player occupying the ship
+    public GameObject NetworkcurrentPilot { get => currentPilot; set => currentPilot = value; }
 
     [HideInInspector]
     //calcul du facteur de vitesse lors de l'atterissage
@@ -74,6 +75,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
     public Team whichCapitol;
     [SyncVar]
     public Team team;                                               //Team of the player occupying the ship
+    public Team Networkteam { get => team; set => team = value; }
     #endregion
 
     #region ToBeDeprecated

@@ -18,6 +18,7 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
     private bool shieldIsDissolving;
     [SyncVar]
     public Team team;
+    public Team Networkteam { get => team; set => team = value; }
 
     [ColorUsage(true, true)]
     [SerializeField] Color _blueTeam;

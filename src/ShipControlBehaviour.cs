@@ -134,7 +134,7 @@ public class ShipControlBehaviour : NetworkBehaviour
     {
         system = GetComponent<SP_ShipSystem>();
         fxManager = GetComponent<SP_ThrusterFxManager>();
-        if (system.type == ShipSystemType.VAISSEAU) { gunManagement = GetComponent<ShipGunManagement>(); }
+        if (system.type == SP_ShipSystem.ShipType.HUNTER) { gunManagement = GetComponent<ShipGunManagement>(); }
 
         //Initialise les engines avec leur courbe
         thruster    = new EngineBehaviour(sets.ACThruster);

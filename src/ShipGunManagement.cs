@@ -41,6 +41,7 @@ public class ShipGunManagement : NetworkBehaviour
     public ShipWeapons.GunType currentWeapon;
     [SyncVar]
     public GameObject target;
+    public GameObject Networktarget { get => target; set => target = value; }
 
     public LayerMask layerMaskTargetable;
 

@@ -22,6 +22,7 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
 
     [SyncVar]
     public GameObject link;                             //Link to parent drone
+    public GameObject Networklink { get => link; set => link = value; }
 
     [SyncVar]
     public int index;                                   //Turret Index
@@ -39,6 +40,7 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
 
     [SyncVar]
     public Team team;
+    public Team Networkteam { get => team; set => team = value; }
 
     [SyncVar]
     private bool isDestroy = false;                              //Is dead?
@@ -90,12 +92,14 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
 
     [SyncVar]
     public GameObject currentGunner;         //Actual passenger inside
+    public GameObject NetworkcurrentGunner { get => currentGunner; set => currentGunner = value; }
 
     [SyncVar]
     public bool isOccupiedByGunner = false;  //Is there someone in right now?
 
     [SyncVar]
     public bool canExit = false;             //Is someone please open the door?
+    public bool NetworkcanExit { get => canExit; set => canExit = value; }
 
     [SerializeField] private bool isOutside;
 

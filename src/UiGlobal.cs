@@ -70,7 +70,7 @@ public class UiGlobal : MonoBehaviour
 
         switch (state)
         {
-            case ObjectifType.space:
+            case ObjectifType.exterior:
                 lstObjectifOnSpace.Add(_obj);
                 break;
             case ObjectifType.interior:

@@ -94,6 +94,19 @@ namespace UnityEngine
             return t.IsValueType || t.IsSerializable || t.Assembly == engine || t.IsInterface || t.IsAbstract;
         }
 
+        /// <summary>As deserialization does: serialized fields left null get an empty string, array, list or object.</summary>
+        internal static void FillSerializedNulls(object o)
+        {
+            foreach (FieldInfo f in Fields(o.GetType()))
+            {
+                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType || f.FieldType.IsAbstract || f.FieldType.IsInterface || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                if (f.DeclaringType.Assembly == engine || f.DeclaringType.Assembly.GetName().Name == "Mirror") continue;
+                if (f.FieldType == typeof(string)) f.SetValue(o, "");
+                else if (f.FieldType.IsArray) f.SetValue(o, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(o, Activator.CreateInstance(f.FieldType));
+            }
+        }
+
         static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             foreach (FieldInfo f in Fields(from.GetType())) f.SetValue(to, CopyValue(f.GetValue(from), map));

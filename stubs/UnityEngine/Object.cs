@@ -105,11 +105,26 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (typeof(Transform).IsAssignableFrom(r.m_Type0)) { if (!r.m_Type0.IsInstanceOfType(transform)) ReplaceTransform(r.m_Type0); }
+                else if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectValue = this;
+            Cloner.FillSerializedNulls(c);
             components.Add(c);
             EngineLoop.ComponentAdded(c);
             return c;
+        }
+
+        void ReplaceTransform(Type type)
+        {
+            Transform old = transform, t = (Transform)Activator.CreateInstance(type, true);
+            t.gameObjectValue = this;
+            t.localPosition = old.localPosition; t.localRotation = old.localRotation; t.localScale = old.localScale;
+            t.parentValue = old.parentValue;
+            if (old.parentValue != null) old.parentValue.children[old.parentValue.children.IndexOf(old)] = t;
+            foreach (Transform c in old.children) { c.parentValue = t; t.children.Add(c); }
+            components[0] = t;
         }
 
         public T GetComponent<T>() => transform.GetComponent<T>();
@@ -231,6 +246,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillSerializedNulls(so);
             EngineLoop.Message(so, "Awake");
             EngineLoop.Message(so, "OnEnable");
             return so;

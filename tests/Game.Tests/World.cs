@@ -1,0 +1,75 @@
+// Shared test helpers: a fresh run of the engine and the game's statics, and builders for scene objects.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class World : IDisposable
+{
+    protected World()
+    {
+        EngineLoop.Reset();
+        ResetStatics(typeof(MenuManager).Assembly);
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        PlayerPrefs.Unload();
+        Debug.logs.Clear();
+        Application.quitRequested = false;
+    }
+
+    public void Dispose() => EngineLoop.Reset();
+
+    /// <summary>Static fields of the game's classes back to a new run's values (field initialisers run again).</summary>
+    static void ResetStatics(Assembly game)
+    {
+        foreach (Type t in game.GetTypes().Where(t => !t.Name.Contains('<') && !t.IsGenericTypeDefinition))
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            t.TypeInitializer?.Invoke(null, null);
+        }
+    }
+
+    public static GameObject Obj(string name, GameObject parent = null, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>Adds a component to a new object, its serialized fields set first, as a scene loads it.</summary>
+    public static T Add<T>(string name, GameObject parent = null, params (string field, object value)[] fields) where T : Component
+    {
+        GameObject go = Obj(name, parent, false);
+        T c = go.AddComponent<T>();
+        foreach (var (field, value) in fields) Set(c, field, value);
+        go.SetActive(true);
+        return c;
+    }
+
+    public static FieldInfo Field(Type t, string name)
+    {
+        for (; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        throw new MissingFieldException(name);
+    }
+    public static void Set(object o, string field, object value) => Field(o.GetType(), field).SetValue(o, value);
+    public static T Get<T>(object o, string field) => (T)Field(o.GetType(), field).GetValue(o);
+
+    /// <summary>Wires an inspector UnityEvent to a handler, as the scene does.</summary>
+    public static void On(object o, string eventField, UnityAction action) => Get<UnityEvent>(o, eventField).AddListener(action);
+
+    public static void Frames(int n = 1) { for (int i = 0; i < n; i++) EngineLoop.Step(); }
+    public static void Seconds(float s) => EngineLoop.Run(s);
+    public static void Press(KeyCode key) { Input.PressKey(key); EngineLoop.Step(); }
+}
