@@ -30,7 +30,8 @@ namespace UnityEngine
         {
             if (initialized) return;
             initialized = true;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().ToArray())
+            string engine = typeof(Object).Assembly.GetName().Name;
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == engine)).ToArray())
             {
                 Type[] types;
                 try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }

@@ -12,6 +12,7 @@ public class FrontEndTests : World
     static CanvasGroup BuildTitle(out StartScreen_Menu title)
     {
         CanvasGroup fade = Add<CanvasGroup>("FrontFade");
+        fade.alpha = 0;
         Add<TransitionScreenFront>("TransitionFront", null, ("canvasGroup", fade), ("speed", 2f));
         TransitionScreenApplier applier = Add<TransitionScreenApplier>("Applier", null, ("transitionIsFront", true));
         title = Add<StartScreen_Menu>("StartScreen", null, ("transitionScreen", applier));
