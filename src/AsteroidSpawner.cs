@@ -84,6 +84,17 @@ public partial class AsteroidSpawner : NetworkBehaviour
     }
     #endregion
 
+    /// <summary>
+    /// Puts a client's copy of each spawned asteroid under the same parent as the server's.
+    /// </summary>
+    void OnAsteroidListUpdated(SyncList<uint>.Operation op, int index, uint oldId, uint newId)
+    {
+        if (op == SyncList<uint>.Operation.OP_ADD && NetworkClient.spawned.TryGetValue(newId, out NetworkIdentity asteroid))
+        {
+            asteroid.transform.SetParent(parent);
+        }
+    }
+
     #region Gizmos
 
     void OnDrawGizmos()

@@ -100,4 +100,16 @@ public partial class TurretSpawner : NetworkBehaviour
             }
         }
     }
-}   
+
+    /// <summary>
+    /// Gives a client's copy of each spawned turret its ship and colour, which the server set on its own copy.
+    /// </summary>
+    void OnTurretListUpdated(SyncList<uint>.Operation op, int index, uint oldId, uint newId)
+    {
+        if (op == SyncList<uint>.Operation.OP_ADD && NetworkClient.spawned.TryGetValue(newId, out NetworkIdentity turret))
+        {
+            turret.GetComponent<TT_TurretSystem>().link = gameObject;
+            turret.GetComponent<TT_TurretSystem>().SetRenderer(systeme.team);
+        }
+    }
+}
