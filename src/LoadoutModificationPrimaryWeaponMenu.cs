@@ -39,7 +39,7 @@ public class LoadoutModificationPrimaryWeaponMenu : MonoBehaviour
         {
             if (data.button == _button)
             {
-                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(data.gun);
+                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(GunHandler.instance.GetGun(data.gun));
                 InitWeapon();
                 return;
             }
@@ -49,7 +49,7 @@ public class LoadoutModificationPrimaryWeaponMenu : MonoBehaviour
         {
             if (data.button == _button)
             {
-                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(data.gun);
+                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(GunHandler.instance.GetGun(data.gun));
                 InitWeapon();
                 return;
             }
@@ -59,7 +59,7 @@ public class LoadoutModificationPrimaryWeaponMenu : MonoBehaviour
         {
             if (data.button == _button)
             {
-                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(data.gun);
+                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(GunHandler.instance.GetGun(data.gun));
                 InitWeapon();
                 return;
             }
@@ -69,7 +69,7 @@ public class LoadoutModificationPrimaryWeaponMenu : MonoBehaviour
         {
             if (data.button == _button)
             {
-                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(data.gun);
+                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangePrimaryWeapon(GunHandler.instance.GetGun(data.gun));
                 InitWeapon();
                 return;
             }

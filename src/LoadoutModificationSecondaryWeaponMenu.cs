@@ -27,7 +27,7 @@ public class LoadoutModificationSecondaryWeaponMenu : MonoBehaviour
         {
             if (data.button == _button)
             {
-                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangeSecondaryWeapon(data.gun);
+                LoadoutHandler.instance.loadoutList[selectedLoadout].ChangeSecondaryWeapon(GunHandler.instance.GetGun(data.gun));
                 InitWeapon();
                 return;
             }

@@ -15,7 +15,7 @@ public class LoadoutWeaponPreviewMenu : MonoBehaviour
     {
         Gun _gun = LoadoutHandler.instance.loadoutList[_loadoutID].primaryWeapon;
 
-        weaponNameText.text = _gun.name;
+        weaponNameText.text = _gun.gunName;
         weaponCategorieText.text = GunHandler.instance.GetGunCategorieName(_gun);
         weaponImage.sprite = GunHandler.instance.GetGunLogo(_gun);
     }
@@ -28,7 +28,7 @@ public class LoadoutWeaponPreviewMenu : MonoBehaviour
     {
         Gun _gun = LoadoutHandler.instance.loadoutList[_loadoutID].secondaryWeapon;
 
-        weaponNameText.text = _gun.name;
+        weaponNameText.text = _gun.gunName;
         weaponCategorieText.text = GunHandler.instance.GetGunCategorieName(_gun);
         weaponImage.sprite = GunHandler.instance.GetGunLogo(_gun);
     }
