@@ -160,7 +160,10 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
             ObjectifDestroyed(false, true);
 
             if (objectifSpawner != null)
+            {
                 objectifSpawner.targetsExt.Remove(transform);
+                objectifSpawner.targetsInt.Remove(transform);
+            }
         }
 
         // Point loss runs on every client; hasPlayDestroy is set only on the server, so clients
