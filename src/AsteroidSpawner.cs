@@ -47,15 +47,16 @@ public partial class AsteroidSpawner : NetworkBehaviour
             for (int i = 0; i < numberSpawn; ++i)
             {
                 Vector3 pos = new Vector3(0, 0, 0);
+                Vector2 circle = Random.insideUnitCircle;
                 switch (shape)
                 {
                     case TypeShape.CIRCLE_X:
-                        // Each insideUnitCircle read is a new random point, so x and y come from
-                        // two different samples and can fill the square outside the radius.
-                        pos = new Vector3(Random.insideUnitCircle.x * radius, 0, Random.insideUnitCircle.y * radius);
+                        // One insideUnitCircle sample gives both coordinates, so the point stays
+                        // within the radius.
+                        pos = new Vector3(circle.x * radius, 0, circle.y * radius);
                         break;
                     case TypeShape.CIRCLE_Y:
-                        pos = new Vector3(Random.insideUnitCircle.x * radius, Random.insideUnitCircle.y * radius, 0);
+                        pos = new Vector3(circle.x * radius, circle.y * radius, 0);
                         break;
                     case TypeShape.SPHERE_OUT:
                         // onUnitSphere puts asteroids on the shell at exactly radius; SPHERE_IN

@@ -93,15 +93,6 @@ public static class CapitalShips
 
 public class ObjectiveTests : World
 {
-    static AudioSource Sound(SoundManager manager, string name)
-    {
-        Sound sound = Add<Sound>(name, manager.gameObject, ("name", name));
-        sound.source = sound.gameObject.AddComponent<AudioSource>();
-        sound.source.clip = new AudioClip();
-        manager.lst.Add(sound);
-        return sound.source;
-    }
-
     static GameObject Shooter(Team team)
     {
         GameObject go = Obj(team + " soldier", null, false);
@@ -125,7 +116,7 @@ public class ObjectiveTests : World
         CS_DegradationStatement damage = Add<CS_DegradationStatement>("Degradation", blue.gameObject, ("shipObjectif", blue), ("client", points), ("timeExplodeMax", 1f),
             ("level1", levels[0]), ("level2", levels[1]), ("level3", levels[2]), ("state1", levels[3]), ("state2", levels[4]), ("state3", levels[5]));
         SoundManager sounds = Add<SoundManager>("Sounds", blue.gameObject);
-        AudioSource corridor = Sound(sounds, "AmbiantCorridorFL"), losing = Sound(sounds, "AmbianteLoosing"), destruction = Sound(sounds, "AmbianteDestruction");
+        AudioSource corridor = EffectTests.Sound(sounds, "AmbiantCorridorFL"), losing = EffectTests.Sound(sounds, "AmbianteLoosing"), destruction = EffectTests.Sound(sounds, "AmbianteDestruction");
         Add<CS_SoundPlayer>("Ambience", blue.gameObject, ("soundManager", sounds), ("degradationStatement", damage));
 
         manager.StartHost();
@@ -166,7 +157,7 @@ public class ObjectiveTests : World
         Assert.True(first.transform.Find("Explosion").gameObject.activeSelf);
         Assert.True(first.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.False(first.transform.Find("Thruster").gameObject.activeSelf);
-        Assert.False(blue.targetsExt.Contains(first.transform));
+        Assert.DoesNotContain(blue.targetsExt, t => t == first.transform);
         Assert.Equal(5, hud.lstObjectifOnSpace.Count);
         Assert.True(firstIcon == null);
         Assert.Equal(4, points.blueTeamPoint);
@@ -185,7 +176,7 @@ public class ObjectiveTests : World
 
         inside.TakeDamage(100, inside.transform.position, redSoldier);
         Frames(2);
-        Assert.False(blue.targetsInt.Contains(inside.transform));
+        Assert.DoesNotContain(blue.targetsInt, t => t == inside.transform);
         Assert.Equal(3, hud.lstObjectifOnGround.Count);
         Assert.True(levels[2].activeSelf && losing.isPlaying);
         Assert.Equal(1, points.blueTeamPoint);
