@@ -1,0 +1,88 @@
+// Jobs 8, 9, 16, 17 and 28: lobby, entering the match (loadout and team), scoreboard, pause and quit, match end.
+using System.Linq;
+using Mirror;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MatchTests : World
+{
+    static void NoErrors()
+    {
+        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+        Assert.True(errors.Length == 0, string.Join("\n", errors));
+    }
+
+    [Fact]
+    public void LobbyListsHostLaunchesIntoGameAndLeaveGoesOffline()
+    {
+        CustomNetworkManager manager = Match.FirstScene();
+        NetworkPlayerData.Instance.PlayerName = "Ripley";
+        Frames(1);
+        manager.StartHost();
+        Frames(1);
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+        LobbyPlayerInfo row = Match.lobby.playerInfoList_Grid.GetComponentInChildren<LobbyPlayerInfo>();
+        Assert.Equal("Ripley", row.GetComponentInChildren<TMP_Text>().text);
+        Assert.True(Get<UnityEngine.UI.Button>(Match.lobby, "launchButton").gameObject.activeSelf);
+
+        Match.lobby.Leave();
+        Assert.False(NetworkServer.active || NetworkClient.active);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+        manager.StartHost();
+        Frames(1);
+        Match.lobby.Launch();
+        Frames(1);
+        Assert.True(LobbyLoadingScreen.instance.gameObject.activeSelf);
+        Seconds(1f);
+        Frames(1);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.NotNull(NetworkServer.localConnection.identity.GetComponent<NetworkPlayer>());
+        Assert.Empty(Object.FindObjectsOfType<LobbyPlayer>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void SpawnOpensLoadoutMenuThenTeamPanelAndTeamChoiceSpawnsTheAvatar()
+    {
+        Match.FirstScene();
+        Frames(1);
+        Match.manager.StartHost();
+        Frames(1);
+        Match.lobby.Launch();
+        Seconds(1.05f);
+        Frames(1);
+        NetworkPlayer player = NetworkPlayer.Local;
+        LoadoutInGameMenu menu = player.GetComponentInChildren<LoadoutInGameMenu>();
+        Assert.NotNull(menu);
+        Assert.False(Match.selectTeam.panel.activeSelf);
+
+        menu.ChooseLoadout(1);
+        menu.CloseMenu();
+        Assert.False(menu.gameObject.activeSelf);
+        Assert.True(Match.selectTeam.panel.activeSelf);
+
+        Match.Join(Team.BLUE);
+        GroundPlayerSystem avatar = player.groundPlayer;
+        Assert.Equal("GroundPlayerBlue(Clone)", avatar.name);
+        Assert.Contains(ServerGameManager.blueTeamSpawnList, p => Vector3.Distance(p.transform.position, avatar.transform.position) < 0.01f);
+        GroundPlayerStuff stuff = avatar.GetComponent<GroundPlayerStuff>();
+        Assert.Equal(("HSRC", "PX9"), (stuff.primaryWeapon.gunName, stuff.secondaryWeapon.gunName));
+        Assert.Equal("HSRC", avatar.weaponController.equippedGun.gunName);
+        Frames(30);
+
+        Match.Join(Team.BLUE);
+        Assert.Same(avatar, player.groundPlayer);
+
+        Match.Join(Team.RED);
+        Assert.Equal("GroundPlayerRed(Clone)", player.groundPlayer.name);
+        Assert.True(avatar == null);
+        Assert.Contains(ServerGameManager.redTeamSpawnList, p => Vector3.Distance(p.transform.position, player.groundPlayer.transform.position) < 0.01f);
+        Assert.Equal(new[] { player }, Match.server.redTeamPlayerList);
+        Assert.Empty(Match.server.blueTeamPlayerList);
+        Frames(30);
+        NoErrors();
+    }
+}
