@@ -185,6 +185,7 @@ public class NetworkPlayer : NetworkBehaviour
         }
 
         playerState = PlayerState.NONE;
+        StartCoroutine(CheckPlayerPing());
     }
     public override void OnStopServer()
     {
@@ -245,16 +246,16 @@ public class NetworkPlayer : NetworkBehaviour
         
         if (tabScoreInfoObj!=null)
         {
-            Destroy(tabScoreInfoObj);
+            DestroyTabScore();
         }
     
         
         tabScoreInfoObj = Instantiate(tabScoreInfoPrefab, _parent);
         ScoreboardPlayerInfo _scoreInfo = tabScoreInfoObj.GetComponent<ScoreboardPlayerInfo>();
-        OnPlayerNameChanged = _scoreInfo.OnPlayerNameChanged;
-        OnPlayerKillChanged = _scoreInfo.OnPlayerKillChanged;
-        OnPlayerDeathChanged = _scoreInfo.OnPlayerDeathChanged;
-        OnPlayerPingChanged = _scoreInfo.OnPlayerPingChanged;
+        OnPlayerNameChanged += _scoreInfo.OnPlayerNameChanged;
+        OnPlayerKillChanged += _scoreInfo.OnPlayerKillChanged;
+        OnPlayerDeathChanged += _scoreInfo.OnPlayerDeathChanged;
+        OnPlayerPingChanged += _scoreInfo.OnPlayerPingChanged;
 
         OnPlayerNameChanged.Invoke(playerName);
         OnPlayerKillChanged.Invoke(playerKill);

@@ -239,6 +239,7 @@ public static class Match
         NetworkPlayer player = Object.Instantiate(gamePlayerPrefab);
         NetworkServer.AddPlayerForConnection(new NetworkConnectionToClient(connectionId), player.gameObject);
         player.playerName = name;
+        World.Frames(1);
         player.JoinTeam(team);
         World.Frames(2);
         return player;

@@ -3,6 +3,7 @@ using System.Linq;
 using Mirror;
 using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -83,6 +84,39 @@ public class MatchTests : World
         Assert.Equal(new[] { player }, Match.server.redTeamPlayerList);
         Assert.Empty(Match.server.blueTeamPlayerList);
         Frames(30);
+        NoErrors();
+    }
+
+    static string Row(GameObject list, string name) =>
+        string.Join(" ", list.GetComponentsInChildren<ScoreboardPlayerInfo>(true).Select(r => r.GetComponentsInChildren<TMP_Text>(true).Select(t => t.text))
+            .Where(t => t.Contains(name)).First());
+
+    [Fact]
+    public void ScoreboardRowsFollowTeamNameKillsDeathsAndPingAndTabShowsWhileHeld()
+    {
+        NetworkPlayer host = Match.Enter(0, Team.BLUE);
+        NetworkPlayer other = Match.SecondPlayer(1, "Vasquez", Team.RED);
+        SelectTeamPreview preview = SelectTeamPreview.instance;
+        GameObject blue = preview.GetTeamPreviewObject(Team.BLUE), red = preview.GetTeamPreviewObject(Team.RED);
+        Assert.Equal("0 Ripley 0 0", Row(blue, "Ripley"));
+        Assert.Equal("0 Vasquez 0 0", Row(red, "Vasquez"));
+
+        host.playerKill = 3;
+        other.playerDeath = 1;
+        Frames(1);
+        Assert.Equal("0 Ripley 3 0", Row(blue, "Ripley"));
+        Assert.Equal("0 Vasquez 0 1", Row(red, "Vasquez"));
+        Assert.Equal("0 Ripley 3 0", Row(Get<GameObject>(host, "refTabScoreBlue"), "Ripley"));
+
+        Seconds(1f);
+        Assert.Equal("2 Ripley 3 0", Row(blue, "Ripley"));
+
+        Keyboard.current.tabKey.Set(true);
+        Frames(2);
+        Assert.True(host.uiTabScore.activeSelf);
+        Keyboard.current.tabKey.Set(false);
+        Frames(1);
+        Assert.False(host.uiTabScore.activeSelf);
         NoErrors();
     }
 }
