@@ -695,22 +695,25 @@ public class NetworkPlayer : NetworkBehaviour
                 endCameraManager.Initilize(ClientGameManager.instance.winningTeam);
                 if (endCameraManager.isInit)
                 {
-                    groundPlayer.localUI.SetActive(false);
+                    if (groundPlayer != null)
+                    {
+                        groundPlayer.localUI.SetActive(false);
 
-                    if ((groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip != null))
-                    {
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().tpsCamera.SetActive(false);
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().fpsCamera.SetActive(false);
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().localUi.SetActive(false);
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().localUiTps.SetActive(false);
+                        if ((groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip != null))
+                        {
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().tpsCamera.SetActive(false);
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().fpsCamera.SetActive(false);
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().localUi.SetActive(false);
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentShip.GetComponent<SP_ShipSystem>().localUiTps.SetActive(false);
+                        }
+                        if ((groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret != null))
+                        {
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret.GetComponent<TT_TurretSystem>().tpsCamera.SetActive(false);
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret.GetComponent<TT_TurretSystem>().fpsCamera.SetActive(false);
+                            groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret.GetComponent<TT_TurretSystem>().localUi.SetActive(false);
+                        }
                     }
-                    if ((groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret != null))
-                    {
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret.GetComponent<TT_TurretSystem>().tpsCamera.SetActive(false);
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret.GetComponent<TT_TurretSystem>().fpsCamera.SetActive(false);
-                        groundPlayer.GetComponent<PlayerInteractShip>().NetworkcurrentTurret.GetComponent<TT_TurretSystem>().localUi.SetActive(false);
-                    }
-                    currentCamera = endCameraManager.SetCamera(ClientGameManager.instance.winningTeam);
+                    ChangeCamera(endCameraManager.SetCamera(ClientGameManager.instance.winningTeam));
                 }
             }
 

@@ -208,10 +208,12 @@ public static class Match
         end.SetActive(true);
     }
 
-    /// <summary>Hosts from the first scene as `name`, launches from the lobby, chooses loadout `loadout` in the in-game menu, closes it and joins `team`.</summary>
-    public static NetworkPlayer Enter(int loadout, Team team, string name = "Ripley")
+    /// <summary>Hosts from the first scene as `name`, launches from the lobby (teams start with `points`), chooses loadout `loadout` in the in-game
+    /// menu, closes it and joins `team`.</summary>
+    public static NetworkPlayer Enter(int loadout, Team team, string name = "Ripley", int points = 3)
     {
         FirstScene();
+        maxTeamPoint = points;
         NetworkPlayerData.Instance.PlayerName = name;
         World.Frames(1);
         manager.StartHost();

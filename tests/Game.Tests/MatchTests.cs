@@ -119,4 +119,63 @@ public class MatchTests : World
         Assert.False(host.uiTabScore.activeSelf);
         NoErrors();
     }
+
+    [Fact]
+    public void EscapePausesAndResumesGroundInputAndQuitStopsTheHost()
+    {
+        NetworkPlayer player = Match.Enter(0, Team.BLUE);
+        GroundPlayerSystem avatar = player.groundPlayer;
+        GameObject pause = Get<GameObject>(player, "pausePanel");
+        Assert.True(avatar.controls.PlayerOnGround.Get().enabled);
+
+        Press(KeyCode.Escape);
+        Assert.True(pause.activeSelf);
+        Assert.False(avatar.controls.PlayerOnGround.Get().enabled);
+        Assert.False(avatar.GetComponent<PlayerInput>().enabled);
+        Assert.True(Cursor.visible);
+        Assert.Equal(CursorLockMode.Confined, Cursor.lockState);
+
+        Press(KeyCode.Escape);
+        Assert.False(pause.activeSelf);
+        Assert.True(avatar.controls.PlayerOnGround.Get().enabled);
+        Assert.True(avatar.GetComponent<PlayerInput>().enabled);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+
+        player.QuitGame();
+        Assert.False(NetworkServer.active || NetworkClient.active);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Frames(2);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TwoBlueDeathsEndTheMatchForRedAndEveryoneReturnsToTheLobby()
+    {
+        NetworkPlayer host = Match.Enter(0, Team.BLUE, points: 2);
+        NetworkPlayer other = Match.SecondPlayer(1, "Hicks", Team.BLUE);
+        other.groundPlayer.TakeDamage(150f, Vector3.zero);
+        Frames(1);
+        Assert.Equal((1, 2), (Match.client.blueTeamPoint, Match.client.redTeamPoint));
+        Assert.False(Match.client.gameEnd);
+
+        host.groundPlayer.TakeDamage(150f, Vector3.zero);
+        Frames(2);
+        Assert.True(Match.client.gameEnd);
+        Assert.Equal(Team.RED, Match.client.winningTeam);
+        TextMeshProUGUI end = Get<GameObject>(host, "EndMatchCanvas").GetComponent<TextMeshProUGUI>();
+        Assert.True(end.gameObject.activeInHierarchy);
+        Assert.Equal("Red squad Win", end.text);
+        Assert.Same(Match.endCamera.B_cam, host.currentCamera);
+        Assert.True(Match.endCamera.B_cam.gameObject.activeSelf);
+        Seconds(5f);
+        Assert.Same(Match.endCamera.B_cam, host.currentCamera);
+        Assert.True(Match.endCamera.B_cam.gameObject.activeSelf);
+
+        Seconds(12f);
+        Frames(1);
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, NetworkServer.connections.Count);
+        Assert.All(NetworkServer.connections.Values, c => Assert.NotNull(c.identity.GetComponent<LobbyPlayer>()));
+        NoErrors();
+    }
 }
