@@ -9,6 +9,7 @@ using UnityEngine.UI;
 
 public static class Match
 {
+    // The manager, the prefabs and the objects of the last Lobby and Game scenes built.
     public static CustomNetworkManager manager;
     public static LobbyMenu lobby;
     public static ServerGameManager server;
@@ -111,8 +112,7 @@ public static class Match
             ("pausePanel", Off(ui, "PausePanel")), ("loadoutMenuGO", menuGo), ("objFpsCount", Off(ui, "FpsCount")));
     }
 
-    /// <summary>A ground-player prefab as ServerGameManager spawns it: system, movement, rotation, shoot, weapon controller, throw, interact,
-    /// stuff and ship slot on the root; cameras, first- and third-person gun parents, head/top/down hitboxes, HUD and world UI below.</summary>
+    /// <summary>A ground-player prefab: system, movement, rotation, shoot, weapons, throw, interact, stuff, ship slot; cameras, gun parents, hitboxes, UI.</summary>
     public static GroundPlayerSystem GroundPrefab(string name)
     {
         GameObject go = Root(name, typeof(NetworkIdentity), typeof(NetworkTransform), typeof(Rigidbody), typeof(PlayerInput), typeof(GroundPlayerSystem),
@@ -177,8 +177,7 @@ public static class Match
         return lobby;
     }
 
-    /// <summary>Scene "Game": floor, main camera, ServerGameManager, ClientGameManager, two spawn points per team, team panel with
-    /// SelectTeamPreview, and "@EndCamera" with both teams' cameras.</summary>
+    /// <summary>Scene "Game": floor, camera, both game managers, two spawn points per team, team panel with SelectTeamPreview, "@EndCamera".</summary>
     public static void BuildGameScene()
     {
         World.Add<BoxCollider>("Ground", null, ("center", new Vector3(0, -0.5f, 0)), ("size", new Vector3(400, 1, 400)));
@@ -208,9 +207,8 @@ public static class Match
         end.SetActive(true);
     }
 
-    /// <summary>Hosts from the first scene as `name`, launches from the lobby (teams start with `points`), chooses loadout `loadout` in the in-game
-    /// menu, closes it and joins `team`.</summary>
-    public static NetworkPlayer Enter(int loadout, Team team, string name = "Ripley", int points = 3)
+    /// <summary>Builds the first scene, hosts as `name` and launches from the lobby into the Game scene (teams start with `points`).</summary>
+    public static NetworkPlayer Launch(string name = "Ripley", int points = 3)
     {
         FirstScene();
         maxTeamPoint = points;
@@ -221,6 +219,13 @@ public static class Match
         lobby.Launch();
         World.Seconds(1.05f);
         World.Frames(1);
+        return NetworkPlayer.Local;
+    }
+
+    /// <summary>Launches a match as above, chooses loadout `loadout` in the in-game menu, closes it and joins `team`.</summary>
+    public static NetworkPlayer Enter(int loadout, Team team, string name = "Ripley", int points = 3)
+    {
+        Launch(name, points);
         LoadoutInGameMenu menu = NetworkPlayer.Local.GetComponentInChildren<LoadoutInGameMenu>();
         menu.ChooseLoadout(loadout);
         menu.CloseMenu();

@@ -48,14 +48,7 @@ public class MatchTests : World
     [Fact]
     public void SpawnOpensLoadoutMenuThenTeamPanelAndTeamChoiceSpawnsTheAvatar()
     {
-        Match.FirstScene();
-        Frames(1);
-        Match.manager.StartHost();
-        Frames(1);
-        Match.lobby.Launch();
-        Seconds(1.05f);
-        Frames(1);
-        NetworkPlayer player = NetworkPlayer.Local;
+        NetworkPlayer player = Match.Launch();
         LoadoutInGameMenu menu = player.GetComponentInChildren<LoadoutInGameMenu>();
         Assert.NotNull(menu);
         Assert.False(Match.selectTeam.panel.activeSelf);
