@@ -50,9 +50,6 @@ public static class Match
     public static CustomNetworkManager FirstScene()
     {
         maxTeamPoint = 3;
-        // World's reset leaves these static lists null (their initialiser does not run again): a new run's values.
-        ServerGameManager.blueTeamSpawnList = new System.Collections.Generic.List<SpawnPoint>();
-        ServerGameManager.redTeamSpawnList = new System.Collections.Generic.List<SpawnPoint>();
         GunHandler guns = Arsenal.Handler();
         foreach (GunData data in guns.gunList)
             foreach (GameObject model in new[] { data.model, data.modelFPS })

@@ -1,8 +1,11 @@
 // Shared test helpers: a fresh run of the engine and the game's statics, and builders for scene objects.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
@@ -25,16 +28,24 @@ public abstract class World : IDisposable
 
     public void Dispose() => EngineLoop.Reset();
 
-    /// <summary>Static fields of the game's classes back to a new run's values (field initialisers run again).</summary>
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    /// <summary>Static fields of the game's classes back to a new run's values (taken once, after their initialisers ran).</summary>
     static void ResetStatics(Assembly game)
     {
-        foreach (Type t in game.GetTypes().Where(t => !t.Name.Contains('<') && !t.IsGenericTypeDefinition))
+        if (initialStatics == null)
         {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            t.TypeInitializer?.Invoke(null, null);
+            initialStatics = new Dictionary<FieldInfo, object>();
+            foreach (Type t in game.GetTypes().Where(t => !t.Name.Contains('<') && !t.IsGenericTypeDefinition))
+            {
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = Copy(f.GetValue(null));
+            }
         }
+        foreach (var (f, value) in initialStatics) f.SetValue(null, Copy(value));
     }
+    static object Copy(object v) => v is Array a ? a.Clone() : v is ICollection && v.GetType().IsGenericType ? Activator.CreateInstance(v.GetType(), v) : v;
 
     public static GameObject Obj(string name, GameObject parent = null, bool active = true)
     {
