@@ -49,7 +49,8 @@ namespace Mirror
             spawned[identity.netId] = identity;
             if (owner != null) { identity.owner = owner; owner.owned.Add(identity); }
             identity.Invoke("OnStartServer", b => b.OnStartServer());
-            if (localConnection != null && localConnection.isReady && identity.server) NetworkClient.Show(identity);
+            // As Mirror's local connection does, the host client handles the spawn at its next update.
+            NetworkLoop.Defer(() => { if (localConnection != null && localConnection.isReady && identity != null && identity.server) NetworkClient.Show(identity); });
         }
 
         /// <summary>Spawns the active, not yet spawned NetworkIdentities of the active scene (Unity's scene objects).</summary>

@@ -66,6 +66,7 @@ public class MatchTests : World
         Assert.Equal(("HSRC", "PX9"), (stuff.primaryWeapon.gunName, stuff.secondaryWeapon.gunName));
         Assert.Equal("HSRC", avatar.weaponController.equippedGun.gunName);
         Frames(30);
+        Assert.Equal(PlayerState.GROUND, player.playerState);
 
         Match.Join(Team.BLUE);
         Assert.Same(avatar, player.groundPlayer);

@@ -120,6 +120,7 @@ public class ObjectiveTests : World
         Add<CS_SoundPlayer>("Ambience", blue.gameObject, ("soundManager", sounds), ("degradationStatement", damage));
 
         manager.StartHost();
+        Frames(1);
         NetworkPlayer.Local.NetworkplayerTeam = Team.BLUE;
         Frames(3);
 
