@@ -100,7 +100,7 @@ public class AIManager : MonoBehaviour
                     // dropped from the network id list.
                     if (ai.fromDropShip == false)
                     {
-                        StartCoroutine(Respawn(team[i], ai.team, ai.nameAI));
+                        StartCoroutine(Respawn(team[i], ai.team, ai.nameAI, ai.defenseMode));
                     }
 
                     if (team[i].GetComponent<GroundAI>().team == Team.BLUE)
@@ -372,7 +372,7 @@ public class AIManager : MonoBehaviour
     /// <summary>
     /// Ground unit respawn
     /// </summary>
-    public IEnumerator Respawn(GameObject unit, Team team, string name)
+    public IEnumerator Respawn(GameObject unit, Team team, string name, bool defense)
     {
         // The point is removed at death, not at respawn, and the respawn follows five seconds
         // later.
@@ -380,11 +380,11 @@ public class AIManager : MonoBehaviour
         yield return new WaitForSeconds(5f);
         if (team == Team.RED)
         {
-            RespawnUnit(unit, redPrefab, redAI, redSpawn, team, name);
+            RespawnUnit(unit, redPrefab, redAI, redSpawn, team, name, defense);
         }
         else if (team == Team.BLUE)
         {
-            RespawnUnit(unit, bluePrefab, blueAI, blueSpawn, team, name);
+            RespawnUnit(unit, bluePrefab, blueAI, blueSpawn, team, name, defense);
         }
     }
 
@@ -395,7 +395,7 @@ public class AIManager : MonoBehaviour
     /// <param name="prefab"></param>
     /// <param name="team"></param>
     /// <param name="spawn"></param>
-    private void RespawnUnit(GameObject unit, GameObject prefab, List<GameObject> team, List<Transform> spawn, Team color, string name)
+    private void RespawnUnit(GameObject unit, GameObject prefab, List<GameObject> team, List<Transform> spawn, Team color, string name, bool defense)
     {
         int index = Random.Range(0, spawn.Count);
         // Spawns one unit above a random spawn point, facing -180 degrees on Y; an empty spawn
@@ -405,6 +405,7 @@ public class AIManager : MonoBehaviour
         GroundAI tmpAI = tmp.GetComponent<GroundAI>();
         tmpAI.capitol = color;
         tmpAI.nameAI = name;
+        tmpAI.defenseMode = defense;
         tmp.GetComponent<Net_AIWorldUI>().aiName = tmpAI.nameAI;
         // Network
 

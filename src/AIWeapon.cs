@@ -14,7 +14,7 @@ public class AIWeapon : NetworkBehaviour
         do
         {
             gunData = GunHandler.instance.gunList[Random.Range(0, GunHandler.instance.gunList.Count)];
-        } while (gunData.gun.name == "PX9");
+        } while (gunData.gun.gunName == "PX9");
         this.GetComponent<WeaponController>().ChangeEquippedGun(GunHandler.instance.GetGun(gunData.gun));
     }
 }

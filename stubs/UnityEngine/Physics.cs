@@ -18,7 +18,8 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider => hitCollider;
-        public Transform transform => hitCollider != null ? hitCollider.transform : null;
+        // As in Unity: the transform of the rigidbody the collider belongs to, else the collider's.
+        public Transform transform => hitCollider == null ? null : hitCollider.GetComponentInParent<Rigidbody>() is Rigidbody rb ? rb.transform : hitCollider.transform;
     }
 
     public struct ContactPoint

@@ -11,8 +11,15 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
 
+        static readonly List<Camera> all = new List<Camera>();
+        static Camera() { EngineLoop.onReset += all.Clear; }
+        Camera() { all.Add(this); }
+
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
-        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+        public static Camera main
+        {
+            get { all.RemoveAll(c => c.destroyed); return all.FirstOrDefault(c => c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")); }
+        }
 
         // Pinhole: vertical field of view, screen of Screen.width x Screen.height pixels, z = distance along forward.
         float Focal => Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
