@@ -58,9 +58,16 @@ public class AITests : World
     }
 
     [Fact]
-    public void SoldierShootsAnEnemyThatComesIntoSightAndRangeAndChasesItOut()
+    public void SoldierShootsEnemiesThatComeIntoSightAndRangeWithItsGunAndChasesThemOut()
     {
         NetworkPlayer player = Troops.Enter(Team.BLUE);
+        GroundAI blue = Troops.manager.blueAI[0].GetComponent<GroundAI>(), red = Troops.manager.redAI[1].GetComponent<GroundAI>();
+        red.transform.position = blue.transform.position + new Vector3(12, 0, -12);
+        Frames(1);
+        Assert.Same(red.gameObject, blue.currentTarget);
+        for (int i = 0; i < 90 && red.hp == 100; i++) Frames(1);
+        Assert.Equal(100 - blue.GetComponent<WeaponController>().equippedGun.damage, red.hp);
+
         GroundPlayerSystem avatar = player.groundPlayer;
         GroundAI soldier = Troops.manager.redAI[0].GetComponent<GroundAI>();
         float damage = soldier.GetComponent<WeaponController>().equippedGun.damage;
