@@ -1072,7 +1072,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
 
 
             case "Turret":
-                _damager.GetComponent<TT_TurretSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>().hasHit = true;
+                _damager.GetComponent<TT_TurretSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>(true).hasHit = true;
                 break;
         }
     }

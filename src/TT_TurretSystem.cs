@@ -163,7 +163,7 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
           
         // Target icons are cleared before the HUD is shown so that no markers are left over from
         // an earlier session.
-        localUi.GetComponentInChildren<SP_IconTargetUi>().ClearListShipTarget();
+        localUi.GetComponentInChildren<SP_IconTargetUi>(true).ClearListShipTarget();
         localUi.SetActive(true);
         if(link != null && link.GetComponent<SP_ShipSystem>() != null) link.GetComponent<SP_ShipSystem>().PlayerEnterShip();
         // The else binds to the inner if, so the capital-ship model swap happens only when
