@@ -110,8 +110,9 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+                // As Unity does, the object's own components go first (their OnDestroy still sees the children), then its children.
                 foreach (Component c in go.components.ToArray().Reverse()) if (!(c is Transform)) DestroyComponent(c);
+                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 go.transform.parentValue?.children.Remove(go.transform);
                 go.destroyed = true;
                 go.transform.destroyed = true;

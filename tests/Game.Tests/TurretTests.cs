@@ -214,4 +214,51 @@ public class TurretTests : World
         Assert.Same(avatar.fpsCamera, Camera.main);
         NoErrors();
     }
+
+    [Fact]
+    public void UnmannedTurretsTurnToAnEnemyShipInRangeAndSightAndFireAndLeaveAlliesAlone()
+    {
+        Add<NetworkManager>("NetworkManager", null, ("autoCreatePlayer", false)).StartHost();
+        SP_ShipSystem ship = Parked(Turrets.Dropship(), Team.BLUE, new Vector3(0, 0, 30));
+        BoxCollider rock = Add<BoxCollider>("Asteroid", null, ("size", new Vector3(40, 10, 2)));
+        rock.transform.position = new Vector3(0, 15, 55);
+        rock.gameObject.layer = LayerMask.NameToLayer("Targetable");
+        SP_ShipSystem ally = Parked(Ships.Prefab(), Team.BLUE, new Vector3(0, 20, 0)), enemy = Parked(Ships.Prefab(), Team.RED, new Vector3(0, 30, 80));
+        TT_TurretSystem[] turrets = TurretsOf(ship);
+        Seconds(1f);
+        Assert.All(turrets, t => Assert.Equal(Quaternion.identity, t.GetYRotationPoint.localRotation));
+        Assert.All(turrets.SelectMany(t => t.GetComponents<ShipGun>()), g => Assert.Equal(20, g.curAmmo));
+        Assert.Equal(500f, enemy.curDurability);
+
+        Object.Destroy(rock.gameObject);
+        Seconds(3f);
+        foreach (TT_TurretSystem t in turrets)
+            Assert.True(Vector3.Angle(t.GetXRotationPoint.forward, enemy.transform.position - t.GetXRotationPoint.position) < 3f);
+        Assert.True(enemy.curDurability < 500f);
+        Assert.Equal(500f, ally.curDurability);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AShipDestroyedUnderAMannedTurretDestroysItAndKillsTheGunner()
+    {
+        NetworkPlayer player = Turrets.Enter(Team.BLUE);
+        SP_ShipSystem ship = Parked(Turrets.Dropship(), Team.BLUE, new Vector3(0, 0, 30));
+        TT_TurretSystem turret = TurretsOf(ship)[0];
+        Turrets.HoldInteract(player.groundPlayer, turret.cockpit.transform);
+        Frames(1);
+        Assert.Equal(PlayerState.SHIP, player.playerState);
+
+        GameObject soldier = Obj("Red soldier", null, false);
+        soldier.tag = "GroundPlayer";
+        soldier.AddComponent<GroundPlayerSystem>().groundPlayerTeam = Team.RED;
+        ((IDamageable)ship).TakeDamage(10000f, ship.transform.position, soldier);
+        Frames(2);
+        Assert.True(turret.IsDestroy);
+        Assert.Equal(PlayerState.DEAD, player.playerState);
+        Assert.Equal(1, player.playerDeath);
+        Seconds(2f);
+        Assert.True(turret == null);
+        NoErrors();
+    }
 }
