@@ -95,7 +95,7 @@ public static class Turrets
         C<TurretSpawner>(ship, ("systeme", system), ("pfTurret", turret), ("pfTurretCanon", turret), ("pfTurretDropShipUp", turret)).posToSpawns = slots;
         List<SP_Place> places = Enumerable.Range(0, seats).Select(i => new SP_Place { slot = Child(ship, "Seat" + i, false, new Vector3(i, 0, -2)), exit = Child(ship, "SeatExit" + i, true, new Vector3(i, 0, -5)).transform }).ToList();
         SP_PlaceManager manager = C<SP_PlaceManager>(ship, ("system", system), ("places", places));
-        GameObject door = Child(ship, "PlaceDoor", true, new Vector3(0, 1, -3.5f));
+        GameObject door = Child(ship, "PlaceDoor", true, new Vector3(0, 1.6f, -3.5f));
         door.layer = LayerMask.NameToLayer("Interactable");
         C<BoxCollider>(door);
         C<SP_PlaceInteract>(door, ("ship", ship), ("system", system), ("placeManager", manager), ("outline", Child(door, "Outline", false)), ("holdTime", 0.4f));
@@ -259,6 +259,53 @@ public class TurretTests : World
         Assert.Equal(1, player.playerDeath);
         Seconds(2f);
         Assert.True(turret == null);
+        NoErrors();
+    }
+
+    [Fact]
+    public void PassengersTakeTheFirstFreeSeatAFullShipRefusesAndLeavingFreesTheSeat()
+    {
+        NetworkPlayer host = Turrets.Enter(Team.BLUE);
+        GroundPlayerSystem avatar = host.groundPlayer;
+        NetworkPlayer first = Match.SecondPlayer(1, "Vasquez", Team.BLUE), second = Match.SecondPlayer(2, "Hicks", Team.BLUE);
+        SP_ShipSystem ship = Parked(Turrets.Dropship(), Team.BLUE, new Vector3(0, 0, 30));
+        SP_PlaceManager seats = ship.GetComponent<SP_PlaceManager>();
+        IInteractable door = ship.placeParent.GetComponent<SP_PlaceInteract>();
+        door.Interact(first.groundPlayer.gameObject);
+        door.Interact(second.groundPlayer.gameObject);
+        Frames(1);
+        Assert.Equal(2, seats.count);
+        Assert.Equal(new[] { first.groundPlayer.gameObject, second.groundPlayer.gameObject }, seats.places.Select(p => p.currentPlayer));
+        Assert.Equal(PlayerState.SHIP, second.playerState);
+
+        Turrets.HoldInteract(avatar, ship.placeParent.transform);
+        Assert.Equal(PlayerInteractShip.TypeSlot.NOTHING, avatar.GetComponent<PlayerInteractShip>().currentSlot);
+        Assert.Equal(PlayerState.GROUND, host.playerState);
+
+        first.groundPlayer.GetComponent<PlayerInteractShip>().CmdExitPlace();
+        Frames(1);
+        Assert.Equal(1, seats.count);
+        Assert.False(seats.places[0].isOccupied || seats.places[0].slot.activeSelf);
+        Assert.Equal(PlayerState.GROUND, first.playerState);
+
+        Turrets.HoldInteract(avatar, ship.placeParent.transform);
+        Frames(1);
+        Assert.Equal(2, seats.count);
+        Assert.Same(avatar.gameObject, seats.places[0].currentPlayer);
+        Assert.True(seats.places[0].slot.activeSelf);
+        Assert.True(Vector3.Distance(seats.places[0].slot.transform.position, avatar.transform.position) < 0.01f);
+        Assert.Equal(PlayerState.SHIP, host.playerState);
+        Assert.True(ship.camBrain.gameObject.activeSelf && ship.freeLookCamera.activeSelf);
+        Assert.False(avatar.GetComponent<GroundPlayerMovement>().enabled);
+
+        Press(KeyCode.F);
+        Seconds(0.5f);
+        Assert.Equal(1, seats.count);
+        Assert.Null(seats.places[0].currentPlayer);
+        Assert.Equal(PlayerState.GROUND, host.playerState);
+        Assert.True(Vector3.Distance(seats.places[0].exit.position, avatar.transform.position) < 0.01f);
+        Assert.False(ship.camBrain.gameObject.activeSelf || ship.freeLookCamera.activeSelf);
+        Assert.Same(avatar.fpsCamera, Camera.main);
         NoErrors();
     }
 }
