@@ -3,11 +3,55 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirror;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+
+/// <summary>The capital ships' hangars (gravity zone, shadow trigger, inside and outside models) and the ships they hold.</summary>
+public static class Hangars
+{
+    public static readonly Material Opposite = new Material { name = "Opposite" };
+
+    /// <summary>A team's capital ship: MotherShip and its targets, ModelsActivator (hull, inside and outside lights), hangar gravity zone and shadow trigger.</summary>
+    public static ModelsActivator Capital(Team team, Vector3 at)
+    {
+        GameObject go = World.Obj(team == Team.BLUE ? "@CapitalshipBlue" : "@CapitalshipRed", null, false);
+        go.transform.position = at;
+        go.AddComponent<NetworkIdentity>();
+        GameObject targets = World.Obj("Targets", go);
+        for (int i = 0; i < 2; i++) World.Obj("Mesh", World.Obj("Visual", World.Obj("Target" + i, targets))).AddComponent<MeshRenderer>();
+        World.Set(go.AddComponent<MotherShip>(), "OppositeTeamColor", Opposite);
+        Light inside = World.Obj("LightInside", go).AddComponent<Light>(), outside = World.Obj("LightOutside", go).AddComponent<Light>();
+        inside.enabled = false;
+        ModelsActivator models = go.AddComponent<ModelsActivator>();
+        foreach (var (f, v) in new (string, object)[] { ("hull", new[] { World.Obj("Hull0", go).AddComponent<MeshRenderer>(), World.Obj("Hull1", go).AddComponent<MeshRenderer>() }),
+            ("directionalInside", inside), ("directionalOutside", outside), ("enterObjectMask", (LayerMask)LayerMask.GetMask("LocalShip")) }) World.Set(models, f, v);
+        GameObject zone = World.Obj("HangarZone", go), shadows = World.Obj("HangarShadows", go);
+        World.Set(zone.AddComponent<ShipGravityApplicator>(), "capitol", team);
+        ShadowCasterDebugger caster = shadows.AddComponent<ShadowCasterDebugger>();
+        foreach (var (f, v) in new[] { ("insideMask", "ShadowInside"), ("outsideMask", "ShadowOutside"), ("tagToCheck", "Ship") }) World.Set(caster, f, v);
+        foreach (GameObject trigger in new[] { zone, shadows }) { BoxCollider box = trigger.AddComponent<BoxCollider>(); box.size = new Vector3(100, 40, 100); box.isTrigger = true; }
+        go.SetActive(true);
+        return models;
+    }
+
+    /// <summary>A hunter as the hangars hold it: its AI (off until a path starts it) and its shadow casters.</summary>
+    public static GameObject Ship()
+    {
+        GameObject ship = Ships.Prefab();
+        BaseShipIA ai = Ships.C<BaseShipIA>(ship, ("SCB", ship.GetComponent<ShipControlBehaviour>()), ("SP_SS", ship.GetComponent<SP_ShipSystem>()), ("rb", ship.GetComponent<Rigidbody>()));
+        ai.enabled = false;
+        Ships.C<SP_ShipShadowObject>(ship, ("listOfShadowCaster", new[] { ship.transform.Find("Model").gameObject }));
+        return ship;
+    }
+}
 
 public class CapitalShipTests : World
 {
-    static void NoErrors() => Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+    static void NoErrors()
+    {
+        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+        Assert.True(errors.Length == 0, string.Join("\n", errors));
+    }
 
     static GameObject Walker(string name, string tag)
     {
@@ -85,6 +129,103 @@ public class CapitalShipTests : World
         Frames(62);
         Assert.InRange(lastDoor.transform.position.y, 3f, 3.1f);
         Assert.False(airlock.beginSequences || airlock.firstDoorIsClose);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AShipFlyingIntoItsHangarMayLandAndTheLocalPlayerSeesTheInsideUntilItLeaves()
+    {
+        Add<NetworkManager>("NetworkManager", null, ("autoCreatePlayer", false));
+        ModelsActivator blue = Hangars.Capital(Team.BLUE, Vector3.zero), red = Hangars.Capital(Team.RED, new Vector3(2000, 0, 0));
+        Set(blue, "otherShip", red);
+        Set(red, "otherShip", blue);
+        NetworkManager.singleton.StartHost();
+        Frames(1);
+        Assert.All(blue.transform.Find("Targets").GetComponentsInChildren<MeshRenderer>(), r => Assert.Same(Hangars.Opposite, r.sharedMaterial));
+
+        SP_ShipSystem mine = Ships.Spawn(Hangars.Ship(), Team.BLUE, new Vector3(0, 5, 0)), other = Ships.Spawn(Hangars.Ship(), Team.BLUE, new Vector3(10, 5, 0));
+        Frames(1);
+        mine.netIdentity.AssignClientAuthority(NetworkServer.localConnection);
+        other.netIdentity.AssignClientAuthority(new NetworkConnectionToClient(1));
+        Frames(1);
+        Component zone = blue.GetComponentInChildren<ShipGravityApplicator>(), shadows = blue.GetComponentInChildren<ShadowCasterDebugger>();
+        MeshRenderer[] hull = Get<MeshRenderer[]>(blue, "hull");
+        Light inside = Get<Light>(blue, "directionalInside"), outside = Get<Light>(blue, "directionalOutside");
+        GameObject Crash(SP_ShipSystem ship) => ship.transform.Find("Model").Find("CrashTrigger").gameObject;
+        void Trigger(string message, SP_ShipSystem ship) { foreach (Component c in new[] { zone, shadows }) EngineLoop.Send(c.gameObject, message, Crash(ship).GetComponent<Collider>()); Frames(1); }
+
+        Trigger("OnTriggerExit", mine);
+        Assert.False(mine.canLand);
+        Assert.Equal(Team.NONE, mine.whichCapitol);
+        Assert.Equal(LayerMask.NameToLayer("ShadowOutside"), mine.transform.Find("Model").gameObject.layer);
+
+        Trigger("OnTriggerExit", other);
+        Trigger("OnTriggerEnter", other);
+        Assert.True(other.canLand);
+        Assert.True(hull.All(h => h.enabled) && outside.enabled && !inside.enabled);
+
+        Trigger("OnTriggerEnter", mine);
+        Assert.True(mine.canLand);
+        Assert.Equal(Team.BLUE, mine.whichCapitol);
+        Assert.True(hull.All(h => !h.enabled) && inside.enabled && !outside.enabled);
+        Assert.Equal(LayerMask.NameToLayer("ShadowInside"), mine.transform.Find("Model").gameObject.layer);
+
+        Trigger("OnTriggerExit", mine);
+        Assert.False(mine.canLand);
+        Assert.True(hull.All(h => h.enabled) && outside.enabled && !inside.enabled);
+        NoErrors();
+    }
+
+    /// <summary>Steps up to `seconds` while `sitting` (as long as it exists) stays in the spawner's trigger; returns the first ship registered meanwhile.</summary>
+    static SP_ShipSystem NewShipWithin(float seconds, ShipSpawner spawner, SP_ShipSystem sitting)
+    {
+        HashSet<SP_ShipSystem> known = new HashSet<SP_ShipSystem>(ShipEntityManager.Instance.shipList);
+        for (int i = 0; i < Mathf.RoundToInt(seconds * 60); i++)
+        {
+            if (sitting != null) EngineLoop.Send(spawner.gameObject, "OnTriggerStay", sitting.GetComponentInChildren<Collider>());
+            Frames(1);
+            SP_ShipSystem added = ShipEntityManager.Instance.shipList.FirstOrDefault(s => !known.Contains(s));
+            if (added != null) return added;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void AHangarSpawnerPutsANewShipInPlaceOnItsTimerOnceTheLastOneLeftOrWasDestroyed()
+    {
+        ShipSpawner spawner = null;
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name != "Game" || spawner != null) return;
+            GameObject go = Obj("HangarSpawnerBlue", null, false);
+            go.AddComponent<NetworkIdentity>();
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            spawner = go.AddComponent<ShipSpawner>();
+            spawner.spawnPoint = Obj("SpawnPoint", go).transform;
+            spawner.spawnPoint.position = new Vector3(0, 2, 50);
+            foreach (var (f, v) in new (string, object)[] { ("team", Team.BLUE), ("pfShip", Hangars.Ship()), ("firstSpawn", true), ("TimeToSpawn", 5f) }) Set(spawner, f, v);
+            go.SetActive(true);
+        };
+        Match.Launch(points: 5);
+        SP_ShipSystem first = Assert.Single(ShipEntityManager.Instance.shipList);
+        Assert.Equal(Team.BLUE, first.team);
+        Assert.Null(NewShipWithin(6f, spawner, first));
+
+        EngineLoop.Send(spawner.gameObject, "OnTriggerExit", first.GetComponentInChildren<Collider>());
+        Assert.Null(NewShipWithin(4.8f, spawner, null));
+        SP_ShipSystem second = NewShipWithin(0.4f, spawner, null);
+        Assert.NotNull(second);
+        Assert.True(Vector3.Distance(spawner.spawnPoint.position, second.transform.position) < 0.1f);
+        Assert.Equal(Team.BLUE, second.team);
+
+        GameObject soldier = Obj("Red soldier", null, false);
+        soldier.tag = "GroundPlayer";
+        soldier.AddComponent<GroundPlayerSystem>().groundPlayerTeam = Team.RED;
+        NewShipWithin(0.1f, spawner, second);
+        ((IDamageable)second).TakeDamage(10000f, second.transform.position, soldier);
+        Assert.Null(NewShipWithin(7.8f, spawner, second));
+        Assert.True(second == null);
+        Assert.NotNull(NewShipWithin(0.4f, spawner, second));
         NoErrors();
     }
 }
