@@ -141,9 +141,11 @@ public class TurretTests : World
         Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
-    static SP_ShipSystem Parked(GameObject prefab, Team team, Vector3 at)
+    /// <summary>The server spawns a ship at rest (`spawned` runs before the host client sees it); it stays in place, as on a hangar floor.</summary>
+    static SP_ShipSystem Parked(GameObject prefab, Team team, Vector3 at, System.Action<SP_ShipSystem> spawned = null)
     {
         SP_ShipSystem ship = Spawn(prefab, team, at);
+        spawned?.Invoke(ship);
         Frames(1);
         ship.GetComponent<Rigidbody>().useGravity = false;
         ship.GetComponent<Rigidbody>().velocity = Vector3.zero;
@@ -159,7 +161,9 @@ public class TurretTests : World
     {
         NetworkPlayer player = Turrets.Enter(Team.BLUE);
         GroundPlayerSystem avatar = player.groundPlayer;
-        SP_ShipSystem ship = Parked(Turrets.Dropship(), Team.BLUE, new Vector3(0, 0, 30));
+        // A client's copies hold neither the link nor the colour the server gave its own: OnTurretListUpdated brings them.
+        SP_ShipSystem ship = Parked(Turrets.Dropship(), Team.BLUE, new Vector3(0, 0, 30), s =>
+            { foreach (TT_TurretSystem t in TurretsOf(s)) { t.link = null; t.GetComponentInChildren<MeshRenderer>().sharedMaterial = null; } });
         TT_TurretSystem[] turrets = TurretsOf(ship);
         Assert.Equal(3, turrets.Length);
         for (int i = 0; i < 3; i++)
