@@ -312,4 +312,27 @@ public class TurretTests : World
         Assert.Same(avatar.fpsCamera, Camera.main);
         NoErrors();
     }
+
+    [Fact]
+    public void AStandaloneTurretDestroyedUnderItsGunnerPutsHimBackOnFoot()
+    {
+        NetworkPlayer player = Turrets.Enter(Team.BLUE);
+        GameObject go = Object.Instantiate(Turrets.Prefab(), new Vector3(0, 1, 30), Quaternion.identity);
+        go.GetComponent<TT_TurretSystem>().team = Team.RED;
+        NetworkServer.Spawn(go);
+        Frames(1);
+        TT_TurretSystem turret = go.GetComponent<TT_TurretSystem>();
+        Assert.Same(Turrets.Red, turret.GetComponentInChildren<MeshRenderer>().sharedMaterial);
+        Turrets.HoldInteract(player.groundPlayer, turret.cockpit.transform);
+        Frames(1);
+        Assert.Equal(PlayerState.SHIP, player.playerState);
+
+        turret.CmdTakeDamage(1000f);
+        Frames(2);
+        Assert.Equal(PlayerState.GROUND, player.playerState);
+        Assert.Null(turret.currentGunner);
+        Assert.True(player.groundPlayer.GetComponent<GroundPlayerMovement>().enabled);
+        Assert.True(turret.GetComponentInChildren<ParticleSystem>().isPlaying);
+        NoErrors();
+    }
 }
