@@ -184,7 +184,7 @@ public class TurretTests : World
         Assert.Equal(PlayerState.SHIP, player.playerState);
         Assert.Same(turret.tpsCamera.GetComponent<Camera>(), Camera.main);
         Assert.True(turret.hasAuthority && turret.localUi.activeSelf);
-        Assert.True(Vector3.Distance(turret.playerPlace.position, avatar.transform.position) < 0.01f, turret.playerPlace.position + " " + avatar.transform.position);
+        Assert.True(Vector3.Distance(turret.playerPlace.position, avatar.transform.position) < 0.01f);
         NoErrors();
 
         SP_ShipSystem enemy = Parked(Ships.Prefab(), Team.RED, turret.tpsCamera.transform.position + new Vector3(0, 0, 60));
