@@ -688,6 +688,10 @@ public class WeaponController : NetworkBehaviour
         if (ammoIsEmpty)
             return;
 
+        // Check if waiting after sniper ADS
+        if (isWaitingADSSniper)
+            return;
+
         LayerMask _mask = ~LayerMask.GetMask("Targetable", "Ignore Raycast", "Interactable", "DroppedGun");
         Vector3 _direction;
         _direction = shootPoint.forward;
@@ -759,6 +763,11 @@ public class WeaponController : NetworkBehaviour
                         ShootHitDamageable(_hit.collider.GetComponentInParent<NetworkIdentity>().netId, _hit.point);
                     }
                 }          
+            }
+            // Hit World
+            else
+            {
+                ShootHitWorld(_hit.point, _hit.normal);
             }
         }      
     }
