@@ -51,10 +51,38 @@ public static class Foot
         weapons.sniperCamera.gameObject.SetActive(false);
         GameObject scope = World.Obj("SniperScope", prefab.localUIOnGround, false);
         Part<UISniperCrosshair>(prefab.localUIOnGround, "SniperCrosshair", ("sniperCrosshair", scope));
+        Hud(prefab);
         GameObject impact = Arsenal.Prefab("BulletImpact");
         Part<AudioSource>(impact, "Sound").clip = new AudioClip();
         World.Set(weapons, "bulletImpactPrefab", impact);
         World.Set(weapons, "bulletTracerPrefab", Arsenal.Prefab("BulletTracer").AddComponent<BulletTracer>().gameObject);
+    }
+
+    /// <summary>The on-foot HUD under the prefab's local UI: hit and damage feedback, team-coloured crosshair, enemy life bar, team points.</summary>
+    static void Hud(GroundPlayerSystem prefab)
+    {
+        GameObject ui = prefab.localUIOnGround;
+        WeaponController weapons = prefab.weaponController;
+        GroundPlayerMovement movement = prefab.GetComponent<GroundPlayerMovement>();
+        GameObject hit = World.Obj("HitMarker", ui, false), arrow = World.Obj("DamageArrow", ui, false), frag = World.Obj("KillFrag", ui, false);
+        Image[] flashes = Enumerable.Range(0, 4).Select(i => Part<Image>(ui, "DamageTaken" + i)).ToArray();
+        foreach (Image flash in flashes) flash.gameObject.SetActive(false);
+        Part<GroundPlayerFeedBackUi>(ui, "Feedback", ("hitMarker", hit), ("dmgTaken", flashes.Select(f => f.gameObject).ToArray()), ("arrowIndicator", arrow),
+            ("groundPlayerSystem", prefab), ("groundPlayerShoot", prefab.groundPlayerShoot), ("weaponController", weapons), ("soundManager", prefab.soundManager),
+            ("tHitMarker", hit.transform), ("tDmgTakenArrow", arrow.transform), ("imgDmgTaken", flashes), ("maxAlphaDown", 0.1f), ("fadeDownCoef", 1f),
+            ("fadeDownCoefOther", 1f), ("scaleDownLimitCH", new Vector3(0.5f, 0.5f, 1)), ("resetScale", Vector3.one), ("timerResetFirstHit", 2f),
+            ("t", Part<TextMeshProUGUI>(frag, "KillText")), ("killFrag", frag));
+        GameObject cross = World.Obj("Crosshair", ui);
+        Image[] lines = Enumerable.Range(0, 4).Select(i => Part<Image>(cross, "Line" + i)).ToArray();
+        prefab.gameObject.AddComponent<GroundPlayerOutline>().crosshair = Part<GroundCrosshair>(ui, "CrosshairSize", ("lstCrosshairImg", lines.ToList()),
+            ("player", weapons), ("refCrosshair", cross), ("playerSystem", prefab), ("playerMoove", movement), ("colorCross", Color.white), ("idle", 1f),
+            ("walkSpeed", 2f), ("sprintSpeed", 3f), ("jumpSpeed", 3f), ("jumpAndSprintSpeed", 4f), ("speed", 10f), ("crosshair", Part<Image>(cross, "Size").rectTransform));
+        World.Set(prefab.GetComponent<GroundPlayerOutline>(), "layer", (LayerMask)~0);
+        Part<EnemyUi>(ui, "EnemyUi", ("enemyBar", Part<Slider>(ui, "EnemyBar")), ("fpsCamera", prefab.fpsCamera), ("groundPlayerShoot", prefab.groundPlayerShoot),
+            ("weaponController", weapons), ("maskGroundPlayer", (LayerMask)~0), ("OnGroundIcon", new Sprite()), ("ShipIcon", new Sprite()), ("curIcon", Part<Image>(ui, "EnemyIcon")));
+        Part<UiDeathMatchThicket>(ui, "TeamPoints", ("txtRedTeam", Part<TextMeshProUGUI>(ui, "RedPoints")), ("txtBlueTeam", Part<TextMeshProUGUI>(ui, "BluePoints")),
+            ("redTeamBar", Part<Image>(ui, "RedBar")), ("blueTeamBar", Part<Image>(ui, "BlueBar")), ("curIconSquadTeam", Part<Image>(ui, "SquadIcon")),
+            ("iconRedTeam", new Sprite()), ("iconBlueTeam", new Sprite()));
     }
 
     /// <summary>A button as PlayerInput hands it to an inspector handler: started and performed on Hold, canceled on Release.</summary>
@@ -70,6 +98,28 @@ public static class Foot
         World.Frames(1);
         avatar.controls.PlayerOnGround.MouseX.Set(0f);
         avatar.controls.PlayerOnGround.MouseY.Set(0f);
+    }
+
+    /// <summary>Turns the avatar's view onto `point` with the mouse.</summary>
+    public static void Aim(GroundPlayerSystem avatar, Vector3 point)
+    {
+        Vector3 d = point - avatar.fpsCamera.transform.position;
+        float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg;
+        Transform pivot = avatar.GetComponent<GroundPlayerRotation>().cameraPivotGO.transform;
+        Look(avatar, Mathf.DeltaAngle(avatar.transform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg), pitch + Mathf.DeltaAngle(0, pivot.localEulerAngles.x));
+    }
+
+    /// <summary>A remote player's avatar moved as its client sent it, facing `target`, holding its loadout's guns with the primary in hand.</summary>
+    public static GroundPlayerSystem Place(NetworkPlayer player, Vector3 position, Vector3 target, LoadoutData loadout)
+    {
+        GroundPlayerSystem avatar = player.groundPlayer;
+        avatar.transform.position = position;
+        avatar.transform.rotation = Quaternion.LookRotation(target - position);
+        avatar.GetComponent<Rigidbody>().isKinematic = true; // stands on the floor: nothing solves collisions here
+        GroundPlayerStuff stuff = avatar.GetComponent<GroundPlayerStuff>();
+        stuff.SetWeapons(GunHandler.instance.CloneGun(loadout.primaryWeapon), GunHandler.instance.CloneGun(loadout.secondaryWeapon));
+        Tap(stuff.PressPrimaryWeaponKey);
+        return avatar;
     }
 }
 
@@ -207,6 +257,112 @@ public class OnFootTests : World
         Foot.Tap(shoot.PressADSKey);
         Frames(1);
         Assert.False(weapons.sniperCamera.gameObject.activeSelf);
+        NoErrors();
+    }
+
+    static readonly Vector3 Head = new Vector3(0, 1.7f, 0), Top = new Vector3(0, 1.25f, 0), Down = new Vector3(0, 0.5f, 0);
+    static T Ui<T>(GroundPlayerSystem avatar, string path) => avatar.localUIOnGround.transform.Find(path).GetComponent<T>();
+
+    [Fact]
+    public void ShotsCostEnemiesHpByHitboxSpareAlliesAndShowFeedbackOnBothSides()
+    {
+        GroundPlayerSystem me = Foot.Enter(0, Team.BLUE).groundPlayer;
+        GroundPlayerShoot shoot = me.groundPlayerShoot;
+        Foot.Hold(shoot.PressADSKey);
+        LoadoutData assault = LoadoutHandler.instance.loadoutList[0];
+        Vector3 at = me.transform.position;
+        GroundPlayerSystem enemy = Foot.Place(Match.SecondPlayer(1, "Vasquez", Team.RED), at + new Vector3(6, 0, 0), at, assault);
+        GroundPlayerSystem ally = Foot.Place(Match.SecondPlayer(2, "Hicks", Team.BLUE), at + new Vector3(0, 0, 6), at, assault);
+        GameObject hitMarker = Ui<Transform>(me, "HitMarker").gameObject;
+        Image cross = Ui<Image>(me, "Crosshair/Line0");
+        Slider enemyBar = Ui<Slider>(me, "EnemyBar");
+        TMP_Text allyName = Get<TMP_Text>(ally.worldUI, "playerNameAllyText"), enemyName = Get<TMP_Text>(enemy.worldUI, "playerNameEnemyText");
+
+        Foot.Aim(me, ally.transform.position + Top);
+        Frames(1);
+        Assert.Equal(Color.green, cross.color);
+        Assert.True(allyName.gameObject.activeSelf);
+        Assert.Equal("Hicks", allyName.text);
+        Assert.False(enemyName.gameObject.activeSelf);
+        Foot.Tap(shoot.PressShootKey);
+        Assert.Equal(100f, ally.CurHp);
+        Assert.False(hitMarker.activeSelf);
+        Seconds(0.15f);
+
+        foreach (var (box, hp) in new[] { (Head, 80f), (Top, 70f), (Down, 62f) })
+        {
+            Foot.Aim(me, enemy.transform.position + box);
+            Foot.Tap(shoot.PressShootKey);
+            Assert.Equal(hp, enemy.CurHp);
+            Assert.True(hitMarker.activeSelf);
+            Assert.Equal(Color.red, cross.color);
+            Assert.True(enemyName.gameObject.activeSelf);
+            Assert.Equal("Vasquez", enemyName.text);
+            Assert.Equal((hp, 100f), (enemyBar.value, enemyBar.maxValue));
+            Seconds(0.15f);
+        }
+
+        Foot.Aim(me, ally.transform.position + Top);
+        Foot.Tap(enemy.groundPlayerShoot.PressShootKey);
+        Assert.Equal(80f, me.CurHp);
+        Assert.True(Ui<Transform>(me, "DamageTaken0").gameObject.activeSelf);
+        Assert.True(Ui<Transform>(me, "DamageArrow").gameObject.activeSelf);
+        Assert.Equal(-90f, Mathf.DeltaAngle(0, Ui<Transform>(me, "DamageArrow").eulerAngles.z), 1);
+        Seconds(1.2f);
+        Assert.False(enemyName.gameObject.activeSelf);
+        NoErrors();
+    }
+
+    [Fact]
+    public void DeathShowsTheKillerCountsTheFragCostsATeamPointAndRespawnsAtFullHpGodModeTakesNone()
+    {
+        NetworkPlayer host = Foot.Enter(0, Team.BLUE), other = Match.SecondPlayer(1, "Vasquez", Team.RED);
+        GroundPlayerSystem me = host.groundPlayer;
+        Vector3 at = me.transform.position;
+        GroundPlayerSystem enemy = Foot.Place(other, at + new Vector3(6, 0, 0), at, LoadoutHandler.instance.loadoutList[0]);
+        GroundPlayerShoot enemyShoot = enemy.groundPlayerShoot;
+
+        Press(KeyCode.F5);
+        Foot.Tap(enemyShoot.PressShootKey);
+        Assert.Equal(100f, me.CurHp);
+        Press(KeyCode.F6);
+        Seconds(0.15f);
+        Foot.Hold(enemyShoot.PressShootKey);
+        Seconds(0.6f);
+        Foot.Release(enemyShoot.PressShootKey);
+        Assert.True(me == null && host.groundPlayer == null);
+        DeadPlayer dead = host.deadPlayer;
+        Assert.Same(dead.deadCam, host.currentCamera);
+        Assert.True(dead.deadCam.gameObject.activeSelf);
+        Assert.True(Vector3.Angle(dead.deadCam.transform.forward, enemy.transform.position + Vector3.up - dead.deadCam.transform.position) < 0.5f);
+        Assert.Equal((1, 1), (host.playerDeath, other.playerKill));
+        Assert.Equal((2, 3), (Match.client.blueTeamPoint, Match.client.redTeamPoint));
+
+        Seconds(2.7f);
+        Assert.True(host.groundPlayer == null);
+        Seconds(0.4f);
+        me = host.groundPlayer;
+        Assert.True(dead == null);
+        Assert.Contains(ServerGameManager.blueTeamSpawnList, p => Vector3.Distance(p.transform.position, me.transform.position) < 0.05f);
+        Assert.Equal((100f, 100f), (me.CurHp, me.MaxHp));
+        Assert.Same(me.fpsCamera, host.currentCamera);
+
+        enemy.transform.position = me.transform.position + new Vector3(6, 0, 0);
+        Foot.Hold(me.groundPlayerShoot.PressADSKey);
+        Seconds(1f);
+        for (int shot = 0; shot < 5; shot++)
+        {
+            Foot.Aim(me, enemy.transform.position + Head);
+            Foot.Tap(me.groundPlayerShoot.PressShootKey);
+            Seconds(0.15f);
+        }
+        Assert.True(other.groundPlayer == null && other.deadPlayer != null);
+        Assert.Equal((1, 1), (host.playerKill, other.playerDeath));
+        Assert.Equal("You Killed  Vasquez", Ui<TMP_Text>(me, "KillFrag/KillText").text);
+        FragInfoGlobal frag = Assert.Single(Get<GameObject>(host.uiGlobal, "parentInfoFrag").GetComponentsInChildren<FragInfoGlobal>());
+        Assert.Equal(("Ripley", "Vasquez"), (frag.infoFragKiller.text, frag.infoFragKilled.text));
+        Assert.Equal((2, 2), (Match.client.blueTeamPoint, Match.client.redTeamPoint));
+        Assert.Equal(("2", "2"), (Ui<TMP_Text>(me, "BluePoints").text, Ui<TMP_Text>(me, "RedPoints").text));
         NoErrors();
     }
 }
