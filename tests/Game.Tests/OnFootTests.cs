@@ -17,8 +17,8 @@ public static class Foot
 {
     static T Part<T>(GameObject parent, string name, params (string, object)[] fields) where T : Component => World.Add<T>(name, parent, fields);
 
-    /// <summary>Match.Enter with the prefabs outfitted as scene "Game" loads; `edit` runs then too (before the avatar spawns).</summary>
-    public static NetworkPlayer Enter(int loadout, Team team, Action edit = null)
+    /// <summary>Match.Enter with the prefabs, gun models and the burst and sniper guns' values outfitted as scene "Game" loads.</summary>
+    public static NetworkPlayer Enter(int loadout, Team team)
     {
         bool done = false;
         SceneManager.sceneLoaded += (scene, mode) =>
@@ -32,9 +32,10 @@ public static class Foot
             sniper.modelFPS.AddComponent<WeaponADSSniper>();
             sniper.gun.zoomFactor = 4;
             sniper.gun.timeToShootAfterADS = 0.5f;
+            GunHandler.instance.gunList[3].gun.burstBullet = 3;
+            GunHandler.instance.gunList[3].gun.burstFireRate = 20;
             Outfit(Match.bluePrefab);
             Outfit(Match.redPrefab);
-            edit?.Invoke();
         };
         return Match.Enter(loadout, team);
     }
@@ -70,16 +71,21 @@ public static class Foot
         Part<GroundPlayerFeedBackUi>(ui, "Feedback", ("hitMarker", hit), ("dmgTaken", flashes.Select(f => f.gameObject).ToArray()), ("arrowIndicator", arrow),
             ("groundPlayerSystem", prefab), ("groundPlayerShoot", prefab.groundPlayerShoot), ("weaponController", weapons), ("soundManager", prefab.soundManager),
             ("tHitMarker", hit.transform), ("tDmgTakenArrow", arrow.transform), ("imgDmgTaken", flashes), ("maxAlphaDown", 0.1f), ("fadeDownCoef", 1f),
-            ("fadeDownCoefOther", 1f), ("scaleDownLimitCH", new Vector3(0.5f, 0.5f, 1)), ("resetScale", Vector3.one), ("timerResetFirstHit", 2f),
+            ("fadeDownCoefOther", 1f), ("resetScale", Vector3.one), ("timerResetFirstHit", 2f),
             ("t", Part<TextMeshProUGUI>(frag, "KillText")), ("killFrag", frag));
         GameObject cross = World.Obj("Crosshair", ui);
         Image[] lines = Enumerable.Range(0, 4).Select(i => Part<Image>(cross, "Line" + i)).ToArray();
         prefab.gameObject.AddComponent<GroundPlayerOutline>().crosshair = Part<GroundCrosshair>(ui, "CrosshairSize", ("lstCrosshairImg", lines.ToList()),
-            ("player", weapons), ("refCrosshair", cross), ("playerSystem", prefab), ("playerMoove", movement), ("colorCross", Color.white), ("idle", 1f),
-            ("walkSpeed", 2f), ("sprintSpeed", 3f), ("jumpSpeed", 3f), ("jumpAndSprintSpeed", 4f), ("speed", 10f), ("crosshair", Part<Image>(cross, "Size").rectTransform));
+            ("player", weapons), ("refCrosshair", cross), ("playerSystem", prefab), ("playerMoove", movement), ("crosshair", Part<Image>(cross, "Size").rectTransform));
         World.Set(prefab.GetComponent<GroundPlayerOutline>(), "layer", (LayerMask)~0);
         Part<EnemyUi>(ui, "EnemyUi", ("enemyBar", Part<Slider>(ui, "EnemyBar")), ("fpsCamera", prefab.fpsCamera), ("groundPlayerShoot", prefab.groundPlayerShoot),
             ("weaponController", weapons), ("maskGroundPlayer", (LayerMask)~0), ("OnGroundIcon", new Sprite()), ("ShipIcon", new Sprite()), ("curIcon", Part<Image>(ui, "EnemyIcon")));
+        Part<PlayerUi>(ui, "PlayerUi", ("soundManager", prefab.soundManager), ("playerStaminaBar", Part<Slider>(ui, "Stamina")), ("playerLifeBar", Part<Slider>(ui, "Life")),
+            ("iconCurWeapon", Part<Image>(ui, "WeaponIcon")), ("txtAmoCurWeapon", Part<TextMeshProUGUI>(ui, "Ammo")), ("txtGrenadeSlot1", Part<TextMeshProUGUI>(ui, "Grenades")),
+            ("groundPlayerSystem", prefab), ("groundPlayerShoot", prefab.groundPlayerShoot), ("weaponController", weapons), ("groundPlayerMovement", movement),
+            ("playerThrow", prefab.GetComponent<GroundPlayerThrow>()), ("playerStuff", prefab.GetComponent<GroundPlayerStuff>()),
+            ("mainWeaponSelector", World.Obj("PrimarySlot", ui).transform), ("secondaryWeaponSelector", World.Obj("SecondarySlot", ui).transform),
+            ("iconSelector", World.Obj("SlotSelector", ui).transform));
         Part<UiDeathMatchThicket>(ui, "TeamPoints", ("txtRedTeam", Part<TextMeshProUGUI>(ui, "RedPoints")), ("txtBlueTeam", Part<TextMeshProUGUI>(ui, "BluePoints")),
             ("redTeamBar", Part<Image>(ui, "RedBar")), ("blueTeamBar", Part<Image>(ui, "BlueBar")), ("curIconSquadTeam", Part<Image>(ui, "SquadIcon")),
             ("iconRedTeam", new Sprite()), ("iconBlueTeam", new Sprite()));
@@ -130,6 +136,7 @@ public class OnFootTests : World
         string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
         Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
+    static T Ui<T>(GroundPlayerSystem avatar, string path) => avatar.localUIOnGround.transform.Find(path).GetComponent<T>();
 
     [Fact]
     public void MoveSprintJumpAndLookFollowInputAndPauseStopsThem()
@@ -138,26 +145,34 @@ public class OnFootTests : World
         GroundPlayerSystem avatar = player.groundPlayer;
         GroundPlayerMovement movement = avatar.GetComponent<GroundPlayerMovement>();
         InputAction move = avatar.controls.PlayerOnGround.Move;
+        Transform pivot = avatar.GetComponent<GroundPlayerRotation>().cameraPivotGO.transform;
+        Foot.Look(avatar, 90, 30);
+        Assert.Equal(90f, avatar.transform.eulerAngles.y, 3);
+        Assert.Equal(-30f, Mathf.DeltaAngle(0, pivot.localEulerAngles.x), 3);
+        Foot.Look(avatar, 0, 100);
+        Assert.Equal(-60f, Mathf.DeltaAngle(0, pivot.localEulerAngles.x), 3);
+
         Frames(10);
         Vector3 start = avatar.transform.position;
-
         move.Set(new Vector2(0, 1));
         Seconds(1f);
         Vector3 walked = avatar.transform.position - start;
-        Assert.InRange(walked.z, 2.7f, 3.1f);
-        Assert.InRange(Mathf.Abs(walked.x) + Mathf.Abs(walked.y), 0f, 0.05f);
+        Assert.InRange(walked.x, 2.7f, 3.1f);
+        Assert.InRange(Mathf.Abs(walked.z) + Mathf.Abs(walked.y), 0f, 0.05f);
 
         Foot.Hold(movement.Sprint);
         Assert.True(movement.isSprinting);
         start = avatar.transform.position;
         Seconds(1f);
-        Assert.InRange(avatar.transform.position.z - start.z, 4.3f, 4.6f);
+        Assert.InRange(avatar.transform.position.x - start.x, 4.3f, 4.6f);
         Assert.InRange(movement.CurStamina, 78f, 82f);
+        Assert.Equal(movement.CurStamina, Ui<Slider>(avatar, "Stamina").value);
         move.Set(Vector2.zero);
         Frames(2);
         Assert.False(movement.isSprinting);
         Seconds(1f);
         Assert.InRange(movement.CurStamina, 88f, 92f);
+        Assert.Equal(movement.CurStamina, Ui<Slider>(avatar, "Stamina").value);
 
         float ground = avatar.transform.position.y;
         Foot.Hold(movement.Jump);
@@ -166,12 +181,6 @@ public class OnFootTests : World
         Seconds(1.5f);
         Assert.True(movement.grounded);
         Assert.Equal(ground, avatar.transform.position.y, 1);
-
-        Foot.Look(avatar, 90, 30);
-        Assert.Equal(90f, avatar.transform.eulerAngles.y, 3);
-        Assert.Equal(-30f, Mathf.DeltaAngle(0, movement.GetComponent<GroundPlayerRotation>().cameraPivotGO.transform.localEulerAngles.x), 3);
-        Foot.Look(avatar, 0, 100);
-        Assert.Equal(-60f, Mathf.DeltaAngle(0, movement.GetComponent<GroundPlayerRotation>().cameraPivotGO.transform.localEulerAngles.x), 3);
 
         Press(KeyCode.Escape);
         start = avatar.transform.position;
@@ -184,8 +193,7 @@ public class OnFootTests : World
     [Fact]
     public void GunsFireByTypeCountAmmoReloadAimAndLeaveImpacts()
     {
-        GunData burstData = null;
-        NetworkPlayer player = Foot.Enter(0, Team.BLUE, () => { burstData = GunHandler.instance.gunList[3]; burstData.gun.burstBullet = 3; burstData.gun.burstFireRate = 20; });
+        NetworkPlayer player = Foot.Enter(0, Team.BLUE);
         GroundPlayerSystem avatar = player.groundPlayer;
         GroundPlayerShoot shoot = avatar.groundPlayerShoot;
         WeaponController weapons = avatar.weaponController;
@@ -202,13 +210,16 @@ public class OnFootTests : World
         Seconds(2f);
         Assert.Equal((30, 120), (ak.curMagazineAmmo, ak.curAmmo));
 
+        Assert.Equal("30/120", Ui<TMP_Text>(avatar, "Ammo").text);
         Foot.Tap(shoot.PressShootKey);
         Assert.Equal(29, ak.curMagazineAmmo);
+        Assert.Equal("29/120", Ui<TMP_Text>(avatar, "Ammo").text);
         Foot.Tap(shoot.PressReloadKey);
         Seconds(1.9f);
         Assert.Equal((29, 120), (ak.curMagazineAmmo, ak.curAmmo));
         Seconds(0.2f);
         Assert.Equal((30, 119), (ak.curMagazineAmmo, ak.curAmmo));
+        Assert.Equal("30/119", Ui<TMP_Text>(avatar, "Ammo").text);
 
         Assert.InRange(ak.curSpreadFactor, 0.09f, 0.1f);
         Foot.Hold(shoot.PressADSKey);
@@ -261,7 +272,6 @@ public class OnFootTests : World
     }
 
     static readonly Vector3 Head = new Vector3(0, 1.7f, 0), Top = new Vector3(0, 1.25f, 0), Down = new Vector3(0, 0.5f, 0);
-    static T Ui<T>(GroundPlayerSystem avatar, string path) => avatar.localUIOnGround.transform.Find(path).GetComponent<T>();
 
     [Fact]
     public void ShotsCostEnemiesHpByHitboxSpareAlliesAndShowFeedbackOnBothSides()
@@ -305,6 +315,8 @@ public class OnFootTests : World
         Foot.Aim(me, ally.transform.position + Top);
         Foot.Tap(enemy.groundPlayerShoot.PressShootKey);
         Assert.Equal(80f, me.CurHp);
+        Frames(1);
+        Assert.Equal((80f, 100f), (Ui<Slider>(me, "Life").value, Ui<Slider>(me, "Life").maxValue));
         Assert.True(Ui<Transform>(me, "DamageTaken0").gameObject.activeSelf);
         Assert.True(Ui<Transform>(me, "DamageArrow").gameObject.activeSelf);
         Assert.Equal(-90f, Mathf.DeltaAngle(0, Ui<Transform>(me, "DamageArrow").eulerAngles.z), 1);
