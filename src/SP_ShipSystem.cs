@@ -405,36 +405,36 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
         // into TPS. Both lists must have matching indexes.
         if (type == ShipType.HUNTER)
         {
-            localUiTps.GetComponentInChildren<SP_WeaponsUi>().isTps = tpsCamera.activeSelf;
+            localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).isTps = tpsCamera.activeSelf;
 
-            if (localUiTps.GetComponentInChildren<SP_WeaponsUi>().isTps)
+            if (localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).isTps)
             {
                 if (!resetTpsUi)
                 {
-                    foreach (Image img in localUiTps.GetComponentsInChildren<Image>())
+                    foreach (Image img in localUiTps.GetComponentsInChildren<Image>(true))
                     {
                         img.enabled = true;
                     }
 
-                    foreach (TextMeshProUGUI txt in localUiTps.GetComponentsInChildren<TextMeshProUGUI>())
+                    foreach (TextMeshProUGUI txt in localUiTps.GetComponentsInChildren<TextMeshProUGUI>(true))
                     {
                         txt.enabled = true;
                     }
 
-                    for (int i = 0; i < localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList.Count; i++)
+                    for (int i = 0; i < localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList.Count; i++)
                     {
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].currentAmmo = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].currentAmmo;
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].curReloadingTime = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].curReloadingTime;
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].ammoIsUpdated = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].ammoIsUpdated;
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].ammoTxt.text = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].ammoTxt.text;
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].color = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].color;
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].isReloading = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].isReloading;
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].progressReload.enabled = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].progressReload.enabled;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].currentAmmo = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].currentAmmo;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].curReloadingTime = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].curReloadingTime;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].ammoIsUpdated = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].ammoIsUpdated;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].ammoTxt.text = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].ammoTxt.text;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].color = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].color;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].isReloading = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].isReloading;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).weaponUiList[i].progressReload.enabled = localUi.GetComponentInChildren<SP_WeaponsUi>().weaponUiList[i].progressReload.enabled;
                     }
 
-                    for (int i = 0; i < localUiTps.GetComponentInChildren<SP_WeaponsUi>().missileIconList.Count; i++)
+                    for (int i = 0; i < localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).missileIconList.Count; i++)
                     {
-                        localUiTps.GetComponentInChildren<SP_WeaponsUi>().missileIconList[i].GetComponent<Image>().color = localUi.GetComponentInChildren<SP_WeaponsUi>().missileIconList[i].GetComponent<Image>().color;
+                        localUiTps.GetComponentInChildren<SP_WeaponsUi>(true).missileIconList[i].GetComponent<Image>().color = localUi.GetComponentInChildren<SP_WeaponsUi>().missileIconList[i].GetComponent<Image>().color;
                     }
 
                     resetTpsUi = true;
@@ -442,12 +442,12 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
             }
             else
             {
-                foreach (Image img in localUiTps.GetComponentsInChildren<Image>())
+                foreach (Image img in localUiTps.GetComponentsInChildren<Image>(true))
                 {
                     img.enabled = false;
                 }
 
-                foreach (TextMeshProUGUI txt in localUiTps.GetComponentsInChildren<TextMeshProUGUI>())
+                foreach (TextMeshProUGUI txt in localUiTps.GetComponentsInChildren<TextMeshProUGUI>(true))
                 {
                     txt.enabled = false;
                 }
@@ -1067,7 +1067,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
         switch (_mode)
         {
             case "Ship":
-                _damager.GetComponent<SP_ShipSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>().hasHit = true;
+                _damager.GetComponent<SP_ShipSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>(true).hasHit = true;
                 break;
 
 

@@ -150,7 +150,7 @@ public class ShipDecoy : NetworkBehaviour
     [ClientRpc]
     void RpcIsFiring()
     {
-        Destroy(Instantiate(settings.pfDecoy, decoyMuzzlePosition.position, Quaternion.Euler(decoyMuzzlePosition.rotation.x, decoyMuzzlePosition.rotation.y, Random.Range(0, 360))), settings.lifeTime);
+        Destroy(Instantiate(settings.pfDecoy, decoyMuzzlePosition.position, Quaternion.Euler(decoyMuzzlePosition.eulerAngles.x, decoyMuzzlePosition.eulerAngles.y, Random.Range(0, 360))), settings.lifeTime);
     }
 
     #endregion
