@@ -19,8 +19,8 @@ namespace UnityEngine
         static float fixedAccumulator;
         static bool initialized;
 
-        /// <summary>Raised at each fixed step after FixedUpdate (physics), before Update, and after LateUpdate.</summary>
-        public static event Action onFixedStep, onBeforeUpdate, onAfterUpdate, onReset;
+        /// <summary>Raised at each fixed step after FixedUpdate (physics), before Update, and after LateUpdate; onEarlyUpdate first in a frame, before Start.</summary>
+        public static event Action onEarlyUpdate, onFixedStep, onBeforeUpdate, onAfterUpdate, onReset;
 
         internal static IEnumerable<GameObject> AllGameObjects() => gameObjects.Where(g => !g.destroyed).ToArray();
         internal static void Register(GameObject go) { EnsureInitialized(); gameObjects.Add(go); }
@@ -151,6 +151,7 @@ namespace UnityEngine
             Time.realtimeSinceStartup += dt;
             float scaled = dt * Time.timeScale;
 
+            onEarlyUpdate?.Invoke();
             RunStarts();
             fixedAccumulator += scaled;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)

@@ -3,6 +3,7 @@ using System.Linq;
 using Mirror;
 using TMPro;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
@@ -14,27 +15,98 @@ public class ShipTests : World
     public ShipTests(ITestOutputHelper o) { output = o; }
     void Dump() { foreach (var l in Debug.logs) output.WriteLine(l); }
 
-    static SP_ShipSystem Piloted(Team team, Vector3 at, NetworkConnectionToClient conn = null)
+    /// <summary>The server spawns a hunter at `at` and the avatar boards it, as its held interact at the cockpit ends.</summary>
+    static SP_ShipSystem Board(GroundPlayerSystem avatar, Vector3 at)
     {
-        SP_ShipSystem ship = Spawn(Prefab(), team, at);
+        SP_ShipSystem ship = Spawn(Prefab(), Team.NONE, at);
         Frames(1);
-        ship.netIdentity.AssignClientAuthority(conn ?? NetworkServer.localConnection);
-        ship.isOccupiedByPilot = true;
-        ship.GetComponent<Rigidbody>().useGravity = false;
-        foreach (Behaviour b in ship.PlayerComponentList) b.enabled = true;
-        ship.SetUpShieldOnEnter(true);
+        ((IInteractable)ship.cockpit.GetComponent<SP_Cockpit>()).Interact(avatar.gameObject);
         Frames(2);
         return ship;
+    }
+    /// <summary>The host (BLUE) and a second player (RED) in the match, each in a ship: the host's at `mine`, the other's at `theirs`.</summary>
+    static (SP_ShipSystem mine, SP_ShipSystem theirs) Dogfight(Vector3 mine, Vector3 theirs)
+    {
+        NetworkPlayer host = Match.Enter(0, Team.BLUE);
+        NetworkPlayer other = Match.SecondPlayer(1, "Vasquez", Team.RED);
+        return (Board(host.groundPlayer, mine), Board(other.groundPlayer, theirs));
     }
 
     static T Hud<T>(SP_ShipSystem ship, string name) where T : Component => ship.localUi.GetComponentsInChildren<T>(true).First(c => c.name == name);
     static int Ammo(SP_ShipSystem ship, ShipWeapons.GunType type) => ship.GetComponents<ShipGun>().First(g => g.gunType == type).curAmmo;
 
+    /// <summary>The avatar stands 1 m before the ship's cockpit, looking at it.</summary>
+    static void InFrontOfCockpit(GroundPlayerSystem avatar, SP_ShipSystem ship)
+    {
+        Transform eye = avatar.GetComponentInChildren<GroundPlayerInteract>().GetComponent<GroundPlayerSystem>().fpsCamera.transform;
+        ship.transform.position += eye.position + eye.forward - ship.cockpit.transform.position;
+    }
+
+    static UnityEngine.InputSystem.InputAction.CallbackContext Phase(UnityEngine.InputSystem.InputActionPhase phase) => new UnityEngine.InputSystem.InputAction.CallbackContext(phase);
+
+    [Fact]
+    public void HoldingInteractBoardsAnEmptyShipNotAnEnemyDropshipAndHoldingExitLeavesIt()
+    {
+        NetworkPlayer player = Match.Enter(0, Team.BLUE);
+        GroundPlayerSystem avatar = player.groundPlayer;
+        PlayerInteractShip seat = avatar.GetComponent<PlayerInteractShip>();
+        GroundPlayerInteract interact = avatar.GetComponent<GroundPlayerInteract>();
+        Set(interact, "interactMask", (LayerMask)LayerMask.GetMask("Interactable"));
+        SP_ShipSystem dropship = Spawn(Prefab(SP_ShipSystem.ShipType.DROPSHIP), Team.RED, Vector3.zero), hunter = Spawn(Prefab(), Team.NONE, new Vector3(0, 0, 50));
+        dropship.GetComponent<Rigidbody>().isKinematic = hunter.GetComponent<Rigidbody>().isKinematic = true;
+        Frames(1);
+        InFrontOfCockpit(avatar, dropship);
+        interact.DoInteract(Phase(UnityEngine.InputSystem.InputActionPhase.Started));
+        Seconds(0.2f);
+        Assert.True(Get<GameObject>(dropship.cockpit.GetComponent<SP_Cockpit>(), "outline").activeSelf);
+        Seconds(0.3f);
+        Assert.False(dropship.isOccupiedByPilot);
+        Assert.Equal(PlayerState.GROUND, player.playerState);
+        interact.DoInteract(Phase(UnityEngine.InputSystem.InputActionPhase.Canceled));
+        dropship.transform.position += Vector3.right * 50;
+
+        InFrontOfCockpit(avatar, hunter);
+        interact.DoInteract(Phase(UnityEngine.InputSystem.InputActionPhase.Started));
+        Seconds(0.5f);
+        Assert.True(hunter.isOccupiedByPilot);
+        Assert.Same(avatar.gameObject, hunter.currentPilot);
+        Assert.Equal(PlayerInteractShip.TypeSlot.PILOT, seat.currentSlot);
+        Assert.Equal(PlayerState.SHIP, player.playerState);
+        Assert.Equal(Team.BLUE, hunter.team);
+        Assert.Equal(hunter.playerPlace.position, avatar.transform.position);
+        Assert.False(avatar.GetComponent<PlayerInput>().enabled || avatar.GetComponent<GroundPlayerMovement>().enabled || avatar.enabled);
+        Assert.True(hunter.camBrain.gameObject.activeSelf && hunter.fpsCamera.activeSelf && hunter.localUi.activeSelf);
+        Assert.Same(hunter.camBrain.GetComponent<Camera>(), Camera.main);
+        Assert.True(hunter.GetComponent<PlayerShipController>().enabled);
+
+        Input.PressKey(KeyCode.C);
+        Frames(2);
+        Assert.True(hunter.tpsCamera.activeSelf && !hunter.fpsCamera.activeSelf);
+        Assert.True(hunter.localUiTps.activeSelf && !hunter.uiCadreFps.activeSelf);
+        Input.PressKey(KeyCode.C);
+        Frames(2);
+        Assert.True(hunter.fpsCamera.activeSelf && !hunter.tpsCamera.activeSelf);
+        Assert.True(!hunter.localUiTps.activeSelf && hunter.uiCadreFps.activeSelf);
+
+        PlayerShipController pilot = hunter.GetComponent<PlayerShipController>();
+        pilot.onExit(Performed());
+        Seconds(0.2f);
+        Assert.Equal(PlayerInteractShip.TypeSlot.PILOT, seat.currentSlot);
+        Seconds(0.3f);
+        Assert.Equal(PlayerInteractShip.TypeSlot.NOTHING, seat.currentSlot);
+        Assert.Equal(PlayerState.GROUND, player.playerState);
+        Assert.False(hunter.isOccupiedByPilot);
+        Assert.True(Vector3.Distance(hunter.playerExitPlace.position, avatar.transform.position) < 0.1f);
+        Assert.True(avatar.GetComponent<PlayerInput>().enabled && avatar.GetComponent<GroundPlayerMovement>().enabled && avatar.enabled);
+        Assert.False(hunter.camBrain.gameObject.activeSelf || hunter.localUi.activeSelf || hunter.hasAuthority);
+        Assert.Same(avatar.fpsCamera, Camera.main);
+        Dump();
+    }
+
     [Fact]
     public void WeaponKeysSelectGroupsThatFireAtTheirRateReloadHitLockAndHome()
     {
-        Add<NetworkManager>("NetworkManager").StartHost();
-        SP_ShipSystem ship = Piloted(Team.BLUE, Vector3.zero), enemy = Piloted(Team.RED, new Vector3(0, 0, 60), new NetworkConnectionToClient(1));
+        var (ship, enemy) = Dogfight(new Vector3(0, 2, 0), new Vector3(0, 2, 60));
         PlayerShipController pilot = ship.GetComponent<PlayerShipController>();
         ShipGunManagement guns = ship.shipGunManagement;
         SP_WeaponsUi hud = ship.localUi.GetComponentInChildren<SP_WeaponsUi>();
@@ -72,9 +144,9 @@ public class ShipTests : World
 
         pilot.onChangeTarget(Performed());
         Assert.Same(enemy.gameObject, guns.target);
-        Assert.Equal(enemy.name + "\n" + enemy.curDurability, Hud<TextMeshProUGUI>(ship, "TargetInfo").text);
+        Assert.Equal("Vasquez\n480", Hud<TextMeshProUGUI>(ship, "TargetInfo").text);
         float hull = enemy.curDurability;
-        enemy.transform.position = new Vector3(20, 0, 60);
+        enemy.transform.position = new Vector3(20, 2, 60);
         pilot.onWeaponMissile(Performed());
         pilot.onFire(Performed());
         Frames(2);
@@ -93,8 +165,7 @@ public class ShipTests : World
     [Fact]
     public void DecoysDrawOffAHomingMissileRunOutAndReload()
     {
-        Add<NetworkManager>("NetworkManager").StartHost();
-        SP_ShipSystem enemy = Piloted(Team.RED, Vector3.zero, new NetworkConnectionToClient(1)), ship = Piloted(Team.BLUE, new Vector3(0, 0, 80));
+        var (ship, enemy) = Dogfight(new Vector3(0, 2, 80), new Vector3(0, 2, 0));
         PlayerShipController pilot = ship.GetComponent<PlayerShipController>();
         ShipDecoy decoy = ship.GetComponent<ShipDecoy>();
         MeshRenderer warning = Get<GameObject>(decoy, "indiactor").GetComponent<MeshRenderer>();
