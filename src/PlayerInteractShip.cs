@@ -145,7 +145,6 @@ public class PlayerInteractShip : NetworkBehaviour
     {
         if (networkPlayer.NetworklastAttacker == null)
         {
-            networkPlayer.NetworkplayerDeath = networkPlayer.playerDeath + 1;
             return;
         }
         if (!networkPlayer.NetworklastAttacker.TryGetComponent<NetworkIdentity>(out var id))
@@ -170,7 +169,6 @@ public class PlayerInteractShip : NetworkBehaviour
             NetworkPlayer attacker = NetworkServer.spawned[networkPlayer.NetworklastAttacker.GetComponent<NetworkIdentity>().netId].GetComponent<SP_ShipSystem>().NetworkcurrentPilot.GetComponent<GroundPlayerSystem>().networkPlayer;
             attacker.NetworkplayerKill = attacker.playerKill + 1;
         }
-        networkPlayer.NetworkplayerDeath = networkPlayer.playerDeath + 1;
     }
 
     [Command]

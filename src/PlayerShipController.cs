@@ -359,6 +359,7 @@ public class PlayerShipController : NetworkBehaviour
         }
         else
         {
+            isBoosting = false;
             SP_Systeme.soundManager.DecreaseSound("ThrusterForward", 0.3f, 0);
             SP_Systeme.soundManager.DecreasePitch("ThrusterForward", 0.5f, 0);
         }

@@ -6,14 +6,11 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 using static Ships;
 
 public class ShipTests : World
 {
-    readonly ITestOutputHelper output;
-    public ShipTests(ITestOutputHelper o) { output = o; }
-    void Dump() { foreach (var l in Debug.logs) output.WriteLine(l); }
+    static void NoErrors() => Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Error") || l.StartsWith("Exception"));
 
     /// <summary>The server spawns a hunter at `at` and the avatar boards it, as its held interact at the cockpit ends.</summary>
     static SP_ShipSystem Board(GroundPlayerSystem avatar, Vector3 at)
@@ -38,11 +35,9 @@ public class ShipTests : World
     /// <summary>The avatar stands 1 m before the ship's cockpit, looking at it.</summary>
     static void InFrontOfCockpit(GroundPlayerSystem avatar, SP_ShipSystem ship)
     {
-        Transform eye = avatar.GetComponentInChildren<GroundPlayerInteract>().GetComponent<GroundPlayerSystem>().fpsCamera.transform;
+        Transform eye = avatar.fpsCamera.transform;
         ship.transform.position += eye.position + eye.forward - ship.cockpit.transform.position;
     }
-
-    static UnityEngine.InputSystem.InputAction.CallbackContext Phase(UnityEngine.InputSystem.InputActionPhase phase) => new UnityEngine.InputSystem.InputAction.CallbackContext(phase);
 
     [Fact]
     public void HoldingInteractBoardsAnEmptyShipNotAnEnemyDropshipAndHoldingExitLeavesIt()
@@ -56,17 +51,17 @@ public class ShipTests : World
         dropship.GetComponent<Rigidbody>().isKinematic = hunter.GetComponent<Rigidbody>().isKinematic = true;
         Frames(1);
         InFrontOfCockpit(avatar, dropship);
-        interact.DoInteract(Phase(UnityEngine.InputSystem.InputActionPhase.Started));
+        interact.DoInteract(Started());
         Seconds(0.2f);
         Assert.True(Get<GameObject>(dropship.cockpit.GetComponent<SP_Cockpit>(), "outline").activeSelf);
         Seconds(0.3f);
         Assert.False(dropship.isOccupiedByPilot);
         Assert.Equal(PlayerState.GROUND, player.playerState);
-        interact.DoInteract(Phase(UnityEngine.InputSystem.InputActionPhase.Canceled));
+        interact.DoInteract(Canceled());
         dropship.transform.position += Vector3.right * 50;
 
         InFrontOfCockpit(avatar, hunter);
-        interact.DoInteract(Phase(UnityEngine.InputSystem.InputActionPhase.Started));
+        interact.DoInteract(Started());
         Seconds(0.5f);
         Assert.True(hunter.isOccupiedByPilot);
         Assert.Same(avatar.gameObject, hunter.currentPilot);
@@ -100,7 +95,90 @@ public class ShipTests : World
         Assert.True(avatar.GetComponent<PlayerInput>().enabled && avatar.GetComponent<GroundPlayerMovement>().enabled && avatar.enabled);
         Assert.False(hunter.camBrain.gameObject.activeSelf || hunter.localUi.activeSelf || hunter.hasAuthority);
         Assert.Same(avatar.fpsCamera, Camera.main);
-        Dump();
+        NoErrors();
+    }
+
+    static Vector3 LocalVelocity(SP_ShipSystem ship) => ship.transform.InverseTransformDirection(ship.GetComponent<Rigidbody>().velocity);
+    /// <summary>The change of the ship's local velocity while `input` is held for half a second and its engine winds down.</summary>
+    static Vector3 Push(SP_ShipSystem ship, System.Action<InputAction.CallbackContext> input, float value)
+    {
+        Vector3 before = LocalVelocity(ship);
+        input(Performed(value));
+        Seconds(0.5f);
+        input(Performed(0f));
+        Seconds(1.1f);
+        return LocalVelocity(ship) - before;
+    }
+
+    [Fact]
+    public void ThrustStrafeLiftRollMouseAndBoostMoveTheShipGearFollowsLandingZoneFreeLookHoldsSteering()
+    {
+        SP_ShipSystem ship = Board(Match.Enter(0, Team.BLUE).groundPlayer, new Vector3(0, 2, 0));
+        PlayerShipController pilot = ship.GetComponent<PlayerShipController>();
+        GameObject capital = Obj("CapitalLandingZone", null, false);
+        capital.AddComponent<NetworkIdentity>();
+        capital.AddComponent<ShipGravityApplicator>();
+        capital.SetActive(true);
+        NetworkServer.Spawn(capital);
+        Frames(1);
+        Assert.True(ship.anim.GetBool("DeployLanding"));
+        EngineLoop.Send(capital, "OnTriggerExit", ship.globalColliders[0].GetComponent<Collider>());
+        Frames(1);
+        Assert.False(ship.anim.GetBool("DeployLanding"));
+        EngineLoop.Send(capital, "OnTriggerEnter", ship.globalColliders[0].GetComponent<Collider>());
+        Frames(1);
+        Assert.True(ship.anim.GetBool("DeployLanding"));
+        EngineLoop.Send(capital, "OnTriggerExit", ship.globalColliders[0].GetComponent<Collider>());
+
+        foreach (var (input, value, axis) in new (System.Action<InputAction.CallbackContext>, float, Vector3)[] {
+            (pilot.onThrust, 1f, Vector3.forward), (pilot.onThrust, -1f, Vector3.back), (pilot.onStraf, 1f, Vector3.right), (pilot.onStraf, -1f, Vector3.left),
+            (pilot.onUpDown, 1f, Vector3.up), (pilot.onUpDown, -1f, Vector3.down) })
+        {
+            Vector3 change = Push(ship, input, value);
+            Assert.True(Vector3.Dot(change, axis) > 2f && Vector3.Cross(change, axis).magnitude < 0.01f, $"{input.Method.Name}({value}): {change}");
+        }
+        pilot.onExit(Performed());
+        Seconds(0.5f);
+        Assert.Same(ship.gameObject, ship.currentPilot.GetComponent<PlayerInteractShip>().currentShip);
+
+        Rigidbody rb = ship.GetComponent<Rigidbody>();
+        float speed = rb.velocity.magnitude;
+        Input.SetKey(KeyCode.LeftShift, true);
+        pilot.onThrust(Performed(1f));
+        Seconds(0.5f);
+        Assert.True(pilot.isBoosting && pilot.curBoost < 1.8f);
+        Assert.True(Hud<Image>(ship, "BoostCur").rectTransform.rect.height < 0.9f * Hud<Image>(ship, "BoostBg").rectTransform.rect.height);
+        pilot.onThrust(Performed(0f));
+        Seconds(1.1f);
+        Input.SetKey(KeyCode.LeftShift, false);
+        Assert.True(rb.velocity.magnitude - speed > 2 * 6f, $"{rb.velocity.magnitude - speed}");
+        Assert.True(pilot.curBoost >= pilot.boostAmount);
+
+        Vector3 Spin() => ship.transform.InverseTransformDirection(rb.angularVelocity);
+        Input.SetKey(KeyCode.LeftAlt, true);
+        Frames(1);
+        Assert.True(ship.isFreeLook && ship.freeLookCamera.activeSelf && !ship.fpsCamera.activeSelf);
+        Quaternion look = ship.freeLookFollow.transform.localRotation;
+        Input.SetAxis("Mouse X", 2f);
+        pilot.onPitchYaw(Performed(new Vector2(300, 0)));
+        Seconds(0.3f);
+        Input.SetAxis("Mouse X", 0f);
+        Assert.True(Quaternion.Angle(look, ship.freeLookFollow.transform.localRotation) > 5f);
+        Assert.Equal(Vector3.zero, rb.angularVelocity);
+        Input.SetKey(KeyCode.LeftAlt, false);
+        Frames(1);
+        Assert.True(!ship.isFreeLook && !ship.freeLookCamera.activeSelf && ship.fpsCamera.activeSelf);
+        Seconds(0.5f);
+        Vector3 yaw = Spin();
+        Assert.True(yaw.y > 0.1f && Mathf.Abs(yaw.x) + Mathf.Abs(yaw.z) < 0.01f, $"{yaw}");
+
+        pilot.onRoll(Performed(1f));
+        Seconds(0.3f);
+        pilot.onRoll(Performed(0f));
+        Frames(1);
+        Vector3 roll = Spin() - yaw;
+        Assert.True(roll.z < -0.1f && Mathf.Abs(roll.x) + Mathf.Abs(roll.y) < 0.05f, $"{roll}");
+        NoErrors();
     }
 
     [Fact]
@@ -110,7 +188,7 @@ public class ShipTests : World
         PlayerShipController pilot = ship.GetComponent<PlayerShipController>();
         ShipGunManagement guns = ship.shipGunManagement;
         SP_WeaponsUi hud = ship.localUi.GetComponentInChildren<SP_WeaponsUi>();
-        var keys = new (System.Action<UnityEngine.InputSystem.InputAction.CallbackContext> key, ShipWeapons.GunType type)[] {
+        var keys = new (System.Action<InputAction.CallbackContext> key, ShipWeapons.GunType type)[] {
             (pilot.onWeaponLaser, ShipWeapons.GunType.Laser), (pilot.onWeaponRepeater, ShipWeapons.GunType.Repeater), (pilot.onWeaponMissile, ShipWeapons.GunType.Missile),
             (pilot.onWeaponGatling, ShipWeapons.GunType.Gatling), (pilot.onWeaponCanon, ShipWeapons.GunType.Canon) };
         foreach (var (key, type) in keys)
@@ -127,7 +205,7 @@ public class ShipTests : World
         pilot.onFire(Performed());
         int frames = 0;
         for (; frames < 18 && enemy.curShield == 100; frames++) Frames(1);
-        Assert.True(marker.activeSelf);
+        Assert.True(enemy.curShield < 100 && marker.activeSelf);
         Frames(18 - frames);
         Assert.Equal(2, Ammo(ship, ShipWeapons.GunType.Repeater));
         Assert.Equal("2", repeater.ammoTxt.text);
@@ -160,6 +238,7 @@ public class ShipTests : World
         Seconds(1f);
         Assert.Equal(hull - 200, enemy.curDurability);
         Assert.Equal(1, Ammo(ship, ShipWeapons.GunType.Missile));
+        NoErrors();
     }
 
     [Fact]
@@ -177,7 +256,7 @@ public class ShipTests : World
         enemyControls.fireInput = false;
         ship.GetComponent<Rigidbody>().velocity = ship.transform.forward * 30;
         Transform missile = GameObject.Find("Missile(Clone)").transform;
-        while (!ship.isMissileClose) Frames(1);
+        for (int i = 0; i < 120 && !ship.isMissileClose; i++) Frames(1);
         Frames(1);
         Assert.Same(Get<Material>(decoy, "materialActif"), warning.sharedMaterial);
 
@@ -200,5 +279,77 @@ public class ShipTests : World
         pilot.onDecoy(Performed());
         Seconds(0.7f);
         Assert.Equal(3, GameObject.FindGameObjectsWithTag("Decoy").Except(flares).Count());
+        NoErrors();
+    }
+
+    [Fact]
+    public void HitsTakeShieldThenHullCrashesAndLeavingTheAreaCostHullAndZeroHullKillsThePilot()
+    {
+        var (ship, enemy) = Dogfight(new Vector3(0, 2, 0), new Vector3(0, 2, 60));
+        NetworkPlayer pilot = NetworkPlayer.Local, killer = enemy.currentPilot.GetComponent<GroundPlayerSystem>().networkPlayer;
+        IDamageable damage = ship;
+        RectTransform shieldBar = Hud<Image>(ship, "ShieldCur").rectTransform, hullBar = Hud<Image>(ship, "HullCur").rectTransform;
+        Assert.True(ship.shieldActive);
+        Assert.Equal((100f, 500f), (ship.curShield, ship.curDurability));
+        damage.TakeDamage(60, ship.transform.position, enemy.gameObject);
+        Assert.Equal((40f, 500f), (ship.curShield, ship.curDurability));
+        damage.TakeDamage(50, ship.transform.position, enemy.gameObject);
+        Assert.Equal((-10f, 450f), (ship.curShield, ship.curDurability));
+        Assert.False(ship.shieldActive);
+        damage.TakeDamage(30, ship.transform.position, enemy.gameObject);
+        Assert.Equal(420f, ship.curDurability);
+        Frames(1);
+        Assert.Equal(420f / 500 * 200, hullBar.rect.width, 3);
+
+        Collider asteroid = Add<SphereCollider>("Asteroid");
+        asteroid.tag = "Asteroid";
+        GameObject crash = ship.GetComponentInChildren<SP_ChildCollider>().gameObject;
+        Rigidbody rb = ship.GetComponent<Rigidbody>();
+        rb.velocity = ship.transform.forward * 9;
+        EngineLoop.Send(crash, "OnTriggerEnter", asteroid);
+        Assert.Equal(420f, ship.curDurability);
+        rb.velocity = ship.transform.forward * 12;
+        EngineLoop.Send(crash, "OnTriggerEnter", asteroid);
+        Assert.Equal(396f, ship.curDurability, 3);
+        rb.velocity = Vector3.zero;
+
+        Seconds(3.5f);
+        Assert.False(ship.shieldActive);
+        Seconds(1f);
+        Assert.True(ship.shieldActive);
+        Assert.Equal(100f, ship.curShield);
+        Frames(1);
+        Assert.Equal(200f, shieldBar.rect.width, 3);
+
+        GameObject area = Add<BorderGame>("GameArea").gameObject;
+        Collider body = ship.globalColliders[0].GetComponent<Collider>();
+        GameObject warning = ship.outBorderAreaImg.transform.parent.gameObject;
+        EngineLoop.Send(area, "OnTriggerExit", body);
+        Seconds(1.1f);
+        Assert.True(warning.activeSelf);
+        Assert.Equal("9", ship.outBorderAreaText.text);
+        Assert.Equal((100f, 396f), (ship.curShield, ship.curDurability));
+        Seconds(9.5f);
+        Assert.Equal("0", ship.outBorderAreaText.text);
+        Assert.Equal((-50f, 246f), (ship.curShield, ship.curDurability));
+        EngineLoop.Send(area, "OnTriggerEnter", body);
+        Seconds(1f);
+        Assert.False(warning.activeSelf);
+        Assert.Equal(246f, ship.curDurability);
+
+        int blue = Match.client.blueTeamPoint, red = Match.client.redTeamPoint;
+        damage.TakeDamage(ship.curDurability, ship.transform.position, enemy.gameObject);
+        Assert.True(ship.IsDestroy);
+        Frames(2);
+        Assert.All(ship.PlayerComponentList, b => Assert.False(b.enabled));
+        Assert.DoesNotContain(ship, ShipEntityManager.Instance.shipList);
+        Assert.Equal(PlayerState.DEAD, pilot.playerState);
+        Assert.Equal((1, 0), (pilot.playerDeath, pilot.playerKill));
+        Assert.Equal((1, 0), (killer.playerKill, killer.playerDeath));
+        Assert.Equal("Ripley", killer.lastFrag);
+        Assert.Equal((blue - 2, red), (Match.client.blueTeamPoint, Match.client.redTeamPoint));
+        NoErrors();
+        Seconds(3f);
+        Assert.True(ship == null);
     }
 }

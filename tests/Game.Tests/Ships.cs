@@ -192,6 +192,7 @@ public static class Ships
         return ship.GetComponent<SP_ShipSystem>();
     }
 
+    public static InputAction.CallbackContext Started() => new InputAction.CallbackContext(InputActionPhase.Started);
     public static InputAction.CallbackContext Performed(object value = null) => new InputAction.CallbackContext(InputActionPhase.Performed, value);
     public static InputAction.CallbackContext Canceled(object value = null) => new InputAction.CallbackContext(InputActionPhase.Canceled, value);
 }
