@@ -442,12 +442,12 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
             }
             else
             {
-                foreach (Image img in localUiTps.GetComponentsInChildren<Image>(true))
+                foreach (Image img in localUiTps.GetComponentsInChildren<Image>())
                 {
                     img.enabled = false;
                 }
 
-                foreach (TextMeshProUGUI txt in localUiTps.GetComponentsInChildren<TextMeshProUGUI>(true))
+                foreach (TextMeshProUGUI txt in localUiTps.GetComponentsInChildren<TextMeshProUGUI>())
                 {
                     txt.enabled = false;
                 }

@@ -78,6 +78,7 @@ public class ShipTests : World
         Frames(2);
         Assert.True(hunter.tpsCamera.activeSelf && !hunter.fpsCamera.activeSelf);
         Assert.True(hunter.localUiTps.activeSelf && !hunter.uiCadreFps.activeSelf);
+        Assert.All(hunter.localUiTps.GetComponentInChildren<SP_WeaponsUi>().weaponUiList, w => Assert.True(w.bg.enabled && w.ammoTxt.enabled));
         Input.PressKey(KeyCode.C);
         Frames(2);
         Assert.True(hunter.fpsCamera.activeSelf && !hunter.tpsCamera.activeSelf);
