@@ -60,8 +60,6 @@ public class GroundPlayerInteract : NetworkBehaviour
 
     public override void OnStartClient()
     {
-        // The UI is looked up here, so it is null before the client starts; the else branch of
-        // Update guards against that, but DoInteract and the hold branch do not.
         interactUi = GetComponent<GroundPlayerSystem>().localUI.GetComponentInChildren<GroundInteractUi>(true);
     }
 

@@ -21,7 +21,7 @@ namespace Mirror
         {
             if (hooked) return;
             hooked = true;
-            EngineLoop.onEarlyUpdate += RunDeferred;
+            EngineLoop.onFrameStart += RunDeferred;
             EngineLoop.onBeforeUpdate += RunDeferred;
             EngineLoop.onAfterUpdate += AfterUpdate;
             EngineLoop.onReset += ResetAll;

@@ -19,8 +19,8 @@ namespace UnityEngine
         static float fixedAccumulator;
         static bool initialized;
 
-        /// <summary>Raised at each fixed step after FixedUpdate (physics), before Update, and after LateUpdate; onEarlyUpdate first in a frame, before Start.</summary>
-        public static event Action onEarlyUpdate, onFixedStep, onBeforeUpdate, onAfterUpdate, onReset;
+        /// <summary>Raised at a frame's start (before Start, as Unity's early update), at each fixed step after FixedUpdate (physics), before Update, and after LateUpdate.</summary>
+        public static event Action onFrameStart, onFixedStep, onBeforeUpdate, onAfterUpdate, onReset;
 
         internal static IEnumerable<GameObject> AllGameObjects() => gameObjects.Where(g => !g.destroyed).ToArray();
         internal static void Register(GameObject go) { EnsureInitialized(); gameObjects.Add(go); }
@@ -110,8 +110,9 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+                // As Unity does, the object's own components go first (their OnDestroy still sees the children), then its children.
                 foreach (Component c in go.components.ToArray().Reverse()) if (!(c is Transform)) DestroyComponent(c);
+                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 go.transform.parentValue?.children.Remove(go.transform);
                 go.destroyed = true;
                 go.transform.destroyed = true;
@@ -151,7 +152,7 @@ namespace UnityEngine
             Time.realtimeSinceStartup += dt;
             float scaled = dt * Time.timeScale;
 
-            onEarlyUpdate?.Invoke();
+            onFrameStart?.Invoke();
             RunStarts();
             fixedAccumulator += scaled;
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)

@@ -349,8 +349,8 @@ public class ShipTests : World
         Assert.Equal((1, 0), (killer.playerKill, killer.playerDeath));
         Assert.Equal("Ripley", killer.lastFrag);
         Assert.Equal((blue - 2, red), (Match.client.blueTeamPoint, Match.client.redTeamPoint));
-        NoErrors();
         Seconds(3f);
         Assert.True(ship == null);
+        NoErrors();
     }
 }
