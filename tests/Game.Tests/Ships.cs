@@ -26,7 +26,7 @@ public static class Ships
         go.transform.localPosition = position;
         return go;
     }
-    static Image Img(GameObject parent, string name, float width = 200) { Image i = C<Image>(Child(parent, name), ("m_Color", Color.white)); i.rectTransform.sizeDelta = new Vector2(width, 20); return i; }
+    static Image Img(GameObject parent, string name) { Image i = C<Image>(Child(parent, name), ("m_Color", Color.white)); i.rectTransform.sizeDelta = new Vector2(200, 20); return i; }
     static TextMeshProUGUI Text(GameObject parent, string name) => C<TextMeshProUGUI>(Child(parent, name));
 
     public static ShipWeaponSetting Weapon(float dmg, int ammo, float fireRate, float reload, float speed, GameObject bullet)
@@ -50,10 +50,10 @@ public static class Ships
         return go;
     }
 
-    public static ShipControlSettings Settings(bool shield = true)
+    public static ShipControlSettings Settings()
     {
         ShipControlSettings s = ScriptableObject.CreateInstance<ShipControlSettings>();
-        (s.hasShield, s.durabilityMax, s.shieldMax, s.shieldCooldown) = (shield, 500f, 100f, 3f);
+        (s.hasShield, s.durabilityMax, s.shieldMax, s.shieldCooldown) = (true, 500f, 100f, 3f);
         return s;
     }
 
@@ -68,7 +68,7 @@ public static class Ships
         return C<SP_WeaponsUi>(go, ("gunManager", guns), ("weaponUiList", list), ("pfIconMissile", icon), ("missileParent", Child(go, "Missiles").transform));
     }
 
-    /// <summary>The ship prefab: a hunter with the five gun groups and decoys, or a dropship.</summary>
+    /// <summary>The ship prefab of the given type, with shield, the five gun groups, decoys, cockpit, cameras and HUD.</summary>
     public static GameObject Prefab(SP_ShipSystem.ShipType type = SP_ShipSystem.ShipType.HUNTER)
     {
         GameObject ship = Arsenal.Prefab(type.ToString());
