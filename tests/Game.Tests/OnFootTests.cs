@@ -209,8 +209,8 @@ public class OnFootTests : World
         Foot.Release(shoot.PressShootKey);
         Seconds(2f);
         Assert.Equal((30, 120), (ak.curMagazineAmmo, ak.curAmmo));
-
         Assert.Equal("30/120", Ui<TMP_Text>(avatar, "Ammo").text);
+
         Foot.Tap(shoot.PressShootKey);
         Assert.Equal(29, ak.curMagazineAmmo);
         Assert.Equal("29/120", Ui<TMP_Text>(avatar, "Ammo").text);
@@ -370,6 +370,7 @@ public class OnFootTests : World
         }
         Assert.True(other.groundPlayer == null && other.deadPlayer != null);
         Assert.Equal((1, 1), (host.playerKill, other.playerDeath));
+        Assert.True(Ui<Transform>(me, "KillFrag").gameObject.activeSelf);
         Assert.Equal("You Killed  Vasquez", Ui<TMP_Text>(me, "KillFrag/KillText").text);
         FragInfoGlobal frag = Assert.Single(Get<GameObject>(host.uiGlobal, "parentInfoFrag").GetComponentsInChildren<FragInfoGlobal>());
         Assert.Equal(("Ripley", "Vasquez"), (frag.infoFragKiller.text, frag.infoFragKilled.text));
