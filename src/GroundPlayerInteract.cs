@@ -60,9 +60,7 @@ public class GroundPlayerInteract : NetworkBehaviour
 
     public override void OnStartClient()
     {
-        // The UI is looked up here, so it is null before the client starts; the else branch of
-        // Update guards against that, but DoInteract and the hold branch do not.
-        interactUi = GetComponent<GroundPlayerSystem>().localUI.GetComponentInChildren<GroundInteractUi>();
+        interactUi = GetComponent<GroundPlayerSystem>().localUI.GetComponentInChildren<GroundInteractUi>(true);
     }
 
     private void Update()
