@@ -48,14 +48,7 @@ public class MatchTests : World
     [Fact]
     public void SpawnOpensLoadoutMenuThenTeamPanelAndTeamChoiceSpawnsTheAvatar()
     {
-        Match.FirstScene();
-        Frames(1);
-        Match.manager.StartHost();
-        Frames(1);
-        Match.lobby.Launch();
-        Seconds(1.05f);
-        Frames(1);
-        NetworkPlayer player = NetworkPlayer.Local;
+        NetworkPlayer player = Match.Launch();
         LoadoutInGameMenu menu = player.GetComponentInChildren<LoadoutInGameMenu>();
         Assert.NotNull(menu);
         Assert.False(Match.selectTeam.panel.activeSelf);
@@ -73,6 +66,7 @@ public class MatchTests : World
         Assert.Equal(("HSRC", "PX9"), (stuff.primaryWeapon.gunName, stuff.secondaryWeapon.gunName));
         Assert.Equal("HSRC", avatar.weaponController.equippedGun.gunName);
         Frames(30);
+        Assert.Equal(PlayerState.GROUND, player.playerState);
 
         Match.Join(Team.BLUE);
         Assert.Same(avatar, player.groundPlayer);
