@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Mirror;
 
@@ -91,6 +92,7 @@ public class Throwable : NetworkBehaviour
     [Server]
     private void CheckDistAoe()
     {
+        HashSet<IDamageable> damaged = new HashSet<IDamageable>();
         // Récupère tout les collider dans un rayon
         foreach (Collider col in Physics.OverlapSphere(transform.position, radius))
         {
@@ -136,8 +138,8 @@ public class Throwable : NetworkBehaviour
                         continue;
                     }
                 }
-                // Damage lands at the collider point nearest the blast centre. An object with
-                // several colliders in range is damaged once per collider.
+                if (!damaged.Add(gotAgent)) continue;
+                // Damage lands at the collider point nearest the blast centre.
                 gotAgent.TakeDamage(dammage,col.ClosestPoint(transform.position), refPlayerThrower.gameObject);
                 refPlayerThrower.HitMarkerActive();
             }

@@ -46,7 +46,7 @@ public static class Gear
             World.Set(pickup, "outline", World.Obj("Outline", data.droppedGun, false));
             World.Set(pickup, "holdTime", DroppedHoldTime);
         }
-        frag = Throwable("frag", 40f, 4f);
+        frag = Throwable("frag", 40f, 2f);
         fumi = Throwable("fumi", 0f, 4f);
         flash = Throwable("flash", 0f, 10f);
         shield = Throwable("shield", 0f, 0f);
@@ -68,10 +68,10 @@ public static class Gear
         World.Set(t, "rb", go.AddComponent<Rigidbody>());
         World.Set(t, "soundManager", go.AddComponent<SoundManager>());
         World.Set(t, "fxExplode", Arsenal.Prefab(name + " FX"));
-        World.Set(t, "timeExplode", 0.5f);
+        World.Set(t, "timeExplode", 0.4f);
         World.Set(t, "flashCoefRevertWhiteFade", 2f);
         t.nameThrow = name;
-        t.coefForce = 5f;
+        t.coefForce = 10f;
         t.dammage = damage;
         t.radius = radius;
         return t;
@@ -80,10 +80,9 @@ public static class Gear
     static void Outfit(GroundPlayerSystem prefab)
     {
         GameObject ui = prefab.localUI, ground = prefab.localUIOnGround;
-        Part<AudioSource>(ui, "FlashAudio");
-        World.Set(ui.AddComponent<FlashBangUi>(), "img", Part<Image>(ui, "FlashWhite"));
-        World.Set(ui.GetComponent<FlashBangUi>(), "imgRemaining", Part<Image>(ui, "FlashAfterimage"));
-        World.Set(ui.GetComponent<FlashBangUi>(), "audio", ui.GetComponentInChildren<AudioSource>());
+        World.Set(ui.AddComponent<FlashBangUi>(), "img", Part<Image>(ui, "FlashWhite", ("m_Color", Color.clear)));
+        World.Set(ui.GetComponent<FlashBangUi>(), "imgRemaining", Part<Image>(ui, "FlashAfterimage", ("m_Color", Color.clear)));
+        World.Set(ui.GetComponent<FlashBangUi>(), "audio", Part<AudioSource>(ui, "FlashAudio", ("clip", new AudioClip())));
         GroundPlayerThrow thrower = prefab.GetComponent<GroundPlayerThrow>();
         GameObject wheel = World.Obj("GrenadeWheel", ground, false);
         GrenadeSelector selector = wheel.AddComponent<GrenadeSelector>();
@@ -204,7 +203,7 @@ public class GearTests : World
         Assert.Equal(spot, old.transform.position);
         Gear.Release(interact.DoInteract);
 
-        Seconds(10.1f);
+        EngineLoop.Run(10.1f, 0.25f);
         Assert.True(old == null);
         NoErrors();
     }
@@ -251,7 +250,7 @@ public class GearTests : World
         Gear.Release(interact.DoInteract);
         Assert.Equal(80f, avatar.CurHp);
 
-        Seconds(19.5f);
+        EngineLoop.Run(19.5f, 0.25f);
         Frames(1);
         Assert.True(prompt.enabled);
         Gear.Hold(interact.DoInteract);
@@ -262,6 +261,93 @@ public class GearTests : World
         Look(avatar, 180, 0);
         Assert.False(prompt.enabled);
         Assert.False(outline.activeSelf);
+        NoErrors();
+    }
+
+    /// <summary>Holds the wheel key, moves the mouse to `mouse` (pixels from the screen centre) and lets go.</summary>
+    static void Pick(GroundPlayerThrow thrower, float x, float y)
+    {
+        Gear.Hold(thrower.SelectGrenadeToLaunch);
+        Input.mousePosition = new Vector3(Screen.width / 2f + x, Screen.height / 2f + y);
+        Frames(1);
+        Gear.Release(thrower.SelectGrenadeToLaunch);
+    }
+
+    static string[] Slots(GroundPlayerThrow thrower) => thrower.tLstSlotThrowable.Select(s => s.throwablesName + " " + s.nbCurThrowable).ToArray();
+
+    [Fact]
+    public void GrenadeWheelPicksAnOwnedSlotAndReleasingThrowsOneFromIt()
+    {
+        GroundPlayerSystem avatar = Gear.Enter(0, Team.BLUE, () => LoadoutHandler.instance.loadoutList[0].ChangeGrenade2("frag")).groundPlayer;
+        GroundPlayerThrow thrower = avatar.GetComponent<GroundPlayerThrow>();
+        GrenadeSelector wheel = avatar.localUI.GetComponentInChildren<GrenadeSelector>(true);
+        Assert.Equal(new[] { "frag 2", "flash 1" }, Slots(thrower));
+
+        Gear.Hold(thrower.SelectGrenadeToLaunch);
+        Assert.True(wheel.gameObject.activeSelf);
+        Assert.Equal(new[] { "X2", "X1" }, Get<List<TextMeshProUGUI>>(wheel, "txtCurNbThroawbleSlot").Take(2).Select(t => t.text));
+        Assert.False(avatar.controls.PlayerOnGround.MouseX.enabled);
+        Input.mousePosition = new Vector3(Screen.width / 2f + 300, Screen.height / 2f);
+        Frames(1);
+        Assert.Equal(1, wheel.visualSelectedSlot);
+        Gear.Release(thrower.SelectGrenadeToLaunch);
+        Assert.False(wheel.gameObject.activeSelf);
+        Assert.True(avatar.controls.PlayerOnGround.MouseX.enabled);
+        Assert.Equal(1, thrower.GetSelectedSlot());
+
+        Gear.Tap(thrower.LaunchThrowableLocal);
+        Assert.Equal("flash(Clone)", Assert.Single(Object.FindObjectsOfType<Throwable>()).name);
+        Assert.Equal(new[] { "frag 2", "flash 0" }, Slots(thrower));
+        Gear.Tap(thrower.LaunchThrowableLocal);
+        Assert.Single(Object.FindObjectsOfType<Throwable>());
+
+        Pick(thrower, 0, -300);
+        Assert.Equal(1, thrower.GetSelectedSlot());
+        Pick(thrower, -300, 0);
+        Gear.Tap(thrower.LaunchThrowableLocal);
+        Assert.Equal(new[] { "frag 1", "flash 0" }, Slots(thrower));
+        Assert.Equal(2, Object.FindObjectsOfType<Throwable>().Length);
+        Seconds(0.5f);
+        NoErrors();
+    }
+
+    [Fact]
+    public void FragDamagesInItsRadiusSmokeLeavesItsCloudAndFlashBlindsThePlayersItReaches()
+    {
+        GroundPlayerSystem avatar = Gear.Enter(0, Team.BLUE).groundPlayer;
+        GroundPlayerThrow thrower = avatar.GetComponent<GroundPlayerThrow>();
+        GroundPlayerSystem enemy = Match.SecondPlayer(1, "Vasquez", Team.RED).groundPlayer;
+        enemy.GetComponent<Rigidbody>().isKinematic = true;
+        enemy.transform.position = avatar.transform.position + new Vector3(1, 0, 4);
+        enemy.localUI.SetActive(true);
+
+        Pick(thrower, -300, 0);
+        Gear.Tap(thrower.LaunchThrowableLocal);
+        Throwable frag = Object.FindObjectOfType<Throwable>();
+        Seconds(0.3f);
+        Assert.Equal((100f, 100f), (avatar.CurHp, enemy.CurHp));
+        Seconds(0.2f);
+        Assert.True(frag == null);
+        Assert.NotNull(GameObject.Find("frag FX(Clone)"));
+        Assert.Equal((100f, 60f), (avatar.CurHp, enemy.CurHp));
+
+        Pick(thrower, 300, 0);
+        Gear.Tap(thrower.LaunchThrowableLocal);
+        Seconds(0.6f);
+        Assert.NotNull(GameObject.Find("fumi FX(Clone)"));
+        Assert.Equal(60f, enemy.CurHp);
+
+        Pick(thrower, 0, -300);
+        Gear.Tap(thrower.LaunchThrowableLocal);
+        Seconds(0.6f);
+        foreach (GroundPlayerSystem player in new[] { avatar, enemy })
+        {
+            FlashBangUi screen = player.localUI.GetComponent<FlashBangUi>();
+            Assert.Equal(Color.white, Get<Image>(screen, "img").color);
+            Assert.True(Get<AudioSource>(screen, "audio").isPlaying);
+        }
+        Seconds(1.2f);
+        Assert.Equal(Color.clear, Get<Image>(avatar.localUI.GetComponent<FlashBangUi>(), "img").color);
         NoErrors();
     }
 }
