@@ -203,8 +203,17 @@ public class GearTests : World
         Assert.Equal(spot, old.transform.position);
         Gear.Release(interact.DoInteract);
 
+        Gear.Tap(stuff.PressSecondaryWeaponKey);
+        Gun px9 = stuff.secondaryWeapon;
+        Gear.Hold(interact.DoInteract);
+        Seconds(Gear.DroppedHoldTime + 0.1f);
+        Gear.Release(interact.DoInteract);
+        Assert.Equal((vector, ak, ak), (stuff.primaryWeapon, stuff.secondaryWeapon, avatar.weaponController.equippedGun));
+        DroppedGun last = Assert.Single(Object.FindObjectsOfType<DroppedGun>());
+        Assert.Same(px9, last.gun);
+
         EngineLoop.Run(10.1f, 0.25f);
-        Assert.True(old == null);
+        Assert.True(last == null);
         NoErrors();
     }
 
