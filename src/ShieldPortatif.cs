@@ -109,6 +109,7 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
                 if (curShieldDurability <= 0)
                 {
                     soundManager.PlaySoundOneTime("ShieldOff");
+                    shieldIsDissolving = false;
                     isDestroy = true;
                 }
             }
