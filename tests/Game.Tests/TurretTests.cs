@@ -145,11 +145,9 @@ public class TurretTests : World
     static SP_ShipSystem Parked(GameObject prefab, Team team, Vector3 at, System.Action<SP_ShipSystem> spawned = null)
     {
         SP_ShipSystem ship = Spawn(prefab, team, at);
+        ship.GetComponent<Rigidbody>().isKinematic = true;
         spawned?.Invoke(ship);
         Frames(1);
-        ship.GetComponent<Rigidbody>().useGravity = false;
-        ship.GetComponent<Rigidbody>().velocity = Vector3.zero;
-        ship.transform.position = at;
         return ship;
     }
 
