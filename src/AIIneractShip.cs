@@ -189,10 +189,8 @@ public class AIIneractShip : NetworkBehaviour
     {
         if (isServer)
         {
-            // Occupancy is set to true here, the same as on entering, so the ship is still
-            // reported as piloted.
-            currentInteractable.gameObject.GetComponent<SP_ShipSystem>().isOccupiedByPilot = true;
-            currentInteractable.gameObject.GetComponent<SP_ShipSystem>().currentPilot = gameObject;
+            currentInteractable.gameObject.GetComponent<SP_ShipSystem>().isOccupiedByPilot = false;
+            currentInteractable.gameObject.GetComponent<SP_ShipSystem>().currentPilot = null;
             currentInteractable.GetComponent<SP_ShipSystem>().SetUpShieldOnEnter(false);
         }
 

@@ -348,7 +348,7 @@ public class AIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Red units always get false here, so they go on to patrol instead.
+    /// Whether objectives are left for the team's soldiers to make for.
     /// </summary>
     private bool ObjectifLeft(Team team)
     {
@@ -358,10 +358,10 @@ public class AIManager : MonoBehaviour
             {
                 return true;
             }
-            else if (redObjectifs.GetObjectifsInt.Length != 0)
-            {
-                return true;
-            }
+        }
+        else if (redObjectifs.GetObjectifsInt.Length != 0)
+        {
+            return true;
         }
 
         return false;

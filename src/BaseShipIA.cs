@@ -365,12 +365,11 @@ public class BaseShipIA : NetworkBehaviour
                 if (target == null && SetTarget()) state = ShipIAState.reaching;
                 if (target == null)
                 {
-                    // The patrol branch sets state but never calls SetPatrolTarget, so
-                    // targetPatrol stays unset until ChangingTarget runs from Patrol's timer.
                     if(UnityEngine.Random.Range(0,2) == 0)
                         state = ShipIAState.protectPatrol;
                     else
                         state = ShipIAState.attackPatrol;
+                    SetPatrolTarget();
                 }
             }
         }
@@ -690,13 +689,13 @@ public class BaseShipIA : NetworkBehaviour
     private bool IsChangingTarget() => UnityEngine.Random.Range(0f,1f) < chanceChangeTarget;
 
     /// <summary>
-    /// Only looks for enemy ships while the current targetAP is fixed (not mobile). It keeps
+    /// Looks for enemy ships unless the current targetAP is mobile (a ship). It keeps
     /// enemies within viewShipDst that are active and flying, not unactive or in takeoff. If none
     /// qualify, both target and targetAP are cleared.
     /// </summary>
     private bool TargetingOtherShips()
     {
-        if(targetAP != null && !targetAP.isMobile)
+        if(targetAP == null || !targetAP.isMobile)
         {
             var shipList = ShipEntityManager.Instance.shipList;
             var shipTargeting = new List<SP_ShipSystem>();

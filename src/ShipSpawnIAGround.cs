@@ -52,7 +52,8 @@ public class ShipSpawnIAGround : NetworkBehaviour
             {
                 if (system.whichCapitol != system.team)
                 {
-                    for (int i = 0; i <= IaStoked; i++)
+                    int stoked = IaStoked;
+                    for (int i = 0; i < stoked; i++)
                     {
                         CmdIA(i);
                     }

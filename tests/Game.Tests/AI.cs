@@ -1,5 +1,5 @@
 // AI builders: the soldier prefabs and the AI's part of scene "Game" (EntitySpawner, AIManager, AIName, spawn and
-// patrol points, both capital ships with their objectives), built after Match has built the scene.
+// patrol points, both capital ships with their objectives), built after Match has built the scene; the AI ships.
 using System;
 using Mirror;
 using TMPro;
@@ -15,7 +15,7 @@ public static class Troops
     public static AIManager manager;
     public static CS_SpawnObjectif blueCapital, redCapital;
     /// <summary>Spawn points of the soldiers: two per team, 6 apart, one unit above the ground (a soldier's pivot is its body's centre).</summary>
-    public static readonly Vector3[] blueSpawns = { new Vector3(-100, 1, 0), new Vector3(-100, 1, 6) }, redSpawns = { new Vector3(100, 1, 0), new Vector3(100, 1, 6) };
+    public static readonly Vector3[] blueSpawns = { new Vector3(-60, 1, 0), new Vector3(-60, 1, 6) }, redSpawns = { new Vector3(60, 1, 0), new Vector3(60, 1, 6) };
 
     /// <summary>A soldier prefab: agent, body capsule, gun (AIWeapon picks it), name over its head, ship seat; tagged "Entity".</summary>
     public static GameObject Soldier(Team team)
@@ -82,8 +82,9 @@ public static class Troops
         Image icon = Arsenal.Prefab("Objective Icon").AddComponent<Image>();
         GameObject outside = CapitalShips.Objective("Turret", ObjectifType.exterior, icon, new Material());
         GameObject inside = CapitalShips.Objective("Reactor", ObjectifType.interior, icon, new Material());
-        blueCapital = CapitalShips.Ship(Team.BLUE, new Vector3(-150, 0, -50), outside, inside);
-        redCapital = CapitalShips.Ship(Team.RED, new Vector3(150, 0, -50), outside, inside);
+        outside.AddComponent<AttackPoints>().attackPoints.AddRange(new[] { new Vector3(0, 0, -40), new Vector3(0, 40, 0) });
+        blueCapital = CapitalShips.Ship(Team.BLUE, new Vector3(-100, 0, -60), outside, inside);
+        redCapital = CapitalShips.Ship(Team.RED, new Vector3(100, 0, -60), outside, inside);
         GameObject go = World.Obj("AI", null, false);
         go.AddComponent<NetworkIdentity>();
         manager = go.AddComponent<AIManager>();
@@ -98,8 +99,8 @@ public static class Troops
         foreach (Vector3 p in redSpawns) manager.redSpawn.Add(Point("AI Spawn RED", p));
         foreach (int z in new[] { 20, -20 })
         {
-            manager.patrolCapitalBlue.Add(Point("Patrol BLUE", new Vector3(-100, 1, z)).gameObject);
-            manager.patrolCapitalRed.Add(Point("Patrol RED", new Vector3(100, 1, z)).gameObject);
+            manager.patrolCapitalBlue.Add(Point("Patrol BLUE", new Vector3(-60, 1, z)).gameObject);
+            manager.patrolCapitalRed.Add(Point("Patrol RED", new Vector3(60, 1, z)).gameObject);
         }
         World.Set(manager, "bluePrefab", bluePrefab);
         World.Set(manager, "redPrefab", redPrefab);
@@ -109,25 +110,140 @@ public static class Troops
         go.SetActive(true);
     }
 
-    /// <summary>Hosts a match with `perTeam` soldiers a team and enters it in `team` (loadout 0). The guns get a 22.5 reach (soldier
-    /// range 20), damages 15, 20, 25…, bursts of three, asset names that are not their gun names, and muzzle flashes on their models.</summary>
-    public static NetworkPlayer Enter(Team team, int perTeam = 2)
+    /// <summary>Foot.Enter (loadout 0) in `team`, teams starting with `points`, with `perTeam` soldiers a team and what `more` adds to
+    /// the scene. The guns get a 22.5 reach (soldier range 20), damages 15, 20, 25… and asset names that are not their gun names.</summary>
+    public static NetworkPlayer Enter(Team team, int perTeam = 2, Action more = null, int points = 3)
     {
         bluePrefab = Soldier(Team.BLUE);
         redPrefab = Soldier(Team.RED);
-        OnGameScene(() => BuildScene(perTeam), () =>
+        OnGameScene(() => { BuildScene(perTeam); more?.Invoke(); }, () =>
         {
             for (int i = 0; i < GunHandler.instance.gunList.Count; i++)
             {
-                GameObject model = GunHandler.instance.gunList[i].model;
-                if (model.GetComponent<LocalGun>().muzzleFlash == null) model.GetComponent<LocalGun>().muzzleFlash = World.Obj("MuzzleFlash", model).AddComponent<ParticleSystem>();
                 Gun gun = GunHandler.instance.gunList[i].gun;
                 gun.name = "SO_" + gun.gunName;
                 gun.shootDistance = 22.5f;
                 gun.damage = 15 + 5 * i;
-                if (gun.type == GunType.BURST) (gun.burstBullet, gun.burstFireRate) = (3, 20);
             }
         });
-        return Match.Enter(0, team);
+        return Foot.Enter(0, team, points);
+    }
+}
+
+/// <summary>AI ships: the hunter and dropship prefabs as an AI flies them, hangar and space spawners with their take-off paths,
+/// and the scene's ShipIAManager, capital zones and patrol points (added to Troops' scene).</summary>
+public static class AIShips
+{
+    public static ShipIAManager manager;
+    public static ShipGravityApplicator blueZone, redZone;
+    public static readonly System.Collections.Generic.List<ShipSpawner> spawners = new System.Collections.Generic.List<ShipSpawner>();
+    /// <summary>Waypoints of a hangar's take-off path, local to the spawner: out along its forward, then up.</summary>
+    public static readonly Vector3[] path = { Vector3.zero, new Vector3(0, 0, 5), new Vector3(0, 0, 15), new Vector3(0, 5, 30) };
+
+    static AnimationCurve Linear() => new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+
+    static ObstacleRay Ray(Vector3 direction, RayTranslationMode mode, bool positive)
+    {
+        ObstacleRay ray = new ObstacleRay();
+        World.Set(ray, "direction", direction);
+        World.Set(ray, "dst", 30f);
+        World.Set(ray, "function", RayCastFunction.Translation);
+        World.Set(ray, "translation", mode);
+        World.Set(ray, "isPositiveWay", positive);
+        return ray;
+    }
+
+    /// <summary>The ship prefab of Ships with what an AI pilot needs: its cockpit as first child (where AIManager sends soldiers),
+    /// BaseShipIA (it, the controls and the guns are the AI's components: off until a soldier sits, or on in a `flying` prefab, as
+    /// space spawners launch), attack points around it, and two sideways obstacle rays that fire the opposite side engine.</summary>
+    public static GameObject Ship(SP_ShipSystem.ShipType type = SP_ShipSystem.ShipType.HUNTER, bool flying = false)
+    {
+        GameObject ship = Ships.Prefab(type);
+        SP_ShipSystem system = ship.GetComponent<SP_ShipSystem>();
+        system.cockpit.transform.SetSiblingIndex(0);
+        ShipControlBehaviour controls = ship.GetComponent<ShipControlBehaviour>();
+        (ship.GetComponent<Rigidbody>().drag, ship.GetComponent<Rigidbody>().angularDrag) = (1f, 3f);
+        BaseShipIA ai = Ships.C<BaseShipIA>(ship, ("SCB", controls), ("SP_SS", system), ("rb", ship.GetComponent<Rigidbody>()), ("ACTurnIntensity", Linear()),
+            ("obstacleMask", (LayerMask)LayerMask.GetMask("Obstacle")), ("obstacleRays", new[] { Ray(Vector3.right, RayTranslationMode.x, true), Ray(Vector3.left, RayTranslationMode.x, false) }));
+        World.Set(ai, "viewShipDst", 400f);
+        system.IAComponentList = new System.Collections.Generic.List<Behaviour> { controls, system.shipGunManagement, ai };
+        foreach (Behaviour b in system.IAComponentList) b.enabled = flying;
+        Ships.C<AttackPoints>(ship).attackPoints.AddRange(new[] { new Vector3(0, 0, -30), new Vector3(0, 30, 0) });
+        if (type == SP_ShipSystem.ShipType.DROPSHIP) Troop(ship, system);
+        return ship;
+    }
+
+    /// <summary>A dropship's hold: six seats (a slot model and an exit each) with their SP_PlaceManager, ShipSpawnIAGround that fills
+    /// them with soldiers, and the landing-gear trigger (SP_ChildSpawnIA) that unloads them on the ground.</summary>
+    static void Troop(GameObject ship, SP_ShipSystem system)
+    {
+        GameObject hold = World.Obj("Hold", ship);
+        System.Collections.Generic.List<SP_Place> places = new System.Collections.Generic.List<SP_Place>();
+        for (int i = 0; i < 6; i++)
+        {
+            Transform exit = World.Obj("Exit " + i, ship).transform;
+            exit.localPosition = new Vector3(i % 2 == 0 ? -4 : 4, 1, 2 - 2 * (i / 2));
+            places.Add(new SP_Place { slot = World.Obj("Seat " + i, hold, false), exit = exit });
+        }
+        SP_PlaceManager seats = Ships.C<SP_PlaceManager>(ship, ("system", system), ("places", places));
+        ShipSpawnIAGround troops = Ships.C<ShipSpawnIAGround>(ship, ("system", system), ("placeManager", seats));
+        GameObject gear = World.Obj("LandingGear", ship);
+        Ships.C<BoxCollider>(gear, ("size", new Vector3(4, 1, 6))).isTrigger = true;
+        Ships.C<SP_ChildSpawnIA>(gear, ("IaSpawner", troops), ("net", ship.GetComponent<NetworkIdentity>()));
+    }
+
+    /// <summary>A ship spawner: a hangar (its take-off path on it, aligning at waypoint 1, free of the queue at 2) or a space spawner.</summary>
+    public static ShipSpawner Spawner(Team team, GameObject prefab, Vector3 position, bool space = false)
+    {
+        GameObject go = World.Obj((space ? "Space " : "Hangar ") + team, null, false);
+        go.transform.position = position;
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        Cinemachine.CinemachinePath track = go.AddComponent<Cinemachine.CinemachinePath>();
+        track.m_Waypoints = System.Array.ConvertAll(path, p => new Cinemachine.CinemachinePath.Waypoint { position = p });
+        ShipSpawner spawner = go.AddComponent<ShipSpawner>();
+        spawner.spawnPoint = go.transform;
+        foreach (var (f, v) in new (string, object)[] { ("team", team), ("pfShip", prefab), ("firstSpawn", true), ("path", track), ("startAlignIndex", 1), ("canTakeOffIndex", 2), ("SpaceSpawner", space) })
+            World.Set(spawner, f, v);
+        go.SetActive(true);
+        spawners.Add(spawner);
+        return spawner;
+    }
+
+    static ShipGravityApplicator Zone(CS_SpawnObjectif capital)
+    {
+        GameObject floor = World.Obj("Floor", capital.gameObject);
+        floor.tag = "Ground";
+        World.Set(floor.AddComponent<BoxCollider>(), "size", new Vector3(100, 1, 100));
+        floor.transform.localPosition = new Vector3(0, -0.5f, 30);
+        ShipGravityApplicator zone = World.Add<ShipGravityApplicator>("Zone", capital.gameObject, ("capitol", capital.team));
+        World.Set(zone.gameObject.AddComponent<BoxCollider>(), "size", new Vector3(200, 100, 200));
+        zone.GetComponent<BoxCollider>().isTrigger = true;
+        ShipPatrolPoints points = capital.gameObject.AddComponent<ShipPatrolPoints>();
+        Transform[] around = new Transform[2];
+        for (int i = 0; i < 2; i++) (around[i] = World.Obj("ShipPatrol", capital.gameObject).transform).localPosition = new Vector3(i == 0 ? -30 : 30, 40, 0);
+        World.Set(points, "patrolPoints", around);
+        World.Set(points, "arrivedRadius", 10f);
+        return zone;
+    }
+
+    /// <summary>The ship AI's scene objects: ShipIAManager on both capital ships, a zone (ShipGravityApplicator), a hangar floor
+    /// (tagged "Ground") and two patrol points around each capital; then `spawners` builds the ship spawners.</summary>
+    public static void BuildScene(System.Action spawners)
+    {
+        blueZone = Zone(Troops.blueCapital);
+        redZone = Zone(Troops.redCapital);
+        manager = CapitalShips.Net<ShipIAManager>("ShipIAManager", ("blueTeamCapitalShip", Troops.blueCapital.transform), ("blueTeamCapitalShipTargets", Troops.blueCapital.transform),
+            ("redTeamCapitalShip", Troops.redCapital.transform), ("redTeamCapitalShipTargets", Troops.redCapital.transform));
+        AIShips.spawners.Clear();
+        spawners();
+    }
+
+    /// <summary>Troops.Enter with the ship AI's scene objects and the spawners `spawners` builds (the world has no gravity: nothing
+    /// here holds a parked ship on a hangar floor).</summary>
+    public static NetworkPlayer Enter(Team team, System.Action spawners, int perTeam = 2, int points = 10)
+    {
+        Physics.gravity = Vector3.zero;
+        return Troops.Enter(team, perTeam, () => BuildScene(spawners), points);
     }
 }

@@ -18,7 +18,7 @@ public static class Foot
     static T Part<T>(GameObject parent, string name, params (string, object)[] fields) where T : Component => World.Add<T>(name, parent, fields);
 
     /// <summary>Match.Enter with the prefabs, gun models and the burst and sniper guns' values outfitted as scene "Game" loads.</summary>
-    public static NetworkPlayer Enter(int loadout, Team team)
+    public static NetworkPlayer Enter(int loadout, Team team, int points = 3)
     {
         bool done = false;
         SceneManager.sceneLoaded += (scene, mode) =>
@@ -37,7 +37,7 @@ public static class Foot
             Outfit(Match.bluePrefab);
             Outfit(Match.redPrefab);
         };
-        return Match.Enter(loadout, team);
+        return Match.Enter(loadout, team, points: points);
     }
 
     static void Outfit(GroundPlayerSystem prefab)
