@@ -22,7 +22,7 @@ public class AITests : World
     [Fact]
     public void MatchStartSpawnsNamedArmedSoldiersAtTheirPointsThatPatrol()
     {
-        NetworkPlayer player = Troops.Enter(Team.BLUE);
+        Troops.Enter(Team.BLUE);
         AIManager manager = Troops.manager;
         Assert.Equal(2, manager.blueAI.Count);
         Assert.Equal(2, manager.redAI.Count);
