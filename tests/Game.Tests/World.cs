@@ -23,6 +23,7 @@ public abstract class World : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         PlayerPrefs.Unload();
         Debug.logs.Clear();
+        UnityEngine.Random.InitState(7);
         Application.quitRequested = false;
     }
 
