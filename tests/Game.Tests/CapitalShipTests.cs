@@ -47,12 +47,6 @@ public static class Hangars
 
 public class CapitalShipTests : World
 {
-    static void NoErrors()
-    {
-        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-        Assert.True(errors.Length == 0, string.Join("\n", errors));
-    }
-
     static GameObject Walker(string name, string tag)
     {
         GameObject go = Obj(name);

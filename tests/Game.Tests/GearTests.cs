@@ -87,12 +87,6 @@ public static class Gear
 
 public class GearTests : World
 {
-    static void NoErrors()
-    {
-        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-        Assert.True(errors.Length == 0, string.Join("\n", errors));
-    }
-
     [Fact]
     public void WeaponKeysScrollAndSwitchEquipTheOtherGunAndTheHudSlotFollows()
     {

@@ -9,12 +9,6 @@ using Xunit;
 
 public class MatchTests : World
 {
-    static void NoErrors()
-    {
-        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-        Assert.True(errors.Length == 0, string.Join("\n", errors));
-    }
-
     [Fact]
     public void LobbyListsHostLaunchesIntoGameAndLeaveGoesOffline()
     {

@@ -131,11 +131,6 @@ public static class Foot
 
 public class OnFootTests : World
 {
-    static void NoErrors()
-    {
-        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-        Assert.True(errors.Length == 0, string.Join("\n", errors));
-    }
     static T Ui<T>(GroundPlayerSystem avatar, string path) => avatar.localUIOnGround.transform.Find(path).GetComponent<T>();
 
     [Fact]

@@ -10,7 +10,6 @@ using static Ships;
 
 public class ShipTests : World
 {
-    static void NoErrors() => Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Error") || l.StartsWith("Exception"));
 
     /// <summary>The server spawns a hunter at `at` and the avatar boards it, as its held interact at the cockpit ends.</summary>
     static SP_ShipSystem Board(GroundPlayerSystem avatar, Vector3 at)

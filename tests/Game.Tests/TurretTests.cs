@@ -135,12 +135,6 @@ public static class Turrets
 
 public class TurretTests : World
 {
-    static void NoErrors()
-    {
-        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-        Assert.True(errors.Length == 0, string.Join("\n", errors));
-    }
-
     /// <summary>The server spawns a ship at rest (`spawned` runs before the host client sees it); it stays in place, as on a hangar floor.</summary>
     static SP_ShipSystem Parked(GameObject prefab, Team team, Vector3 at, System.Action<SP_ShipSystem> spawned = null)
     {

@@ -81,6 +81,13 @@ public abstract class World : IDisposable
     /// <summary>Wires an inspector UnityEvent to a handler, as the scene does.</summary>
     public static void On(object o, string eventField, UnityAction action) => Get<UnityEvent>(o, eventField).AddListener(action);
 
+    /// <summary>Nothing logged an error or an exception.</summary>
+    public static void NoErrors()
+    {
+        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+        Assert.True(errors.Length == 0, string.Join("\n", errors));
+    }
+
     public static void Frames(int n = 1) { for (int i = 0; i < n; i++) EngineLoop.Step(); }
     public static void Seconds(float s) => EngineLoop.Run(s);
     public static void Press(KeyCode key) { Input.PressKey(key); EngineLoop.Step(); }
