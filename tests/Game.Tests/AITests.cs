@@ -8,15 +8,6 @@ using Xunit;
 
 public class AITests : World
 {
-    // A fixed draw: each soldier's wish to board a ship comes after a random 0-240 s (none must come unless a test sends it),
-    // and ships pick their patrols and targets at random.
-    public AITests() { Random.InitState(7); }
-
-    static void NoErrors()
-    {
-        string[] errors = Debug.logs.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-        Assert.True(errors.Length == 0, string.Join("\n", errors));
-    }
     static float Flat(Vector3 a, Vector3 b) => Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
 
     [Fact]
