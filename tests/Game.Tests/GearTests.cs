@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Ctx = UnityEngine.InputSystem.InputAction.CallbackContext;
+using static World;
 
 /// <summary>What the match's ground-player prefabs carry for gear, beside Foot's: flash screen, grenade wheel and the four throwables,
 /// the interact mask, and a pickup collider on each dropped-gun model. Outfit runs when scene "Game" loads, before any avatar spawns.</summary>
@@ -18,7 +19,6 @@ public static class Gear
 {
     public const float DroppedHoldTime = 1f;
 
-    static T Part<T>(GameObject parent, string name, params (string, object)[] fields) where T : Component => World.Add<T>(name, parent, fields);
     static List<T> Parts<T>(GameObject parent, string name) where T : Component => Enumerable.Range(0, 3).Select(i => Part<T>(parent, name + i)).ToList();
     static void Fill(object c, params (string field, object value)[] fields) { foreach (var (field, value) in fields) World.Set(c, field, value); }
 

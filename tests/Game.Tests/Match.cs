@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static World;
 
 public static class Match
 {
@@ -22,7 +23,6 @@ public static class Match
     /// <summary>maxTeamPoint of the next Game scene's ClientGameManager.</summary>
     public static int maxTeamPoint = 3;
 
-    static T Part<T>(GameObject parent, string name, params (string, object)[] fields) where T : Component => World.Add<T>(name, parent, fields);
     static T Text<T>(GameObject parent, string name) where T : TMP_Text => Part<T>(parent, name);
     static GameObject Off(GameObject parent, string name) => World.Obj(name, parent, false);
     /// <summary>A player-view camera: tagged MainCamera, off until the game switches to it.</summary>

@@ -10,12 +10,12 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Ctx = UnityEngine.InputSystem.InputAction.CallbackContext;
+using static World;
 
 /// <summary>What the match's ground-player prefabs and gun models carry for fighting on foot: camera recoil, sniper camera, bullet
 /// impact and tracer, muzzle flashes, the sniper scope, and the HUD (PlayerUi, feedback, crosshair, enemy bar, team points).</summary>
 public static class Foot
 {
-    static T Part<T>(GameObject parent, string name, params (string, object)[] fields) where T : Component => World.Add<T>(name, parent, fields);
 
     /// <summary>Match.Enter with the prefabs, gun models and the burst and sniper guns' values outfitted as scene "Game" loads.</summary>
     public static NetworkPlayer Enter(int loadout, Team team, int points = 3)

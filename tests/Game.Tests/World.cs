@@ -66,6 +66,9 @@ public abstract class World : IDisposable
         return c;
     }
 
+    /// <summary>A part of an object: a child with a component, its serialized fields set.</summary>
+    public static T Part<T>(GameObject parent, string name, params (string, object)[] fields) where T : Component => Add<T>(name, parent, fields);
+
     public static FieldInfo Field(Type t, string name)
     {
         for (; t != null; t = t.BaseType)
