@@ -270,6 +270,7 @@ public class GearTests : World
         Pick(thrower, -300, 0);
         Foot.Tap(thrower.LaunchThrowableLocal);
         Assert.Equal(new[] { "frag 1", "flash 0" }, Slots(thrower));
+        Assert.Equal("1", avatar.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "Grenades").text);
         Assert.Equal(2, Object.FindObjectsOfType<Throwable>().Length);
         Seconds(0.5f);
         NoErrors();
