@@ -20,7 +20,7 @@ public static class Ships
         foreach (var (field, value) in fields) World.Set(c, field, value);
         return c;
     }
-    static GameObject Child(GameObject parent, string name, bool active = true, Vector3 position = default)
+    public static GameObject Child(GameObject parent, string name, bool active = true, Vector3 position = default)
     {
         GameObject go = World.Obj(name, parent, active);
         go.transform.localPosition = position;
@@ -169,7 +169,7 @@ public static class Ships
         return ship;
     }
 
-    static void Set(Object o, params (string field, object value)[] fields) { foreach (var (f, v) in fields) World.Set(o, f, v); }
+    public static void Set(Object o, params (string field, object value)[] fields) { foreach (var (f, v) in fields) World.Set(o, f, v); }
 
     public static ShipDecoySetting Decoys()
     {

@@ -15,12 +15,6 @@ using Ctx = UnityEngine.InputSystem.InputAction.CallbackContext;
 public static class Turrets
 {
     public static readonly Material Blue = new Material { name = "Blue" }, Red = new Material { name = "Red" };
-    static GameObject Child(GameObject parent, string name, bool active = true, Vector3 position = default)
-    {
-        GameObject go = World.Obj(name, parent, active);
-        go.transform.localPosition = position;
-        return go;
-    }
     static Image Img(GameObject parent, string name) => C<Image>(Child(parent, name));
     static GameObject Cam(GameObject parent, string name, Vector3 position)
     {
@@ -82,8 +76,6 @@ public static class Turrets
             ("mat_Red", Red), ("mat_Blue", Blue), ("renderers", new List<Renderer> { bas.GetComponent<MeshRenderer>() }));
         return t;
     }
-
-    static void Set(Object o, params (string field, object value)[] fields) { foreach (var (f, v) in fields) World.Set(o, f, v); }
 
     /// <summary>A dropship prefab with a TurretSpawner (three slots on its roof) and two passenger seats behind an interactable door.</summary>
     public static GameObject Dropship(int seats = 2)
