@@ -35,6 +35,10 @@ public class CustomNetworkManager : NetworkManager
         {
             networkGameState = NetworkGameState.GAME;
         }
+        else
+        {
+            networkGameState = NetworkGameState.LOBBY;
+        }
     }
 
     public override void OnServerConnect(NetworkConnectionToClient conn) {

@@ -150,7 +150,10 @@ public class GroundPlayerThrow : NetworkBehaviour
 
     }
 
-    public override void OnStartAuthority() => controls = playerSystem.controls;
+    public override void OnStartAuthority()
+    {
+        controls = playerSystem.controls;
+    }
 
     public override void OnStartClient()
     {

@@ -49,7 +49,6 @@ public class NetworkPlayer : NetworkBehaviour
     public event Action<int> OnPlayerKillChanged;
     [SyncVar(hook = nameof(PlayerDeathChanged))]
     public int playerDeath = 0;
-    public int NetworkplayerDeath { get => playerDeath; set => playerDeath = value; }
     public event Action<int> OnPlayerDeathChanged;
     WaitForSeconds delayPing = new WaitForSeconds(1);
 
@@ -439,7 +438,7 @@ public class NetworkPlayer : NetworkBehaviour
         while (isActiveAndEnabled)
         {
             yield return delayPing;
-            playerPing = NetworkTime.PingFrequency;
+            playerPing = (float)NetworkTime.rtt;
         }
     }
 

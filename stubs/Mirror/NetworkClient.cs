@@ -53,6 +53,7 @@ namespace Mirror
                 if (NetworkManager.singleton != null) NetworkManager.singleton.ClientDisconnected();
                 else Shutdown();
             }
+            if (state == State.Connected) NetworkTime.UpdateClient();
         }
 
         public static bool Ready()

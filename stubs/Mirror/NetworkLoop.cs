@@ -1,6 +1,7 @@
 // Stand-in only (no Mirror counterpart): Mirror's per-frame work in one process. Runs deferred steps (a
-// client's part of a scene change), the client's connection timeout and the [SyncVar(hook = ...)] hooks, which
-// with no weaver are found by comparing each hooked field of every spawned behaviour with its last value; and
+// client's part of a scene change), the client's connection timeout and pings, and the [SyncVar(hook = ...)]
+// hooks, which with no weaver are found by comparing each hooked field of every spawned behaviour with its last
+// value, before each deferred step and at the end of a frame, as a host's setter calls them at each change; and
 // clears Mirror's statics on EngineLoop.onReset.
 using System;
 using System.Collections.Generic;
@@ -33,6 +34,7 @@ namespace Mirror
         {
             while (deferred.Count > 0)
             {
+                CheckHooks();
                 Action a = deferred[0];
                 deferred.RemoveAt(0);
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
@@ -118,6 +120,7 @@ namespace Mirror
             NetworkManager.networkSceneName = "";
             NetworkServer.ResetStatics();
             NetworkClient.ResetStatics();
+            NetworkTime.ResetStatics();
             NetworkWriterExtensions.ResetAssets();
         }
     }

@@ -72,6 +72,7 @@ public class MatchTests : World
         Assert.Equal(new[] { player }, Match.server.redTeamPlayerList);
         Assert.Empty(Match.server.blueTeamPlayerList);
         Frames(30);
+        Assert.Same(player.groundPlayer.fpsCamera, player.currentCamera);
         NoErrors();
     }
 
@@ -97,7 +98,8 @@ public class MatchTests : World
         Assert.Equal("0 Ripley 3 0", Row(Get<GameObject>(host, "refTabScoreBlue"), "Ripley"));
 
         Seconds(1f);
-        Assert.Equal("2 Ripley 3 0", Row(blue, "Ripley"));
+        Assert.InRange(NetworkTime.rtt, 0.001, 0.1);
+        Assert.Equal(NetworkTime.rtt, float.Parse(Row(blue, "Ripley").Split(' ')[0]), 4);
 
         Keyboard.current.tabKey.Set(true);
         Frames(2);
@@ -133,6 +135,9 @@ public class MatchTests : World
         Assert.False(NetworkServer.active || NetworkClient.active);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Frames(2);
+        NetworkManager.singleton.StartHost();
+        Frames(1);
+        Assert.NotNull(NetworkServer.localConnection.identity.GetComponent<LobbyPlayer>());
         NoErrors();
     }
 
