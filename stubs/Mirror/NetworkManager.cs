@@ -36,12 +36,8 @@ namespace Mirror
         {
             if (NetworkServer.active) { Debug.LogWarning("Server already started."); return; }
             SetupServer();
-            if (LoadOnlineScene())
-            {
-                NetworkServer.SpawnSceneObjects();
-                OnServerSceneChanged(networkSceneName);
-            }
-            else NetworkServer.SpawnSceneObjects();
+            LoadOnlineScene();
+            NetworkServer.SpawnSceneObjects();
         }
 
         public void StartHost()
@@ -50,18 +46,13 @@ namespace Mirror
             SetupServer();
             bool loaded = LoadOnlineScene();
             NetworkServer.SpawnSceneObjects();
-            OnStartHost();
             NetworkClient.BeginConnect("localhost");
             LocalConnectionToClient conn = NetworkClient.Connected();
             OnStartClient();
             clientLoadedScene = loaded;
             OnServerConnect(conn);
             OnClientConnect();
-            if (loaded)
-            {
-                OnServerSceneChanged(networkSceneName);
-                OnClientSceneChanged();
-            }
+            if (loaded) OnClientSceneChanged();
             clientLoadedScene = false;
         }
 
@@ -98,7 +89,6 @@ namespace Mirror
         // ---------------------------------------------------------------- stop
         public void StopHost()
         {
-            OnStopHost();
             StopClient();
             StopServer();
         }
@@ -144,7 +134,6 @@ namespace Mirror
             networkSceneName = newSceneName;
             SceneManager.LoadScene(newSceneName);
             NetworkServer.SpawnSceneObjects();
-            OnServerSceneChanged(newSceneName);
             // Each client loads the scene on its side and then asks to be ready and to add its player again.
             NetworkLoop.Defer(() =>
             {
@@ -161,12 +150,9 @@ namespace Mirror
         // ---------------------------------------------------------------- server callbacks
         public virtual void OnStartServer() { }
         public virtual void OnStopServer() { }
-        public virtual void OnStartHost() { }
-        public virtual void OnStopHost() { }
         public virtual void OnServerConnect(NetworkConnectionToClient conn) { }
         public virtual void OnServerDisconnect(NetworkConnectionToClient conn) => NetworkServer.DestroyPlayerForConnection(conn);
         public virtual void OnServerReady(NetworkConnectionToClient conn) => NetworkServer.SetClientReady(conn);
-        public virtual void OnServerSceneChanged(string sceneName) { }
 
         public virtual void OnServerAddPlayer(NetworkConnectionToClient conn)
         {

@@ -75,21 +75,6 @@ namespace Mirror
             return true;
         }
 
-        public static bool ReplacePlayerForConnection(NetworkConnectionToClient conn, GameObject player, bool keepAuthority = false)
-        {
-            NetworkIdentity identity = player != null ? player.GetComponent<NetworkIdentity>() : null;
-            if (identity == null) { Debug.LogError("ReplacePlayer: playerGameObject has no NetworkIdentity. Please add a NetworkIdentity to " + player); return false; }
-            if (identity.owner != null && identity.owner != conn) { Debug.LogError("Cannot replace player for connection. New player is already owned by a different connection" + player); return false; }
-            if (!active) { Debug.LogError("ReplacePlayerForConnection: NetworkServer is not active."); return false; }
-            NetworkIdentity previous = conn.identity;
-            connections[conn.connectionId] = conn;
-            conn.identity = identity;
-            if (previous != null && previous != identity) NetworkClient.LosePlayer(previous);
-            BecomePlayer(conn, identity);
-            if (previous != null && previous != identity && !keepAuthority) previous.ClearOwner();
-            return true;
-        }
-
         static void BecomePlayer(NetworkConnectionToClient conn, NetworkIdentity identity)
         {
             if (!identity.server) { SpawnObject(identity.gameObject, conn, false); return; }

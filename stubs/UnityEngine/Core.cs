@@ -47,8 +47,6 @@ namespace UnityEngine
         public static bool quitRequested;
         public static void Quit() => quitRequested = true;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
-        public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath => Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Directory.GetCurrentDirectory();
     }
 
@@ -88,12 +86,8 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetString(string key, string value) => Values[key] = value;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
-        public static void SetInt(string key, int value) => Values[key] = value.ToString();
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int r) ? r : defaultValue;
         public static void SetFloat(string key, float value) => Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save() => File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value)));
         /// <summary>Stand-in only: forgets the values in memory, so the next read loads the file as a new run would.</summary>
         public static void Unload() => values = null;
@@ -134,26 +128,22 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), releaseAtEnd = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), releaseAtEnd = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool anyKeyDown => down.Count > 0;
 
-        /// <summary>Stand-in only: holds or releases a key; a change is seen as down or up for the next frame.</summary>
+        /// <summary>Stand-in only: holds or releases a key; a press is seen as down for the next frame.</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && held.Add(key)) down.Add(key);
-            if (!pressed && held.Remove(key)) up.Add(key);
+            if (!pressed) held.Remove(key);
         }
         /// <summary>Stand-in only: a press that lasts one frame.</summary>
         public static void PressKey(KeyCode key) { SetKey(key, true); releaseAtEnd.Add(key); }
@@ -162,12 +152,12 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            down.Clear(); up.Clear();
+            down.Clear();
             foreach (KeyCode k in releaseAtEnd) held.Remove(k);
             releaseAtEnd.Clear();
             mouseScrollDelta = Vector2.zero;
         }
-        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); releaseAtEnd.Clear(); axes.Clear(); mousePosition = Vector3.zero; mouseScrollDelta = Vector2.zero; }
+        internal static void Reset() { held.Clear(); down.Clear(); releaseAtEnd.Clear(); axes.Clear(); mousePosition = Vector3.zero; mouseScrollDelta = Vector2.zero; }
     }
 }
 
@@ -179,9 +169,6 @@ namespace UnityEngine.SceneManagement
     {
         internal int handle;
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
         public GameObject[] GetRootGameObjects()
         {
             Scene self = this;
@@ -199,9 +186,6 @@ namespace UnityEngine.SceneManagement
         static Scene active = new Scene { handle = 1, name = "SampleScene" };
         internal static readonly Scene dontDestroyScene = new Scene { handle = -1, name = "DontDestroyOnLoad" };
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
 
         public static Scene GetActiveScene() => active;
 
@@ -215,12 +199,8 @@ namespace UnityEngine.SceneManagement
             Scene scene = new Scene { handle = nextHandle++, name = sceneName };
             active = scene;
             Time.timeSinceLevelLoad = 0;
-            sceneUnloaded?.Invoke(old);
-            activeSceneChanged?.Invoke(old, scene);
             sceneLoaded?.Invoke(scene, mode);
         }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene("Scene" + sceneBuildIndex);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(sceneName, mode); return new AsyncOperation(); }
-        internal static void Reset() { active = new Scene { handle = 1, name = "SampleScene" }; nextHandle = 2; sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+        internal static void Reset() { active = new Scene { handle = 1, name = "SampleScene" }; nextHandle = 2; sceneLoaded = null; }
     }
 }

@@ -162,7 +162,6 @@ namespace UnityEngine
                 Time.fixedTime += Time.fixedDeltaTime;
                 Call("FixedUpdate");
                 onFixedStep?.Invoke();
-                Coroutine.Resume(c => c.waitingOn is WaitForFixedUpdate);
             }
             Time.deltaTime = scaled;
             Time.smoothDeltaTime = scaled;

@@ -18,7 +18,6 @@ namespace UnityEngine
         [NonSerialized] private int instanceId = nextId++;
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public int GetInstanceID() => instanceId;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         static bool IsNull(Object o) => (object)o == null || o.destroyed;
@@ -38,7 +37,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             EngineLoop.QueueDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -55,10 +53,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
             EngineLoop.AllGameObjects().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
-
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed class GameObject : Object
     {
@@ -87,7 +81,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene => transform.root.gameObject.sceneValue;
         internal void SetScene(SceneManagement.Scene s) { sceneValue = s; }
 
@@ -134,15 +127,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => transform.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => transform.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => EngineLoop.Send(this, methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => EngineLoop.Send(this, methodName, null);
 
         public static GameObject Find(string name) => EngineLoop.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
 
     public class Component : Object
@@ -158,7 +145,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { foreach (Component c in gameObject.components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => gameObject.components.Where(c => !c.destroyed).OfType<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -173,8 +159,6 @@ namespace UnityEngine
             list.AddRange(t.GetComponents<T>());
             foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, list);
         }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
         public T GetComponentInParent<T>(bool includeInactive = false) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
@@ -183,7 +167,6 @@ namespace UnityEngine
                 if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.GetComponents<T>());
             return list.ToArray();
         }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => EngineLoop.Send(gameObject, methodName, value);
     }
 
     public class Behaviour : Component
@@ -204,8 +187,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
@@ -216,28 +197,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Coroutine.StopRoutine(this, routine);
         public void StopCoroutine(string methodName) => Coroutine.StopNamed(this, methodName);
         public void StopAllCoroutines() => Coroutine.StopAll(this);
-
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            MethodInfo m = EngineLoop.FindMethod(GetType(), methodName);
-            Coroutine c = StartCoroutine(InvokeRoutine(m, time, repeatRate));
-            if (c != null) c.invokeName = methodName;
-        }
-        IEnumerator InvokeRoutine(MethodInfo m, float time, float repeat)
-        {
-            yield return new WaitForSeconds(time);
-            do
-            {
-                m.Invoke(this, null);
-                if (repeat >= 0) yield return new WaitForSeconds(repeat);
-            } while (repeat >= 0);
-        }
-        public bool IsInvoking(string methodName) => Coroutine.running.Any(c => c.owner == (object)this && c.invokeName == methodName);
-        public void CancelInvoke() => Coroutine.StopNamed(this, "InvokeRoutine");
-        public void CancelInvoke(string methodName) { foreach (Coroutine c in Coroutine.running.Where(c => c.owner == (object)this && c.invokeName == methodName).ToArray()) c.Stop(); }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -262,31 +221,12 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < until;
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-        public float progress => 1f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>A running coroutine; the scheduler is EngineLoop.</summary>
@@ -294,7 +234,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName, invokeName;
+        internal string methodName;
         internal bool done;
         internal int advancedFrame;
         internal object waitingOn;
@@ -368,8 +308,7 @@ namespace UnityEngine
                 case null: return c.advancedFrame < Time.frameCount;
                 case WaitForSeconds _: return c.advancedFrame < Time.frameCount && Time.time >= c.resumeTime - 1e-5f;
                 case CustomYieldInstruction cy: return !cy.keepWaiting;
-                case AsyncOperation a: return a.isDone;
-                case Coroutine _: case WaitForEndOfFrame _: case WaitForFixedUpdate _: return false;
+                case Coroutine _: case WaitForEndOfFrame _: return false;
                 default: return c.advancedFrame < Time.frameCount;
             }
         }

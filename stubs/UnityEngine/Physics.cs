@@ -9,7 +9,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public struct RaycastHit
     {
@@ -44,18 +43,18 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         static Physics() { EngineLoop.onReset += () => gravity = new Vector3(0, -9.81f, 0); }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Nearest(Cast(origin, direction, 0, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Nearest(Cast(origin, direction, 0, maxDistance, layerMask, false), out hitInfo);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         // Colliders overlapping the sphere at its start are not reported, as in Unity.
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Nearest(Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Nearest(Cast(origin, direction, radius, maxDistance, layerMask, false), out hitInfo);
         // Sorted nearest first; colliders overlapping the sphere at its start come first, with distance 0, point zero and normal -direction.
-        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, true).OrderBy(h => h.distance).ToArray();
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Collider.Active(layerMask, queryTriggerInteraction).Where(c => (c.ClosestPoint(position) - position).magnitude <= radius).ToArray();
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(origin, direction, radius, maxDistance, layerMask, true).OrderBy(h => h.distance).ToArray();
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) =>
+            Collider.Active(layerMask).Where(c => (c.ClosestPoint(position) - position).magnitude <= radius).ToArray();
 
         static bool Nearest(IEnumerable<RaycastHit> hits, out RaycastHit hitInfo)
         {
@@ -65,11 +64,11 @@ namespace UnityEngine
             return any;
         }
 
-        static IEnumerable<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction q, bool reportOverlaps)
+        static IEnumerable<RaycastHit> Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, bool reportOverlaps)
         {
             if (direction.sqrMagnitude < 1e-12f) yield break;
             Vector3 d = direction.normalized;
-            foreach (Collider c in Collider.Active(layerMask, q))
+            foreach (Collider c in Collider.Active(layerMask))
                 if (c.Hit(origin, d, radius, maxDistance, reportOverlaps, out RaycastHit h)) yield return h;
         }
     }
@@ -84,11 +83,10 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        internal static IEnumerable<Collider> Active(int layerMask, QueryTriggerInteraction q)
+        internal static IEnumerable<Collider> Active(int layerMask)
         {
             all.RemoveAll(c => c.destroyed);
-            return all.Where(c => c.gameObject != null && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0
-                && !(c.isTrigger && q == QueryTriggerInteraction.Ignore)).ToArray();
+            return all.Where(c => c.gameObject != null && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0).ToArray();
         }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)

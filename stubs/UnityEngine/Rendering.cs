@@ -101,18 +101,14 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color32[] pixels;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width; this.height = height;
-            pixels = new Color32[width * height];
         }
         /// <summary>There is no screen to read here: the pixels stay as they are.</summary>
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-        public void SetPixels32(Color32[] colors) => pixels = (Color32[])colors.Clone();
     }
 
     public class Sprite : Object
@@ -141,17 +137,8 @@ namespace UnityEngine
         {
             foreach (ParticleSystem ps in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) ps.playing = false;
         }
-        /// <summary>True from Play until Stop, or until main.duration has passed when main.loop is off.</summary>
+        /// <summary>True from Play until Stop, or until duration has passed when loop is off.</summary>
         public bool isPlaying => playing && (loop || Time.time - startTime < duration);
-        public MainModule main => new MainModule(this);
-
-        public struct MainModule
-        {
-            readonly ParticleSystem system;
-            internal MainModule(ParticleSystem system) { this.system = system; }
-            public float duration { get => system.duration; set => system.duration = value; }
-            public bool loop { get => system.loop; set => system.loop = value; }
-        }
     }
 
     public struct Keyframe
