@@ -130,15 +130,12 @@ public static class Troops
     }
 }
 
-/// <summary>AI ships: the hunter and dropship prefabs as an AI flies them, hangar and space spawners with their take-off paths,
-/// and the scene's ShipIAManager, capital zones and patrol points (added to Troops' scene).</summary>
+/// <summary>AI ships: the hunter and dropship prefabs as an AI flies them, and the scene's ShipIAManager, capital zones and
+/// patrol points (added to Troops' scene) for the ships of Ships' spawners.</summary>
 public static class AIShips
 {
     public static ShipIAManager manager;
     public static ShipGravityApplicator blueZone, redZone;
-    public static readonly System.Collections.Generic.List<ShipSpawner> spawners = new System.Collections.Generic.List<ShipSpawner>();
-    /// <summary>Waypoints of a hangar's take-off path, local to the spawner: out along its forward, then up.</summary>
-    public static readonly Vector3[] path = { Vector3.zero, new Vector3(0, 0, 5), new Vector3(0, 0, 15), new Vector3(0, 5, 30) };
 
     static AnimationCurve Linear() => new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
 
@@ -163,9 +160,9 @@ public static class AIShips
         system.cockpit.transform.SetSiblingIndex(0);
         ShipControlBehaviour controls = ship.GetComponent<ShipControlBehaviour>();
         (ship.GetComponent<Rigidbody>().drag, ship.GetComponent<Rigidbody>().angularDrag) = (1f, 3f);
-        BaseShipIA ai = Ships.C<BaseShipIA>(ship, ("SCB", controls), ("SP_SS", system), ("rb", ship.GetComponent<Rigidbody>()), ("ACTurnIntensity", Linear()),
-            ("obstacleMask", (LayerMask)LayerMask.GetMask("Obstacle")), ("obstacleRays", new[] { Ray(Vector3.right, RayTranslationMode.x, true), Ray(Vector3.left, RayTranslationMode.x, false) }));
-        World.Set(ai, "viewShipDst", 400f);
+        BaseShipIA ai = ship.GetComponent<BaseShipIA>();
+        Ships.Set(ai, ("ACTurnIntensity", Linear()), ("obstacleMask", (LayerMask)LayerMask.GetMask("Obstacle")),
+            ("obstacleRays", new[] { Ray(Vector3.right, RayTranslationMode.x, true), Ray(Vector3.left, RayTranslationMode.x, false) }), ("viewShipDst", 400f));
         system.IAComponentList = new System.Collections.Generic.List<Behaviour> { controls, system.shipGunManagement, ai };
         foreach (Behaviour b in system.IAComponentList) b.enabled = flying;
         Ships.C<AttackPoints>(ship).attackPoints.AddRange(new[] { new Vector3(0, 0, -30), new Vector3(0, 30, 0) });
@@ -190,24 +187,6 @@ public static class AIShips
         GameObject gear = World.Obj("LandingGear", ship);
         Ships.C<BoxCollider>(gear, ("size", new Vector3(4, 1, 6))).isTrigger = true;
         Ships.C<SP_ChildSpawnIA>(gear, ("IaSpawner", troops), ("net", ship.GetComponent<NetworkIdentity>()));
-    }
-
-    /// <summary>A ship spawner: a hangar (its take-off path on it, aligning at waypoint 1, free of the queue at 2) or a space spawner.</summary>
-    public static ShipSpawner Spawner(Team team, GameObject prefab, Vector3 position, bool space = false)
-    {
-        GameObject go = World.Obj((space ? "Space " : "Hangar ") + team, null, false);
-        go.transform.position = position;
-        go.AddComponent<NetworkIdentity>();
-        go.AddComponent<BoxCollider>().isTrigger = true;
-        Cinemachine.CinemachinePath track = go.AddComponent<Cinemachine.CinemachinePath>();
-        track.m_Waypoints = System.Array.ConvertAll(path, p => new Cinemachine.CinemachinePath.Waypoint { position = p });
-        ShipSpawner spawner = go.AddComponent<ShipSpawner>();
-        spawner.spawnPoint = go.transform;
-        foreach (var (f, v) in new (string, object)[] { ("team", team), ("pfShip", prefab), ("firstSpawn", true), ("path", track), ("startAlignIndex", 1), ("canTakeOffIndex", 2), ("SpaceSpawner", space) })
-            World.Set(spawner, f, v);
-        go.SetActive(true);
-        spawners.Add(spawner);
-        return spawner;
     }
 
     static ShipGravityApplicator Zone(CS_SpawnObjectif capital)
@@ -235,7 +214,7 @@ public static class AIShips
         redZone = Zone(Troops.redCapital);
         manager = CapitalShips.Net<ShipIAManager>("ShipIAManager", ("blueTeamCapitalShip", Troops.blueCapital.transform), ("blueTeamCapitalShipTargets", Troops.blueCapital.transform),
             ("redTeamCapitalShip", Troops.redCapital.transform), ("redTeamCapitalShipTargets", Troops.redCapital.transform));
-        AIShips.spawners.Clear();
+        Ships.spawners.Clear();
         spawners();
     }
 

@@ -147,8 +147,8 @@ public class AITests : World
     [Fact]
     public void SoldierSentToAFreeShipOfItsTeamPilotsItAndAPlayerTakingTheShipEjectsHim()
     {
-        NetworkPlayer player = AIShips.Enter(Team.BLUE, () => AIShips.Spawner(Team.BLUE, AIShips.Ship(), new Vector3(-50, 0, 10)));
-        SP_ShipSystem ship = Parked(AIShips.spawners[0], AIShips.blueZone);
+        NetworkPlayer player = AIShips.Enter(Team.BLUE, () => Ships.Spawner(Team.BLUE, AIShips.Ship(), new Vector3(-50, 0, 10)));
+        SP_ShipSystem ship = Parked(Ships.spawners[0], AIShips.blueZone);
         GroundAI soldier = Troops.manager.blueAI[0].GetComponent<GroundAI>();
         soldier.canEnterShip = true;
         Frames(1);
@@ -191,19 +191,19 @@ public class AITests : World
         GameObject hunter = AIShips.Ship();
         AIShips.Enter(Team.BLUE, () =>
         {
-            AIShips.Spawner(Team.BLUE, hunter, new Vector3(-50, 0, 10));
-            AIShips.Spawner(Team.BLUE, hunter, new Vector3(-70, 0, 10));
-            AIShips.Spawner(Team.RED, hunter, new Vector3(50, 0, -10));
+            Ships.Spawner(Team.BLUE, hunter, new Vector3(-50, 0, 10));
+            Ships.Spawner(Team.BLUE, hunter, new Vector3(-70, 0, 10));
+            Ships.Spawner(Team.RED, hunter, new Vector3(50, 0, -10));
         });
-        Parked(AIShips.spawners[0], AIShips.blueZone);
-        Parked(AIShips.spawners[1], AIShips.blueZone);
-        SP_ShipSystem enemy = Parked(AIShips.spawners[2], AIShips.redZone);
+        Parked(Ships.spawners[0], AIShips.blueZone);
+        Parked(Ships.spawners[1], AIShips.blueZone);
+        SP_ShipSystem enemy = Parked(Ships.spawners[2], AIShips.redZone);
         foreach (Transform t in Troops.redCapital.GetObjectifsExt) t.GetComponent<CS_Objectif>().TakeDamage(100, t.position, Troops.manager.blueAI[0]);
 
         SP_ShipSystem first = Board(Troops.manager.blueAI[0].GetComponent<GroundAI>());
         BaseShipIA a = first.GetComponent<BaseShipIA>();
-        ShipSpawner hangar = AIShips.spawners.First(h => Vector3.Distance(h.transform.position, first.transform.position) < 3);
-        Vector3[] waypoints = AIShips.path.Select(p => hangar.transform.TransformPoint(p)).ToArray();
+        ShipSpawner hangar = Ships.spawners.First(h => Vector3.Distance(h.transform.position, first.transform.position) < 3);
+        Vector3[] waypoints = Ships.path.Select(p => hangar.transform.TransformPoint(p)).ToArray();
         float[] nearest = waypoints.Select(w => Vector3.Distance(w, first.transform.position)).ToArray();
         void Track() { for (int w = 0; w < waypoints.Length; w++) nearest[w] = Mathf.Min(nearest[w], Vector3.Distance(waypoints[w], first.transform.position)); }
         Assert.Equal(ShipIAState.takeOff, a.state);
@@ -255,10 +255,10 @@ public class AITests : World
         GameObject dropship = AIShips.Ship(SP_ShipSystem.ShipType.DROPSHIP);
         AIShips.Enter(Team.BLUE, () =>
         {
-            AIShips.Spawner(Team.BLUE, dropship, new Vector3(-50, 0, 10));
-            AIShips.Spawner(Team.RED, dropship, new Vector3(50, 0, 10));
+            Ships.Spawner(Team.BLUE, dropship, new Vector3(-50, 0, 10));
+            Ships.Spawner(Team.RED, dropship, new Vector3(50, 0, 10));
         });
-        foreach (var (spawner, zone, enemy) in new[] { (AIShips.spawners[0], AIShips.redZone, Troops.redCapital), (AIShips.spawners[1], AIShips.blueZone, Troops.blueCapital) })
+        foreach (var (spawner, zone, enemy) in new[] { (Ships.spawners[0], AIShips.redZone, Troops.redCapital), (Ships.spawners[1], AIShips.blueZone, Troops.blueCapital) })
         {
             SP_ShipSystem ship = ShipEntityManager.Instance.shipList.First(s => s.team == spawner.Team);
             SP_PlaceManager seats = ship.GetComponent<SP_PlaceManager>();
@@ -288,7 +288,7 @@ public class AITests : World
     [Fact]
     public void SpaceSpawnerKeepsAnAIShipFlyingAndLaunchesAnotherWhenItIsDestroyed()
     {
-        NetworkPlayer player = AIShips.Enter(Team.BLUE, () => AIShips.Spawner(Team.RED, AIShips.Ship(flying: true), new Vector3(0, 60, 100), space: true));
+        NetworkPlayer player = AIShips.Enter(Team.BLUE, () => Ships.Spawner(Team.RED, AIShips.Ship(flying: true), new Vector3(0, 60, 100), space: true));
         BaseShipIA ai = Object.FindObjectsOfType<BaseShipIA>().Single();
         SP_ShipSystem ship = ai.GetComponent<SP_ShipSystem>();
         Assert.True(ai.enabled && ship.isOccupiedByPilot && !ship.GetComponent<Rigidbody>().useGravity);
@@ -303,7 +303,7 @@ public class AITests : World
         Assert.True(ship == null);
         BaseShipIA next = Object.FindObjectsOfType<BaseShipIA>().Single();
         Assert.True(next.enabled);
-        Assert.Equal(AIShips.spawners[0].spawnPoint.position, next.transform.position);
+        Assert.Equal(Ships.spawners[0].spawnPoint.position, next.transform.position);
         NoErrors();
     }
 }

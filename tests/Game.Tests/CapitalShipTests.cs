@@ -34,12 +34,10 @@ public static class Hangars
         return models;
     }
 
-    /// <summary>A hunter as the hangars hold it: its AI (off until a path starts it) and its shadow casters.</summary>
+    /// <summary>A hunter as the hangars hold it, with its shadow casters.</summary>
     public static GameObject Ship()
     {
         GameObject ship = Ships.Prefab();
-        BaseShipIA ai = Ships.C<BaseShipIA>(ship, ("SCB", ship.GetComponent<ShipControlBehaviour>()), ("SP_SS", ship.GetComponent<SP_ShipSystem>()), ("rb", ship.GetComponent<Rigidbody>()));
-        ai.enabled = false;
         Ships.C<SP_ShipShadowObject>(ship, ("listOfShadowCaster", new[] { ship.transform.Find("Model").gameObject }));
         return ship;
     }
@@ -137,7 +135,7 @@ public class CapitalShipTests : World
         Frames(1);
         Assert.All(blue.transform.Find("Targets").GetComponentsInChildren<MeshRenderer>(), r => Assert.Same(Hangars.Opposite, r.sharedMaterial));
 
-        SP_ShipSystem mine = Ships.Spawn(Hangars.Ship(), Team.BLUE, new Vector3(0, 5, 0)), other = Ships.Spawn(Hangars.Ship(), Team.BLUE, new Vector3(10, 5, 0));
+        SP_ShipSystem mine = Ships.Hangar(Hangars.Ship(), Team.BLUE, new Vector3(0, 5, 0)), other = Ships.Hangar(Hangars.Ship(), Team.BLUE, new Vector3(10, 5, 0));
         Frames(1);
         mine.netIdentity.AssignClientAuthority(NetworkServer.localConnection);
         other.netIdentity.AssignClientAuthority(new NetworkConnectionToClient(1));
@@ -190,15 +188,7 @@ public class CapitalShipTests : World
         ShipSpawner spawner = null;
         SceneManager.sceneLoaded += (scene, mode) =>
         {
-            if (scene.name != "Game" || spawner != null) return;
-            GameObject go = Obj("HangarSpawnerBlue", null, false);
-            go.AddComponent<NetworkIdentity>();
-            go.AddComponent<BoxCollider>().isTrigger = true;
-            spawner = go.AddComponent<ShipSpawner>();
-            spawner.spawnPoint = Obj("SpawnPoint", go).transform;
-            spawner.spawnPoint.position = new Vector3(0, 2, 50);
-            foreach (var (f, v) in new (string, object)[] { ("team", Team.BLUE), ("pfShip", Hangars.Ship()), ("firstSpawn", true), ("TimeToSpawn", 5f) }) Set(spawner, f, v);
-            go.SetActive(true);
+            if (scene.name == "Game" && spawner == null) spawner = Ships.Spawner(Team.BLUE, Hangars.Ship(), new Vector3(0, 2, 50));
         };
         Match.Launch(points: 5);
         SP_ShipSystem first = Assert.Single(ShipEntityManager.Instance.shipList);

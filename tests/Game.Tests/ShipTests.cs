@@ -11,10 +11,10 @@ using static Ships;
 public class ShipTests : World
 {
 
-    /// <summary>The server spawns a hunter at `at` and the avatar boards it, as its held interact at the cockpit ends.</summary>
+    /// <summary>A hangar at `at` spawns a hunter and the avatar boards it, as its held interact at the cockpit ends.</summary>
     static SP_ShipSystem Board(GroundPlayerSystem avatar, Vector3 at)
     {
-        SP_ShipSystem ship = Spawn(Prefab(), Team.NONE, at);
+        SP_ShipSystem ship = Hangar(Prefab(), Team.NONE, at);
         Frames(1);
         ((IInteractable)ship.cockpit.GetComponent<SP_Cockpit>()).Interact(avatar.gameObject);
         Frames(2);
@@ -46,7 +46,7 @@ public class ShipTests : World
         PlayerInteractShip seat = avatar.GetComponent<PlayerInteractShip>();
         GroundPlayerInteract interact = avatar.GetComponent<GroundPlayerInteract>();
         Set(interact, "interactMask", (LayerMask)LayerMask.GetMask("Interactable"));
-        SP_ShipSystem dropship = Spawn(Prefab(SP_ShipSystem.ShipType.DROPSHIP), Team.RED, Vector3.zero), hunter = Spawn(Prefab(), Team.NONE, new Vector3(0, 0, 50));
+        SP_ShipSystem dropship = Hangar(Prefab(SP_ShipSystem.ShipType.DROPSHIP), Team.RED, Vector3.zero), hunter = Hangar(Prefab(), Team.NONE, new Vector3(0, 0, 50));
         dropship.GetComponent<Rigidbody>().isKinematic = hunter.GetComponent<Rigidbody>().isKinematic = true;
         Frames(1);
         InFrontOfCockpit(avatar, dropship);

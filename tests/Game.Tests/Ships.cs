@@ -1,5 +1,5 @@
 // Shared test helpers: the ship prefab as the game builds it (system, controls, guns, decoys, cockpit, cameras, HUD),
-// its projectiles and decoys, and the server's spawn of a ship.
+// its projectiles and decoys, and the ship spawners (hangar or space) that ships come from.
 using System.Collections.Generic;
 using Cinemachine;
 using Mirror;
@@ -68,7 +68,7 @@ public static class Ships
         return C<SP_WeaponsUi>(go, ("gunManager", guns), ("weaponUiList", list), ("pfIconMissile", icon), ("missileParent", Child(go, "Missiles").transform));
     }
 
-    /// <summary>The ship prefab of the given type, with shield, the five gun groups, decoys, cockpit, cameras and HUD.</summary>
+    /// <summary>The ship prefab of the given type, with shield, the five gun groups, decoys, cockpit, cameras, HUD and AI (off).</summary>
     public static GameObject Prefab(SP_ShipSystem.ShipType type = SP_ShipSystem.ShipType.HUNTER)
     {
         GameObject ship = Arsenal.Prefab(type.ToString());
@@ -91,6 +91,7 @@ public static class Ships
         decoyMuzzle.transform.localRotation = Quaternion.Euler(0, 180, 0);
         C<MeshRenderer>(indicator);
         C<ShipDecoy>(ship, ("settings", Decoys()), ("decoyMuzzlePosition", decoyMuzzle.transform), ("indiactor", indicator), ("materialActif", new Material()), ("materialPassif", new Material()));
+        C<BaseShipIA>(ship, ("SCB", scb), ("SP_SS", system), ("rb", ship.GetComponent<Rigidbody>())).enabled = false;
         scb.enabled = control.enabled = guns.enabled = ship.GetComponent<ShipDecoy>().enabled = false;
         system.PlayerComponentList = new List<Behaviour> { scb, control, guns, ship.GetComponent<ShipDecoy>() };
 
@@ -182,14 +183,36 @@ public static class Ships
         return s;
     }
 
-    /// <summary>The server spawns a ship of a team at a place, as a hangar's spawner does.</summary>
-    public static SP_ShipSystem Spawn(GameObject prefab, Team team, Vector3 position, Quaternion? rotation = null)
+    /// <summary>The spawners built, in order (AIShips.BuildScene clears them).</summary>
+    public static readonly List<ShipSpawner> spawners = new List<ShipSpawner>();
+    /// <summary>Waypoints of a hangar's take-off path, local to the spawner: out along its forward, then up.</summary>
+    public static readonly Vector3[] path = { Vector3.zero, new Vector3(0, 0, 5), new Vector3(0, 0, 15), new Vector3(0, 5, 30) };
+
+    /// <summary>A ship spawner: a hangar (its take-off path on it, aligning at waypoint 1, free of the queue at 2) or a space spawner.</summary>
+    public static ShipSpawner Spawner(Team team, GameObject prefab, Vector3 position, bool space = false)
     {
-        GameObject ship = Object.Instantiate(prefab, position, rotation ?? Quaternion.identity);
-        ship.GetComponent<SP_ShipSystem>().team = team;
-        NetworkServer.Spawn(ship);
-        ShipEntityManager.Instance.Register(ship.GetComponent<SP_ShipSystem>());
-        return ship.GetComponent<SP_ShipSystem>();
+        GameObject go = World.Obj((space ? "Space " : "Hangar ") + team, null, false);
+        go.transform.position = position;
+        go.AddComponent<NetworkIdentity>();
+        go.AddComponent<BoxCollider>().isTrigger = true;
+        CinemachinePath track = go.AddComponent<CinemachinePath>();
+        track.m_Waypoints = System.Array.ConvertAll(path, p => new CinemachinePath.Waypoint { position = p });
+        ShipSpawner spawner = go.AddComponent<ShipSpawner>();
+        spawner.spawnPoint = go.transform;
+        foreach (var (f, v) in new (string, object)[] { ("team", team), ("pfShip", prefab), ("firstSpawn", true), ("path", track), ("startAlignIndex", 1), ("canTakeOffIndex", 2), ("SpaceSpawner", space) })
+            World.Set(spawner, f, v);
+        go.SetActive(true);
+        spawners.Add(spawner);
+        return spawner;
+    }
+
+    /// <summary>The server spawns a hangar of a team at a place: its first ship, returned, comes out of it; then its timer stops.</summary>
+    public static SP_ShipSystem Hangar(GameObject prefab, Team team, Vector3 position)
+    {
+        ShipSpawner hangar = Spawner(team, prefab, position);
+        NetworkServer.Spawn(hangar.gameObject);
+        hangar.enabled = false;
+        return World.Get<GameObject>(hangar, "shipClone").GetComponent<SP_ShipSystem>();
     }
 
     public static InputAction.CallbackContext Started() => new InputAction.CallbackContext(InputActionPhase.Started);

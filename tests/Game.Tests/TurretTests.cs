@@ -127,10 +127,10 @@ public static class Turrets
 
 public class TurretTests : World
 {
-    /// <summary>The server spawns a ship at rest (`spawned` runs before the host client sees it); it stays in place, as on a hangar floor.</summary>
+    /// <summary>A hangar spawns a ship at rest (`spawned` runs before the host client sees it); it stays in place, as on a hangar floor.</summary>
     static SP_ShipSystem Parked(GameObject prefab, Team team, Vector3 at, System.Action<SP_ShipSystem> spawned = null)
     {
-        SP_ShipSystem ship = Spawn(prefab, team, at);
+        SP_ShipSystem ship = Hangar(prefab, team, at);
         ship.GetComponent<Rigidbody>().isKinematic = true;
         spawned?.Invoke(ship);
         Frames(1);
