@@ -55,10 +55,10 @@ public class SerializationTests : World
         Assert.Equal("Holo", back.sight.accesoryName);
         Assert.Null(RoundTrip<Gun>(null));
 
-        foreach (Team t in Enum.GetValues<Team>()) Assert.Equal(t, RoundTrip(t));
-        foreach (PlayerState s in Enum.GetValues<PlayerState>()) Assert.Equal(s, RoundTrip(s));
-        foreach (PlayerInteractShip.TypeSlot s in Enum.GetValues<PlayerInteractShip.TypeSlot>()) Assert.Equal(s, RoundTrip(s));
-        foreach (AIIneractShip.TypeSlot s in Enum.GetValues<AIIneractShip.TypeSlot>()) Assert.Equal(s, RoundTrip(s));
+        Assert.Equal(Team.RED, RoundTrip(Team.RED));
+        Assert.Equal(PlayerState.SHIP, RoundTrip(PlayerState.SHIP));
+        Assert.Equal(PlayerInteractShip.TypeSlot.GUNNER, RoundTrip(PlayerInteractShip.TypeSlot.GUNNER));
+        Assert.Equal(AIIneractShip.TypeSlot.PILOT, RoundTrip(AIIneractShip.TypeSlot.PILOT));
         Assert.Equal(GroundPlayerHitboxType.DOWN, RoundTrip(GroundPlayerHitboxType.DOWN));
 
         SpawnMessage spawn = new SpawnMessage

@@ -14,11 +14,12 @@ using Xunit;
 
 public abstract class World : IDisposable
 {
+    readonly string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
     protected World()
     {
         EngineLoop.Reset();
         ResetStatics(typeof(MenuManager).Assembly);
-        string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         PlayerPrefs.Unload();
@@ -27,7 +28,7 @@ public abstract class World : IDisposable
         Application.quitRequested = false;
     }
 
-    public void Dispose() => EngineLoop.Reset();
+    public void Dispose() { EngineLoop.Reset(); Directory.Delete(dir, true); }
 
     static Dictionary<FieldInfo, object> initialStatics;
 
