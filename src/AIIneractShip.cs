@@ -194,8 +194,8 @@ public class AIIneractShip : NetworkBehaviour
             currentInteractable.GetComponent<SP_ShipSystem>().SetUpShieldOnEnter(false);
         }
 
-        GetComponent<NetworkTransform>().syncPosition = false;
-        GetComponent<NetworkTransform>().syncRotation = false;
+        GetComponent<NetworkTransform>().syncPosition = true;
+        GetComponent<NetworkTransform>().syncRotation = true;
 
         // deactive rigidbody
         currentInteractable.GetComponent<Rigidbody>().useGravity = false;
@@ -205,8 +205,8 @@ public class AIIneractShip : NetworkBehaviour
             currentInteractable.GetComponent<SP_ShipSystem>().meshPlayerCockpit.SetActive(false);
         }
 
-        transform.position = currentInteractable.gameObject.GetComponent<SP_ShipSystem>().playerPlace.transform.position;
-        transform.rotation = currentInteractable.gameObject.GetComponent<SP_ShipSystem>().playerPlace.transform.rotation;
+        transform.position = currentInteractable.gameObject.GetComponent<SP_ShipSystem>().playerExitPlace.transform.position;
+        transform.rotation = currentInteractable.gameObject.GetComponent<SP_ShipSystem>().playerExitPlace.transform.rotation;
 
         // Runs before the slot and ship are cleared, since it needs both to turn the ship's own
         // components back off.

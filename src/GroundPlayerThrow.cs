@@ -375,6 +375,7 @@ public class GroundPlayerThrow : NetworkBehaviour
     private void CmdThrowableIsLaunch(Vector3 _p, string _throwableName, Team _team)
     {
         CreateThrowable(_p, _throwableName, _team);
+        RpcPlayThrowAnimation();
     }
 
 

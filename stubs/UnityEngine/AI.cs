@@ -1,5 +1,6 @@
 // Stand-in for Unity's navigation (UnityEngine.AI.NavMeshAgent): own code, written from the game's calls. There is
-// no navigation mesh: the agent walks its transform in a straight line toward its destination at its speed.
+// no navigation mesh: the agent walks its transform in a straight line toward its destination at its speed, turning it
+// about the vertical axis to face that way at Unity's default angular speed (120 degrees a second).
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
@@ -23,6 +24,8 @@ namespace UnityEngine.AI
             if (left <= 0) return;
             float step = Mathf.Min(speed * Time.deltaTime, left);
             transform.position += to.normalized * step;
+            Vector3 flat = new Vector3(to.x, 0, to.z);
+            if (flat.sqrMagnitude > 0) transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), 120f * Time.deltaTime);
             if (Time.deltaTime > 0) velocity = to.normalized * (step / Time.deltaTime);
         }
         void OnDisable() => velocity = Vector3.zero;

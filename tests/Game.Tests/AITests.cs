@@ -11,7 +11,7 @@ public class AITests : World
     static float Flat(Vector3 a, Vector3 b) => Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z));
 
     [Fact]
-    public void MatchStartSpawnsNamedArmedSoldiersAtTheirPointsThatPatrol()
+    public void MatchStartSpawnsNamedArmedSoldiersAtTheirPointsThatPatrolFacingTheirWay()
     {
         Troops.Enter(Team.BLUE);
         AIManager manager = Troops.manager;
@@ -45,6 +45,9 @@ public class AITests : World
         GameObject point = patrol.currentTarget;
         Seconds(1f);
         Assert.Equal(before - 2f, Vector3.Distance(patroller.transform.position, point.transform.position), 1);
+        Seconds(0.5f);
+        Vector3 path = point.transform.position - patroller.transform.position;
+        Assert.True(Vector3.Angle(patroller.transform.forward, new Vector3(path.x, 0, path.z)) < 1, "turned at 120 degrees a second to face along his path");
         NoErrors();
     }
 
@@ -62,7 +65,7 @@ public class AITests : World
         GroundPlayerSystem avatar = player.groundPlayer;
         GroundAI soldier = Troops.manager.redAI[0].GetComponent<GroundAI>();
         float damage = soldier.GetComponent<WeaponController>().equippedGun.damage;
-        avatar.transform.position = soldier.transform.position + new Vector3(4, -1, 5);
+        avatar.transform.position = soldier.transform.position + soldier.transform.rotation * new Vector3(4, -1, 5);
         Frames(1);
         Assert.Same(avatar.gameObject, soldier.currentTarget);
         Assert.Equal(IAState.FIND, soldier.currentState);
@@ -175,8 +178,10 @@ public class AITests : World
         GroundPlayerSystem avatar = player.groundPlayer;
         avatar.transform.position = ship.cockpit.transform.position + new Vector3(2, -1, 0);
         ((IInteractable)ship.cockpit.GetComponent<SP_Cockpit>()).Interact(avatar.gameObject);
+        Assert.Equal(ship.playerExitPlace.position, soldier.transform.position);
         Frames(1);
         Assert.Equal(AIIneractShip.TypeSlot.NOTHING, seat.currentSlot);
+        Assert.True(soldier.GetComponent<NetworkTransform>().syncPosition && soldier.GetComponent<NetworkTransform>().syncRotation);
         Assert.True(soldier.GetComponent<CapsuleCollider>().enabled && soldier.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled && soldier.GetComponent<WeaponController>().enabled);
         Assert.False(ai.enabled);
         Assert.Empty(AIShips.manager.takeOffOrderBlue);

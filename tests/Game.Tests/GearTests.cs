@@ -259,8 +259,13 @@ public class GearTests : World
         Assert.True(avatar.controls.PlayerOnGround.MouseX.enabled);
         Assert.Equal(1, thrower.GetSelectedSlot());
 
+        Animator body = avatar.tpsGO.GetComponent<Animator>();
+        UnityEngine.Animations.Rigging.TwoBoneIKConstraint hand = avatar.tpsGO.GetComponent<CharacterIK>().rightHandIK;
+        Assert.False(body.IsTriggerSet("Throw"));
         Foot.Tap(thrower.LaunchThrowableLocal);
         Assert.Equal("flash(Clone)", Assert.Single(Object.FindObjectsOfType<Throwable>()).name);
+        Assert.True(body.IsTriggerSet("Throw"));
+        Assert.Equal(0f, hand.weight);
         Assert.Equal(new[] { "frag 2", "flash 0" }, Slots(thrower));
         Foot.Tap(thrower.LaunchThrowableLocal);
         Assert.Single(Object.FindObjectsOfType<Throwable>());
@@ -272,7 +277,8 @@ public class GearTests : World
         Assert.Equal(new[] { "frag 1", "flash 0" }, Slots(thrower));
         Assert.Equal("1", avatar.GetComponentsInChildren<TextMeshProUGUI>(true).First(t => t.name == "Grenades").text);
         Assert.Equal(2, Object.FindObjectsOfType<Throwable>().Length);
-        Seconds(0.5f);
+        Seconds(0.75f);
+        Assert.Equal(1f, hand.weight);
         NoErrors();
     }
 

@@ -109,7 +109,7 @@ public static class Match
             ("pausePanel", Off(ui, "PausePanel")), ("loadoutMenuGO", menuGo), ("objFpsCount", Off(ui, "FpsCount")));
     }
 
-    /// <summary>A ground-player prefab: system, movement, rotation, shoot, weapons, throw, interact, stuff, ship slot; cameras, gun parents, hitboxes, UI.</summary>
+    /// <summary>A ground-player prefab: system, movement, rotation, shoot, weapons, throw, interact, stuff, ship slot; cameras, gun parents, third-person animator and IK, hitboxes, UI.</summary>
     public static GroundPlayerSystem GroundPrefab(string name)
     {
         GameObject go = Root(name, typeof(NetworkIdentity), typeof(NetworkTransform), typeof(Rigidbody), typeof(PlayerInput), typeof(GroundPlayerSystem),
@@ -150,7 +150,8 @@ public static class Match
         With<GroundPlayerShoot>(go, ("weaponController", weapons), ("soundManager", sounds));
         With<WeaponController>(go, ("groundPlayerMovement", movement), ("fpsCamera", fps), ("shootPoint", fps.transform), ("gunFPSParent", World.Obj("GunFPS", fpsGo).transform),
             ("gunTPSParent", World.Obj("GunTPS", tpsGo).transform), ("dropGunPrefab", dropped));
-        With<GroundPlayerThrow>(go, ("fpsCamera", fps), ("playerSystem", system), ("groundPlayerMovement", movement), ("TPSCharacterAnimator", animator));
+        With<GroundPlayerThrow>(go, ("fpsCamera", fps), ("playerSystem", system), ("groundPlayerMovement", movement), ("TPSCharacterAnimator", animator),
+            ("TPSCharacterIK", With<CharacterIK>(tpsGo, ("rightHandIK", Part<UnityEngine.Animations.Rigging.TwoBoneIKConstraint>(tpsGo, "RightHandIK")))));
         With<GroundPlayerInteract>(go, ("fpsCamera", fps));
         With<GroundPlayerStuff>(go, ("weaponController", weapons));
         return system;
