@@ -208,8 +208,8 @@ public class BaseShipIA : NetworkBehaviour
 
     /// <summary>
     /// Drives one opposed pair of engines from how far dir lies along dotVector. Obstacle flags win
-    /// outright: colPos fires the positive engine, otherwise colNeg fires the negative one, and the
-    /// dot product is ignored for that frame.
+    /// outright: colPos alone fires the positive engine, colNeg alone the negative one, both leave
+    /// both off as ActivateEngine set them, and the dot product is ignored for that frame.
     /// </summary>
     void UpdateInput(Vector3 dir, Vector3 dotVector, EngineBehaviour positive, bool colPos, EngineBehaviour negative, bool colNeg)
     {
@@ -218,8 +218,8 @@ public class BaseShipIA : NetworkBehaviour
         // bools with no side effects.
         if (colPos | colNeg)
         {
-            if (colPos) positive.Activate();
-            else if (colNeg) negative.Activate();
+            if (colPos && !colNeg) positive.Activate();
+            else if (colNeg && !colPos) negative.Activate();
             return;
         }
         if (dot > 0)
@@ -849,8 +849,8 @@ public class BaseShipIA : NetworkBehaviour
                                 else activateDown = true;
                                 break;
                             case RayTranslationMode.z:
-                                if (obstacle.IsPositiveWay) activateThruster = true;
-                                else activateFront = true;
+                                if (obstacle.IsPositiveWay) activateFront = true;
+                                else activateThruster = true;
                                 break;
                         }
                         break;
@@ -948,11 +948,9 @@ public class BaseShipIA : NetworkBehaviour
         ActivateEngine(activateRight, SCB.right, activateLeft, SCB.left);
         ActivateEngine(activateThruster, SCB.thruster, activateFront, SCB.front);
 
-        // The maxRollForce factor is applied to the whole vector, so it also scales pitch and yaw
-        // on top of their own maximums.
         Vector3 impactForce = new Vector3(Mathf.Clamp(counterPitch, -1, 1) * SCB.sets.maxPitchForce,
                                           Mathf.Clamp(counterYaw, -1, 1) * SCB.sets.maxYawForce,
-                                          Mathf.Clamp(counterRoll, -1, 1)) * SCB.sets.maxRollForce;
+                                          Mathf.Clamp(counterRoll, -1, 1) * SCB.sets.maxRollForce);
 
         Vector3 dirForce = Vector3.zero;
         if (target != null)

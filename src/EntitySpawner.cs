@@ -89,8 +89,12 @@ public class EntitySpawner : NetworkBehaviour
 
     void CreateNewAI(GameObject prefab, List<GameObject> team, List<Transform> spawn, Team capitol, bool defense)
     {
-        // spawnerID is shared by both teams and is only reset once it equals the current list's
-        // count, so a shorter spawn list after a longer one can be indexed past its end.
+        // spawnerID is shared by both teams, so one left past a shorter list's end by the other
+        // team's longer list starts this list over.
+        if (spawnerID >= spawn.Count)
+        {
+            spawnerID = 0;
+        }
         GameObject respawn = Instantiate(prefab, spawn[spawnerID].transform.position, Quaternion.identity);
         GroundAI groundAI = respawn.GetComponent<GroundAI>();
         groundAI.capitol = capitol;

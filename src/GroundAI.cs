@@ -568,6 +568,7 @@ public class GroundAI : NetworkBehaviour, IDamageable
     }
 
     private bool attack = true;
+    private Coroutine shooting;
     void Attack()
     {
         if (weapon.curMagazineAmmo <= 0)
@@ -579,7 +580,7 @@ public class GroundAI : NetworkBehaviour, IDamageable
         // ATTACK.
         if (attack)
         {
-            StartCoroutine(Shoot());
+            shooting = StartCoroutine(Shoot());
         }
     }
 
@@ -595,6 +596,8 @@ public class GroundAI : NetworkBehaviour, IDamageable
 
     void IsNotAttacking()
     {
+        // A shot still pending from ATTACK is dropped with it.
+        if (shooting != null) StopCoroutine(shooting);
         weaponController.StopShoot();
         attack = true;
     }

@@ -117,7 +117,7 @@ public class ObstacleRay
                     // vertical.
                     float sin = Mathf.Sin(Mathf.PI / 6);
                     float cos = Mathf.Cos(Mathf.PI / 6);
-                    Vector3 vect = new Vector3(0, cos, sin);
+                    Vector3 vect = new Vector3(0, cos * ray.direction.y, sin);
                     // Markers are drawn three quarters of the way along the ray, e.g. at 7.5 units
                     // when dst is 10.
                     Debug.DrawRay(ray.origin + ray.direction * dst * 0.75f, vect, color);

@@ -149,7 +149,7 @@ public class ShipSpawner : NetworkBehaviour
     }
     void OnTriggerEnter(Collider other)
     {
-        if (isServer == false || NetworkServer.active == false && !SpaceSpawner)
+        if (isServer == false || NetworkServer.active == false || SpaceSpawner)
             return;
 
         // Any ship sitting in the trigger locks the timer and becomes the tracked ship, including
@@ -163,7 +163,7 @@ public class ShipSpawner : NetworkBehaviour
 
     void OnTriggerStay(Collider other)
     {
-        if (isServer == false || NetworkServer.active == false && !SpaceSpawner)
+        if (isServer == false || NetworkServer.active == false || SpaceSpawner)
             return;
 
         if (other.transform.root.tag == "Ship")
@@ -175,7 +175,7 @@ public class ShipSpawner : NetworkBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (isServer == false || NetworkServer.active == false && !SpaceSpawner)
+        if (isServer == false || NetworkServer.active == false || SpaceSpawner)
             return;
 
         if (other.transform.root.tag == "Ship")

@@ -12,8 +12,12 @@ public class SpaceSpawnIA : NetworkBehaviour
     [SerializeField] private Team team;
     [SerializeField] [SyncVar] private GameObject shipClone;
 
+    /// <summary>
+    /// As a space ShipSpawner does, the server spawns a ship as soon as the tracked one is gone.
+    /// </summary>
     void Update()
     {
+        if (isServer && shipClone == null) CmdSpawnShip();
     }
 
     private void CmdSpawnShip()
@@ -27,7 +31,8 @@ public class SpaceSpawnIA : NetworkBehaviour
             _shipObject.GetComponent<SP_ShipSystem>().team = team;
 
             NetworkServer.Spawn(_shipObject);
-            _shipObject.GetComponent<BaseShipIA>().Init(null);
+            _shipObject.GetComponent<SP_ShipSystem>().InitStartIA();
+            _shipObject.GetComponent<BaseShipIA>().InitWithoutPath(null);
             _shipObject.GetComponent<BaseShipIA>().enabled = true;
             shipClone = _shipObject;
 

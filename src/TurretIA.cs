@@ -213,8 +213,8 @@ public class TurretIA : NetworkBehaviour
         {
             Vector3 direction = target.position - transform.position;
             RaycastHit hit;
-            // Only the first collider hit on layerAim counts; canSeeTarget keeps its old value
-            // when the ray hits nothing.
+            // Only the first collider hit on layerAim counts, and only the target's own colliders
+            // give sight; canSeeTarget keeps its old value when the ray hits nothing.
             if (Physics.Raycast(transform.position, direction, out hit, distViewTargets, layerAim.value))
             {
                 if (hit.collider != null)
@@ -223,7 +223,7 @@ public class TurretIA : NetworkBehaviour
                     {
                         // A hit on the turret's own ship is rejected, so a turret mounted on a
                         // ship never fires through its own hull.
-                        if (hit.collider.transform.root.gameObject != turretSys.Networklink.gameObject && hit.collider.transform.root.tag == "Ship")
+                        if (hit.collider.transform.root.gameObject != turretSys.Networklink.gameObject && hit.collider.transform.root == target.root)
                         {
                             // Tourelle attache sur un navire, donc si on rentre dans le navire ca fait de l'autotir sur le navir
                             // Verif si ce nest pas le navire
@@ -238,7 +238,7 @@ public class TurretIA : NetworkBehaviour
                     else
                     {
                         // Pas de navire
-                        if (hit.collider.transform.root.gameObject != gameObject && hit.collider.transform.root.tag == "Ship")
+                        if (hit.collider.transform.root.gameObject != gameObject && hit.collider.transform.root == target.root)
                         {
                             canSeeTarget = true;
                         }

@@ -152,7 +152,7 @@ public static class AIShips
 
     /// <summary>The ship prefab of Ships with what an AI pilot needs: its cockpit as first child (where AIManager sends soldiers),
     /// BaseShipIA (it, the controls and the guns are the AI's components: off until a soldier sits, or on in a `flying` prefab, as
-    /// space spawners launch), attack points around it, and two sideways obstacle rays that fire the opposite side engine.</summary>
+    /// space spawners launch), attack points around it, two sideways obstacle rays that fire the opposite side engine and a forward one.</summary>
     public static GameObject Ship(SP_ShipSystem.ShipType type = SP_ShipSystem.ShipType.HUNTER, bool flying = false)
     {
         GameObject ship = Ships.Prefab(type);
@@ -162,7 +162,7 @@ public static class AIShips
         (ship.GetComponent<Rigidbody>().drag, ship.GetComponent<Rigidbody>().angularDrag) = (1f, 3f);
         BaseShipIA ai = ship.GetComponent<BaseShipIA>();
         Ships.Set(ai, ("ACTurnIntensity", Linear()), ("obstacleMask", (LayerMask)LayerMask.GetMask("Obstacle")),
-            ("obstacleRays", new[] { Ray(Vector3.right, RayTranslationMode.x, true), Ray(Vector3.left, RayTranslationMode.x, false) }), ("viewShipDst", 400f));
+            ("obstacleRays", new[] { Ray(Vector3.right, RayTranslationMode.x, true), Ray(Vector3.left, RayTranslationMode.x, false), Ray(Vector3.forward, RayTranslationMode.z, true) }), ("viewShipDst", 400f));
         system.IAComponentList = new System.Collections.Generic.List<Behaviour> { controls, system.shipGunManagement, ai };
         foreach (Behaviour b in system.IAComponentList) b.enabled = flying;
         Ships.C<AttackPoints>(ship).attackPoints.AddRange(new[] { new Vector3(0, 0, -30), new Vector3(0, 30, 0) });

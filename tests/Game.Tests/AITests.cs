@@ -13,7 +13,7 @@ public class AITests : World
     [Fact]
     public void MatchStartSpawnsNamedArmedSoldiersAtTheirPointsThatPatrolFacingTheirWay()
     {
-        Troops.Enter(Team.BLUE);
+        Troops.Enter(Team.BLUE, more: () => Troops.manager.redSpawn.Add(Obj("AI Spawn RED").transform));
         AIManager manager = Troops.manager;
         Assert.Equal(2, manager.blueAI.Count);
         Assert.Equal(2, manager.redAI.Count);
@@ -251,6 +251,9 @@ public class AITests : World
             Frames(1);
             Assert.Equal((side > 0, side < 0), (engines.left.IsActive, engines.right.IsActive));
         }
+        wall.transform.SetPositionAndRotation(first.transform.position + first.transform.forward * 12, first.transform.rotation * Quaternion.Euler(0, 90, 0));
+        Frames(1);
+        Assert.Equal((true, false), (engines.front.IsActive, engines.thruster.IsActive));
         NoErrors();
     }
 
@@ -300,8 +303,10 @@ public class AITests : World
         Assert.Equal(Team.RED, ai.team);
         Assert.DoesNotContain(ai.state, new[] { ShipIAState.unactive, ShipIAState.takeOff });
         Vector3 start = ship.transform.position;
+        EngineLoop.Send(Ships.spawners[0].gameObject, "OnTriggerExit", ship.globalColliders[0].GetComponent<Collider>());
         Seconds(1f);
         Assert.True(Vector3.Distance(start, ship.transform.position) > 1);
+        Assert.Single(Object.FindObjectsOfType<BaseShipIA>());
 
         ((IDamageable)ship).TakeDamage(1000, ship.transform.position, player.groundPlayer.gameObject);
         Seconds(3.1f);
@@ -309,6 +314,24 @@ public class AITests : World
         BaseShipIA next = Object.FindObjectsOfType<BaseShipIA>().Single();
         Assert.True(next.enabled);
         Assert.Equal(Ships.spawners[0].spawnPoint.position, next.transform.position);
+        NoErrors();
+    }
+
+    [Fact]
+    public void SpaceSpawnIALaunchesAnAIShipOfItsTeamAndAnotherWhenItIsGone()
+    {
+        GameObject hunter = AIShips.Ship(flying: true);
+        AIShips.Enter(Team.BLUE, () => CapitalShips.Net<SpaceSpawnIA>("SpaceSpawnIA", ("pfShips", new System.Collections.Generic.List<GameObject> { hunter }), ("team", Team.RED))
+            .transform.position = new Vector3(0, 60, 100));
+        BaseShipIA ai = Object.FindObjectsOfType<BaseShipIA>().Single();
+        Assert.True(ai.enabled && ai.GetComponent<SP_ShipSystem>().isOccupiedByPilot);
+        Assert.Equal(Team.RED, ai.team);
+        Vector3 start = ai.transform.position;
+        Seconds(1f);
+        Assert.True(Vector3.Distance(start, ai.transform.position) > 1);
+        Object.Destroy(ai.gameObject);
+        Frames(2);
+        Assert.True(Object.FindObjectsOfType<BaseShipIA>().Single().enabled);
         NoErrors();
     }
 }

@@ -219,6 +219,10 @@ public class TurretTests : World
         Assert.Equal(500f, enemy.curDurability);
 
         Object.Destroy(rock.gameObject);
+        ally.transform.position = new Vector3(0, 24, 70);
+        Seconds(1f);
+        Assert.All(turrets, t => Assert.Equal(Quaternion.identity, t.GetYRotationPoint.localRotation));
+        ally.transform.position = new Vector3(0, 20, 0);
         Seconds(3f);
         foreach (TT_TurretSystem t in turrets)
             Assert.True(Vector3.Angle(t.GetXRotationPoint.forward, enemy.transform.position - t.GetXRotationPoint.position) < 3f);
