@@ -14,6 +14,8 @@ public class FlashBangUi : MonoBehaviour
 
     float revertFadeWhiteCoef;
 
+    Texture2D captured;
+
     Color customFade = new Color(0f, 0f, 0f, 0.5f);
 
     /// <summary>
@@ -52,8 +54,10 @@ public class FlashBangUi : MonoBehaviour
     IEnumerator RemainImage()
     {
         yield return new WaitForEndOfFrame();
-        // ReadPixels needs the end-of-frame wait above. A new texture is created on each call.
-        Texture2D t = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        // ReadPixels needs the end-of-frame wait above. A new texture is created on each call, so
+        // the previous one and its sprite are released first.
+        if (captured != null) { Destroy(captured); Destroy(imgRemaining.sprite); }
+        Texture2D t = captured = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         t.ReadPixels(new UnityEngine.Rect(0, 0, Screen.width, Screen.height), 0, 0);
         t.Apply();
         imgRemaining.sprite = Sprite.Create(t, new UnityEngine.Rect(0, 0, Screen.width, Screen.height), new Vector2(.5f, .5f), 100.0f);

@@ -53,11 +53,10 @@ public class GrenadeSelector : MonoBehaviour
     [SerializeField]
     private List<TextMeshProUGUI> txtCurNbThroawbleSlot = new List<TextMeshProUGUI>();
     /// <summary>
-    /// Field initializers read the screen size once, so a resolution change after load leaves the
-    /// centre stale.
+    /// Read from the screen size at each use, so a resolution change after load moves the centre.
     /// </summary>
-    Vector2 midScreen = new Vector2(Screen.width / 2f, Screen.height / 2f);
-    Vector2 topScreen = new Vector2(Screen.width / 2f, Screen.height);
+    Vector2 midScreen => new Vector2(Screen.width / 2f, Screen.height / 2f);
+    Vector2 topScreen => new Vector2(Screen.width / 2f, Screen.height);
 
     [Header("ColorRef")]
     [SerializeField]

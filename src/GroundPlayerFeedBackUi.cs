@@ -66,6 +66,7 @@ public class GroundPlayerFeedBackUi : MonoBehaviour, IFeedbackLocal
     Vector3 posEnemyAttacker = Vector3.zero;
 
     Color baseResetCol;
+    Coroutine fadeFragProcess, fadeHitmarkerProcess;
     void Start()
     {
         StartCoroutine(InitEventUi());  
@@ -100,7 +101,8 @@ public class GroundPlayerFeedBackUi : MonoBehaviour, IFeedbackLocal
         if (!groundPlayerSystem.isActiveAndEnabled)
             return;
 
-        StartCoroutine(FadeFragCount());
+        if (fadeFragProcess != null) StopCoroutine(fadeFragProcess);
+        fadeFragProcess = StartCoroutine(FadeFragCount());
         killFrag.SetActive(true);
         t.text = "You Killed  " + _name;
         soundManager.PlaySound("AddKill");
@@ -119,7 +121,8 @@ public class GroundPlayerFeedBackUi : MonoBehaviour, IFeedbackLocal
     public void TriggerHitMarker()
     {
         hitMarker.SetActive(true);
-        StartCoroutine(FadeHitmarker());
+        if (fadeHitmarkerProcess != null) StopCoroutine(fadeHitmarkerProcess);
+        fadeHitmarkerProcess = StartCoroutine(FadeHitmarker());
         soundManager.PlaySound("Hitmarker");
     }
 

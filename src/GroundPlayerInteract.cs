@@ -12,7 +12,7 @@ public class GroundPlayerInteract : NetworkBehaviour
     [SerializeField] private Camera fpsCamera;
 
     //distance d'interaction
-    [SerializeField] private float interactRange = 1.5f;
+    [SerializeField] public float interactRange = 1.5f;
 
     //tout les layers avec lequel on peut interagir
     [SerializeField] private LayerMask interactMask;
@@ -110,9 +110,9 @@ public class GroundPlayerInteract : NetworkBehaviour
                     lastOutline = interactCible.GetOutLine();
                     if (isInteracting)
                     {
-                        // The target is reassigned every frame while held, so looking from one
-                        // interactable to another carries the accumulated hold time over to the
-                        // new one.
+                        // The target is reassigned every frame while held; looking from one
+                        // interactable to another starts the hold over for the new one.
+                        if (interactableTemp != interactCible) holdTime = 0;
                         interactableTemp = interactCible;
                         interactUi.UpdateInteractImg(interactableTemp.GetHoldTime());
                     }

@@ -61,6 +61,7 @@ public class GroundPlayerMovement : NetworkBehaviour
     private float usedCastLength;
 
     private float curSprintSpeed;
+    private Coroutine sprintSoundProcess;
     
     private bool tempGrounded = true;
 
@@ -346,7 +347,7 @@ public class GroundPlayerMovement : NetworkBehaviour
             if(localVel.z > 0.1f && localVel.x > -0.1f && localVel.x < 0.1f && localVel.y > -0.1f && localVel.y < 0.1f)
             {
                 StartSprint();
-                StartCoroutine(SprintSound());
+                sprintSoundProcess = StartCoroutine(SprintSound());
             }
         }
     }
@@ -379,7 +380,7 @@ public class GroundPlayerMovement : NetworkBehaviour
             weaponController.StopSprint();
             CmdStopSprint();
         }
-        StopCoroutine(SprintSound());
+        if (sprintSoundProcess != null) StopCoroutine(sprintSoundProcess);
     }
 
     [Command]
@@ -394,9 +395,9 @@ public class GroundPlayerMovement : NetworkBehaviour
     /// <returns></returns>
     private IEnumerator SprintSound()
     {
-        // The loop depends on the synced isSprinting, which is still false until the server
-        // replies, so the sound loop can end before its first step.
-        while (isSprinting)
+        // The loop follows the local sprint speed, set at once, not the synced isSprinting, which is
+        // still false until the server replies.
+        while (curSprintSpeed > 0)
         {
             if (grounded)
             {

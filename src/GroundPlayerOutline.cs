@@ -104,8 +104,6 @@ public class GroundPlayerOutline : NetworkBehaviour
                 }
                 else
                 {
-                    // The colour is only reset when something on the mask is hit; when nothing is
-                    // hit, the last colour stays.
                     crosshair.ChangeColorCrosshair(Color.white);
                 }
             }
@@ -113,6 +111,10 @@ public class GroundPlayerOutline : NetworkBehaviour
             {
                 crosshair.ChangeColorCrosshair(Color.white);
             }
+        }
+        else
+        {
+            crosshair.ChangeColorCrosshair(Color.white);
         }
     }
 }

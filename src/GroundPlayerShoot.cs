@@ -19,6 +19,12 @@ public class GroundPlayerShoot : NetworkBehaviour
         controls.Enable();
     }
 
+    public override void OnStopAuthority()
+    {
+        controls.Dispose();
+        controls = null;
+    }
+
     private void Update()
     {
         if (!hasAuthority)

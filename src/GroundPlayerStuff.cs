@@ -10,7 +10,7 @@ public class GroundPlayerStuff : NetworkBehaviour
     [SyncVar(hook = nameof(OnPrimaryWeaponChange))]
     public Gun primaryWeapon;
     [SyncVar] public Gun secondaryWeapon;
-    [SyncVar] public bool hasPrimary;
+    [SyncVar(hook = nameof(OnHasPrimaryChange))] public bool hasPrimary;
 
     public event Action<bool> eventSwitchWeapon;
 
@@ -23,6 +23,9 @@ public class GroundPlayerStuff : NetworkBehaviour
             isStart = false;
         }
     }
+
+    // The server's answer to a switch reaches the UI here, where a press only sees the slot before it
+    void OnHasPrimaryChange(bool _prev, bool _cur) => eventSwitchWeapon?.Invoke(_cur);
 
     public override void OnStartAuthority()
     {

@@ -121,7 +121,7 @@ public class GroundPlayerSystem : NetworkBehaviour, IDamageable
 
         if(ServerGameManager.instance != null) InitWorldUIOnStart();
         InitObjectLayer();
-        networkPlayer.uiGlobal.InitObjCanvas();
+        if (networkPlayer != null) networkPlayer.uiGlobal.InitObjCanvas();
     }
     public override void OnStopClient()
     {
@@ -187,13 +187,18 @@ public class GroundPlayerSystem : NetworkBehaviour, IDamageable
             return;
         }
 
-        if (!networkPlayer.lastAttacker.TryGetComponent(out NetworkIdentity lastPlayerNetId)) return;
+        if (!networkPlayer.lastAttacker.TryGetComponent(out NetworkIdentity lastPlayerNetId))
+        {
+            networkPlayer.playerDeath += 1;
+            return;
+        }
         if (NetworkServer.spawned.ContainsKey(networkPlayer.lastAttacker.GetComponent<NetworkIdentity>().netId))
         {
             if(!IsAIKILL()) NetworkServer.spawned[networkPlayer.lastAttacker.GetComponent<NetworkIdentity>().netId]
                 .GetComponent<GroundPlayerSystem>().networkPlayer.lastFrag = networkPlayer.playerName;
             ChangePlayerStats();
         }
+        else networkPlayer.playerDeath += 1;
     }
     /// <summary>
     /// function which change player stats
@@ -253,7 +258,13 @@ public class GroundPlayerSystem : NetworkBehaviour, IDamageable
     [Command]
     public void CmdHeal(float _healPower)
     {
-        HealPlayer(_healPower);
+        // The server heals only by the power of a terminal off cooldown within the player's interact range
+        foreach (Collider _near in Physics.OverlapSphere(fpsCamera.transform.position, GetComponent<GroundPlayerInteract>().interactRange))
+            if (_near.TryGetComponent(out HealingTerminal _terminal) && !_terminal.onCd && _terminal.healPower == _healPower)
+            {
+                HealPlayer(_healPower);
+                return;
+            }
     }
     [Server]
     private void HealPlayer(float _healPower)

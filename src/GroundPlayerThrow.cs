@@ -180,7 +180,7 @@ public class GroundPlayerThrow : NetworkBehaviour
 
     private void SetUiCountLst()
     {
-        CountThrowableSlot = tLstSlotThrowable[throwableSelector].nbCurThrowable;
+        CountThrowableSlot = throwableSelector < tLstSlotThrowable.Count ? tLstSlotThrowable[throwableSelector].nbCurThrowable : 0;
         
     }
 
@@ -296,6 +296,7 @@ public class GroundPlayerThrow : NetworkBehaviour
             if(curSlot.slotlocation == _typeThrow)
             {
                 curSlot.nbCurThrowable += _nbAdd;
+                SetUiCountLst();
                 return;
             }
         }
@@ -337,8 +338,9 @@ public class GroundPlayerThrow : NetworkBehaviour
                 if (tLstSlotThrowable[i].nbCurThrowable == 0)
                 {
                     SlotThrowable slotFrag = new SlotThrowable(EnumToStringThrowable(_typeThrow), 1);
-                    tLstSlotThrowable.Add(slotFrag);
+                    tLstSlotThrowable.Insert(i + 1, slotFrag);
                     tLstSlotThrowable.Remove(tLstSlotThrowable[i]);
+                    SetUiCountLst();
                     return;
                 }
             }

@@ -36,9 +36,8 @@ public class GroundWorldUI : MonoBehaviour
 
     void PlayerNameEnemyLook()
     {
-        if (playerNameEnemyText.gameObject.activeSelf)
+        if (playerNameEnemyText.gameObject.activeSelf && Camera.main != null)
         {
-            // Unlike the ally version, this does not check Camera.main for null.
             playerNameEnemyText.transform.LookAt(Camera.main.transform);
             playerNameEnemyText.rectTransform.rotation = Quaternion.Euler(new Vector3(-playerNameEnemyText.rectTransform.eulerAngles.x
                 , playerNameEnemyText.rectTransform.eulerAngles.y + 180, -playerNameEnemyText.rectTransform.eulerAngles.z));

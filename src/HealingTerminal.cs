@@ -7,7 +7,7 @@ public class HealingTerminal : MonoBehaviour, IInteractable
     public bool onCd;
 
     [SerializeField] private GameObject visu;
-    [SerializeField] private float healPower;
+    [SerializeField] public float healPower;
     [SerializeField] private GameObject prefabH;
 
     /// <summary>

@@ -57,9 +57,7 @@ public class PlayerUi : MonoBehaviour
 
     void SetValueSliderStats()
     {
-        // The life bar's max is taken from the current HP, so enabling this while the player is
-        // hurt makes that lower value read as a full bar.
-        playerLifeBar.maxValue = groundPlayerSystem.CurHp;
+        playerLifeBar.maxValue = groundPlayerSystem.MaxHp;
         playerLifeBar.value = groundPlayerSystem.CurHp;
 
         // Stamina starts drawn as full; it only moves when eventStamina fires.

@@ -68,7 +68,7 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
 
     void UpdateShield()
     {
-        if (shieldIsDissolving)
+        if (shieldIsDissolving && !isDestroy)
         {
             if (shieldController.dissolveValue > 0)
             {
@@ -80,8 +80,8 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
             }
         }
 
-        // Breaking reverses the fade, and the object is destroyed once dissolve reaches 1 again,
-        // about one second.
+        // Breaking stops the fade-in and reverses it, and the object is destroyed once dissolve
+        // reaches 1 again, within about one second.
         if (isDestroy)
         {
             shieldController.dissolveValue = shieldController.dissolveValue + Time.deltaTime;
@@ -108,7 +108,7 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
             {
                 if (curShieldDurability <= 0)
                 {
-                    soundManager.PlaySoundOneTime("ShieldOff");
+                    RpcShieldOff();
                     shieldIsDissolving = false;
                     isDestroy = true;
                 }
@@ -117,6 +117,9 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
             HitShield(hitPos, value);
         }
     }
+
+    [ClientRpc]
+    private void RpcShieldOff() => soundManager.PlaySoundOneTime("ShieldOff");
 
     [ClientRpc]
     private void HitShield(Vector3 hitPos, float damage)

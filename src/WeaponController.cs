@@ -495,6 +495,11 @@ public class WeaponController : NetworkBehaviour
 
         NetworkIdentity _identity = NetworkServer.spawned[_netId];
 
+        // The server casts the shot again from the shooter toward the hit point: it must meet this hitbox first, within the gun's range
+        if (!Physics.Raycast(shootPoint.position, _hitPoint - shootPoint.position, out RaycastHit _seen, equippedGun.shootDistance, ~LayerMask.GetMask("Targetable", "Ignore Raycast", "Interactable", "DroppedGun"))
+            || _seen.collider.GetComponentInParent<NetworkIdentity>() != _identity || !_seen.collider.TryGetComponent(out GroundPlayerHitbox _hitbox) || _hitbox.type != _hitBoxType)
+            return;
+
         GroundPlayerSystem _groundPlayerSystem;
         GroundAI _groundAiSystem;
         _groundPlayerSystem = _identity.GetComponent<GroundPlayerSystem>();
@@ -576,6 +581,11 @@ public class WeaponController : NetworkBehaviour
         ShieldPortatif _shield = NetworkServer.spawned[_netId].GetComponent<ShieldPortatif>();
 
         if (_damageable == null)
+            return;
+
+        // The server casts the shot again from the shooter toward the hit point: it must meet this target first, within the gun's range
+        if (!Physics.Raycast(shootPoint.position, _hitPoint - shootPoint.position, out RaycastHit _seen, equippedGun.shootDistance, ~LayerMask.GetMask("Targetable", "Ignore Raycast", "Interactable", "DroppedGun"))
+            || _seen.collider.GetComponentInParent<NetworkIdentity>() != NetworkServer.spawned[_netId])
             return;
 
         // Check for ai
@@ -1197,6 +1207,8 @@ public class WeaponController : NetworkBehaviour
 
     public void StartSprint()
     {
+        // A stop still waiting its delay would clear the flag during this sprint
+        if (StopSprintProcess != null) { StopCoroutine(StopSprintProcess); StopSprintProcess = null; }
         isSprinting = true;
         isSprintingCanShoot = true;
     }

@@ -279,6 +279,9 @@ public class GearTests : World
         Assert.Equal(2, Object.FindObjectsOfType<Throwable>().Length);
         Seconds(0.75f);
         Assert.Equal(1f, hand.weight);
+
+        LoadoutHandler.instance.selectedLoadout = null; // a client with no loadout picked starts the other avatars
+        Assert.Empty(Match.SecondPlayer(1, "Vasquez", Team.RED).groundPlayer.GetComponent<GroundPlayerThrow>().tLstSlotThrowable);
         NoErrors();
     }
 
@@ -317,7 +320,13 @@ public class GearTests : World
             Assert.True(Get<AudioSource>(screen, "audio").isPlaying);
         }
         Seconds(1.2f);
-        Assert.Equal(Color.clear, Get<Image>(avatar.localUI.GetComponent<FlashBangUi>(), "img").color);
+        FlashBangUi mine = avatar.localUI.GetComponent<FlashBangUi>();
+        Assert.Equal(Color.clear, Get<Image>(mine, "img").color);
+        Sprite capture = Get<Image>(mine, "imgRemaining").sprite;
+        Texture2D pixels = capture.texture;
+        mine.FadeBang(2f);
+        Frames(1);
+        Assert.True(capture == null && pixels == null && Get<Image>(mine, "imgRemaining").sprite != null);
         NoErrors();
     }
 

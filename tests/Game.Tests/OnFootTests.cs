@@ -182,6 +182,11 @@ public class OnFootTests : World
         move.Set(new Vector2(0, 1));
         Seconds(0.5f);
         Assert.True(Vector3.Distance(start, avatar.transform.position) < 0.01f);
+
+        GroundPlayerSystem early = Object.Instantiate(Match.redPrefab); // reaches this client before its network player does
+        NetworkServer.Spawn(early.gameObject);
+        Frames(1);
+        Assert.Null(early.networkPlayer);
         NoErrors();
     }
 
