@@ -12,10 +12,10 @@ public class AsteroidRandomMesh : NetworkBehaviour
     [HideInInspector] public bool isInit = false;
     [HideInInspector] public bool isMaster = false;
 
-    public override void OnStartClient()
+    public override void OnStartServer()
     {
-        // Runs on every client, so each can roll its own mesh and size; SyncVar values from the
-        // server replace them only where they are synced back.
+        // Runs on the server only, where isMaster is set; clients get the mesh and size through
+        // the SyncVars before they start.
         random = Random.Range(0, go_meshes.Count);
         if (isMaster)
             size = (int)Random.Range(randomSize.x * 5, randomSize.y * 5);
@@ -24,9 +24,16 @@ public class AsteroidRandomMesh : NetworkBehaviour
         StartCoroutine(InitAsteroid());
     }
 
+    public override void OnStartClient()
+    {
+        StartCoroutine(InitAsteroid());
+    }
+
     WaitForSeconds cd = new WaitForSeconds(0.1f);
     IEnumerator InitAsteroid()
     {
+        // Waits cd first, so the server still removes an asteroid that overlaps another at spawn.
+        yield return cd;
         if (!isInit)
         {
             go_meshes[random].SetActive(true);
@@ -40,8 +47,8 @@ public class AsteroidRandomMesh : NetworkBehaviour
     {
         if (isMaster)
             return;
-        // The server destroys an uninitialised asteroid on collision, so overlapping spawns get
-        // removed.
+        // The server destroys an asteroid that collides before its init, so overlapping spawns
+        // get removed.
         if (isServer && !isInit)
         {
             Destroy(gameObject);

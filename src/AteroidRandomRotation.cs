@@ -18,12 +18,12 @@ public class AteroidRandomRotation : MonoBehaviour
     WaitForSeconds timecd = new WaitForSeconds(0.1f);
     IEnumerator Rotate()
     {
-        // Rotates about ten times a second, using the last frame's deltaTime, so it turns slower
-        // than speed degrees per second; disabling it ends the coroutine for good.
+        // Rotates about ten times a second about its own forward axis, a tenth of speed each time;
+        // disabling it ends the coroutine for good.
         while(isActiveAndEnabled)
         {
             yield return timecd;
-            transform.Rotate(transform.forward, speed * Time.deltaTime);
+            transform.Rotate(Vector3.forward, speed * 0.1f);
         }
     }
 }

@@ -65,6 +65,12 @@ public class BlinkEmissive : MonoBehaviour
         }
     }
 
+    private void OnDestroy() {
+        // The per-renderer material instances made through .material go with this component.
+        foreach (BlinkElement element in elements)
+            Destroy(element.renderer.material);
+    }
+
     private bool coroutineStarted;
 
     private void Update() {

@@ -51,7 +51,7 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
     private Objectif obj;
 
     // Matériau
-    private Material matInitial;
+    private Dictionary<MeshRenderer, Material> matInitial = new Dictionary<MeshRenderer, Material>();
     [SerializeField]
     private Material MAT_Hit;
 
@@ -102,7 +102,8 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
         // Prefab instances that are already set up use the outline for the hit flash instead of
         // swapping materials.
         if (!alreadyInstaciate && GetComponentInChildren<MeshRenderer>() != null)
-             matInitial = GetComponentInChildren<MeshRenderer>().material;
+            foreach (MeshRenderer mr in GetComponentsInChildren<MeshRenderer>())
+                matInitial[mr] = mr.material;
 
         if (outline != null)
             outline.SetActive(false);
@@ -115,6 +116,10 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
         // hits are ignored.
         if (isServer && NetworkServer.active && !isDestroy)
         {
+            // With no damager there is no team to compare, so the hit counts.
+            if (_damager == null)
+                CmdTakeDammage(_damage);
+            else
             if (_damager.tag == "GroundPlayer")
             {
                 if (_damager.GetComponent<GroundPlayerSystem>().groundPlayerTeam != team)
@@ -139,7 +144,17 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
     void CmdTakeDammage(float _damage)
     {
         // Damage reaches durability through the RPC, so every client, including a host, subtracts
-        // it on its own.
+        // it on its own. A server with no client runs no RPC, so it lowers durability, marks the
+        // objective destroyed and takes its team's points here.
+        if (!isClient)
+        {
+            durability -= _damage;
+            if (durability < 1)
+            {
+                isDestroy = true;
+                ClientGameManager.instance.DecreaseTeamPoint(loseTicketOnDestroy, team);
+            }
+        }
         RpcExplode(_damage);
     }
 
@@ -166,8 +181,8 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
             }
         }
 
-        // Point loss runs on every client; hasPlayDestroy is set only on the server, so clients
-        // may run this again on a later RPC.
+        // Point loss runs once on every client; hasPlayDestroy stops a later RPC from running it
+        // again.
         if (!hasPlayDestroy && isDestroy)
         {
             ClientGameManager.instance.DecreaseTeamPoint(loseTicketOnDestroy, team);
@@ -179,8 +194,7 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
             if (fxThruster != null)
                 fxThruster.SetActive(false);
 
-            if (isServer)
-                hasPlayDestroy = true;
+            hasPlayDestroy = true;
         }
     }
 
@@ -203,8 +217,8 @@ public class CS_Objectif : NetworkBehaviour, IDamageable
         yield return new WaitForSeconds(0.03f);
         if (!alreadyInstaciate)
         {
-            foreach (MeshRenderer mr in GetComponentsInChildren<MeshRenderer>())
-                mr.material = matInitial;
+            foreach (KeyValuePair<MeshRenderer, Material> initial in matInitial)
+                initial.Key.material = initial.Value;
         }
         else
         {

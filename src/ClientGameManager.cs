@@ -11,8 +11,7 @@ public class ClientGameManager : NetworkBehaviour
 {
 
     /// <summary>
-    /// Set only on clients in OnStartClient and cleared in OnStopClient, so on a server with no
-    /// local client this stays null.
+    /// Set in OnStartServer and OnStartClient, cleared in OnStopClient.
     /// </summary>
     public static ClientGameManager instance;
 
@@ -50,6 +49,7 @@ public class ClientGameManager : NetworkBehaviour
     /// </summary>
     public override void OnStartServer()
     {
+        instance = this;
         blueTeamPoint = maxTeamPoint;
         redTeamPoint = maxTeamPoint;
     }

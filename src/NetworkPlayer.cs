@@ -157,6 +157,7 @@ public class NetworkPlayer : NetworkBehaviour
     [Command]
     void CmdInfoFrag()
     {
+        CheckAIKilled();
         ClientRpcFragInfoAll(playerName,lastFrag);
     }
     //Invoquer l'apparition du messsage FragInfo .

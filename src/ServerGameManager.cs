@@ -163,7 +163,6 @@ public class ServerGameManager : NetworkBehaviour
         DestroyGroundPlayer(_networkPlayer);
         SpawnDeadPlayer(_networkPlayer);
 
-        // Uses the client-side singleton, which is only set when this host also runs a client.
         ClientGameManager.instance.DecreaseTeamPoint(ref _networkPlayer);
     }
     /// <summary>
@@ -315,9 +314,8 @@ public class ServerGameManager : NetworkBehaviour
 
     public void RemovePlayerSyncList(NetworkPlayer _np)
     {
-        // This assumes the avatar's netId is the player's netId plus one, e.g. player 12 gives
-        // avatar 13.
-        uint _netID = _np.netId + 1;
+        // The id of the player's live avatar; with none (dead, or no team yet) nothing is removed.
+        uint _netID = _np.groundPlayer != null ? _np.groundPlayer.netId : 0;
         switch (_np.playerTeam)
         {
             case Team.BLUE: blueTeamGroundPlayerNetID.Remove(_netID);break;

@@ -81,13 +81,13 @@ public class UiGlobal : MonoBehaviour
 
     public void RemoveObjectifLstOnGround(ref Objectif _obj)
     {
-        Destroy(_obj.img);
+        Destroy(_obj.img.gameObject);
         lstObjectifOnGround.Remove(_obj);
     }
 
     public void RemoveObjectifLstOnSpace(ref Objectif _obj)
     {
-        Destroy(_obj.img);
+        Destroy(_obj.img.gameObject);
         lstObjectifOnSpace.Remove(_obj);
     }
 
@@ -167,6 +167,7 @@ public class UiGlobal : MonoBehaviour
     /// </summary>
     private void Update()
     {
+        if (NetworkPlayer.Local == null) return;
         switch (NetworkPlayer.Local.playerState)
         {
             case PlayerState.GROUND:

@@ -23,7 +23,7 @@ public class EffectTests : World
     static float Turned(Quaternion a, Quaternion b) => 2f * Mathf.Acos(Mathf.Min(1f, Mathf.Abs((Quaternion.Inverse(a) * b).w))) * Mathf.Rad2Deg;
 
     [Fact]
-    public void AsteroidSpawnersFillTheirShapeWithRandomAsteroidsThatTurnSlowly()
+    public void AsteroidSpawnersFillTheirShapeWithRandomAsteroidsThatTurnAndOverlapsAtSpawnGo()
     {
         NetworkManager manager = Add<NetworkManager>("NetworkManager", null, ("autoCreatePlayer", false));
         GameObject prefab = Arsenal.Prefab("Asteroid");
@@ -49,6 +49,7 @@ public class EffectTests : World
         }).ToArray();
 
         manager.StartHost();
+        Seconds(0.15f);
         for (int i = 0; i < spawners.Length; i++)
         {
             AsteroidSpawner spawner = spawners[i];
@@ -72,7 +73,24 @@ public class EffectTests : World
         Transform turning = NetworkClient.spawned[spawners[1].asteroidId[0]].transform;
         Quaternion before = turning.rotation;
         Seconds(1f);
-        Assert.InRange(Turned(before, turning.rotation), 4f, 5.1f);
+        Assert.InRange(Turned(before, turning.rotation), 25f, 30.1f);
+
+        // On a host and on a server alone, an asteroid hit before its init (0.1 s) goes; one hit after it, or the master, stays.
+        foreach (Action start in new Action[] { manager.StartHost, manager.StartServer })
+        {
+            manager.StopHost();
+            start();
+            AsteroidRandomMesh early = NetworkServer.spawned[spawners[1].asteroidId[^1]].GetComponent<AsteroidRandomMesh>();
+            AsteroidRandomMesh late = NetworkServer.spawned[spawners[1].asteroidId[^2]].GetComponent<AsteroidRandomMesh>();
+            AsteroidRandomMesh master = NetworkServer.spawned[spawners[0].asteroidId[^26]].GetComponent<AsteroidRandomMesh>();
+            EngineLoop.Send(early.gameObject, "OnCollisionEnter", new Collision(null));
+            EngineLoop.Send(master.gameObject, "OnCollisionEnter", new Collision(null));
+            Seconds(0.15f);
+            EngineLoop.Send(late.gameObject, "OnCollisionEnter", new Collision(null));
+            Frames(1);
+            Assert.True(early == null);
+            Assert.True(master != null && master.isMaster && late != null && late.isInit);
+        }
     }
 
     [Fact]

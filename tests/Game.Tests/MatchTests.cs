@@ -107,6 +107,12 @@ public class MatchTests : World
         Keyboard.current.tabKey.Set(false);
         Frames(1);
         Assert.False(host.uiTabScore.activeSelf);
+
+        other.JoinTeam(Team.BLUE);
+        Frames(2);
+        other.connectionToClient.Disconnect();
+        Frames(1);
+        Assert.Equal(new[] { host.groundPlayer.netId }, Match.server.blueTeamGroundPlayerNetID);
         NoErrors();
     }
 
@@ -138,6 +144,24 @@ public class MatchTests : World
         NetworkManager.singleton.StartHost();
         Frames(1);
         Assert.NotNull(NetworkServer.localConnection.identity.GetComponent<LobbyPlayer>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void OnAServerWithNoClientOfItsOwnTheHudWaitsAndADeathTakesATeamPoint()
+    {
+        Match.FirstScene();
+        Frames(1);
+        Match.manager.StartServer();
+        Match.manager.LaunchGame();
+        Frames(1);
+        NetworkPlayer player = Object.Instantiate(Match.gamePlayerPrefab);
+        NetworkServer.AddPlayerForConnection(new NetworkConnectionToClient(1), player.gameObject);
+        Match.server.ChangePlayerTeam(player, Team.BLUE);
+        Frames(2);
+        Match.server.KillPlayer(player);
+        Frames(1);
+        Assert.Equal((2, 3), (Match.client.blueTeamPoint, Match.client.redTeamPoint));
         NoErrors();
     }
 

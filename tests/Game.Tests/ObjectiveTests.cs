@@ -1,6 +1,7 @@
 // Job 27: the capital ships' objectives, spawned by a running host; their icons on the local player's HUD, the
 // points they cost and the capital ship's damage levels and ambience.
 using System.Collections.Generic;
+using System.Linq;
 using Cinemachine;
 using Mirror;
 using TMPro;
@@ -115,6 +116,7 @@ public class ObjectiveTests : World
         ClientGameManager points = Object.FindObjectOfType<ClientGameManager>();
         CS_DegradationStatement damage = Add<CS_DegradationStatement>("Degradation", blue.gameObject, ("shipObjectif", blue), ("client", points), ("timeExplodeMax", 1f),
             ("level1", levels[0]), ("level2", levels[1]), ("level3", levels[2]), ("state1", levels[3]), ("state2", levels[4]), ("state3", levels[5]));
+        Obj("Hull", turret).AddComponent<MeshRenderer>();
         SoundManager sounds = Add<SoundManager>("Sounds", blue.gameObject);
         AudioSource corridor = EffectTests.Sound(sounds, "AmbiantCorridorFL"), losing = EffectTests.Sound(sounds, "AmbianteLoosing"), destruction = EffectTests.Sound(sounds, "AmbianteDestruction");
         Add<CS_SoundPlayer>("Ambience", blue.gameObject, ("soundManager", sounds), ("degradationStatement", damage));
@@ -141,6 +143,8 @@ public class ObjectiveTests : World
         GameObject blueSoldier = Shooter(Team.BLUE), redSoldier = Shooter(Team.RED);
         CS_Objectif first = blue.targetsExt[0].GetComponent<CS_Objectif>();
         Image firstIcon = Get<Objectif>(first, "obj").img;
+        MeshRenderer[] parts = first.GetComponentsInChildren<MeshRenderer>();
+        Material[] own = parts.Select(p => p.material).ToArray();
         first.TakeDamage(40, first.transform.position, blueSoldier);
         Assert.Equal(100f, first.durability);
         first.TakeDamage(40, first.transform.position, redSoldier);
@@ -148,10 +152,11 @@ public class ObjectiveTests : World
         Assert.Same(hit, first.GetComponentInChildren<MeshRenderer>().material);
         Frames(3);
         Assert.NotSame(hit, first.GetComponentInChildren<MeshRenderer>().material);
+        Assert.Equal(own, parts.Select(p => p.material));
         Assert.Equal(460f, blue.curDurability);
         Assert.DoesNotContain(Debug.logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
-        first.TakeDamage(60, first.transform.position, redSoldier);
+        first.TakeDamage(60, first.transform.position);
         first.TakeDamage(60, first.transform.position, redSoldier);
         Frames(1);
         Assert.True(first.IsDestroy);
