@@ -50,9 +50,13 @@ public class PlayerInteractShip : NetworkBehaviour
 
     void Start()
     {
-        currentSlot = TypeSlot.NOTHING;
-        currentShip = null;
-        currentTurret = null;
+        // The server's values reach a client before its Start, so only the server resets them.
+        if (isServer)
+        {
+            currentSlot = TypeSlot.NOTHING;
+            currentShip = null;
+            currentTurret = null;
+        }
         currentPlace = null;
         slotPlace = null;
         exitPlace = null;
@@ -472,11 +476,12 @@ public class PlayerInteractShip : NetworkBehaviour
             currentTurret.gameObject.GetComponent<TT_TurretSystem>().secondCockpit.GetComponent<TT_Cockpit>().hasInteract = false;
         }
 
-        currentTurret.GetComponent<TurretIA>().enabled = true;
+        if(currentTurret.GetComponent<TurretIA>() != null)
+            currentTurret.GetComponent<TurretIA>().enabled = true;
 
         foreach (var item in currentTurret.GetComponents<NetworkTransformChild>())
         {
-            item.clientAuthority = true;
+            item.clientAuthority = false;
         }
 
         this.transform.position = currentTurret.gameObject.GetComponent<TT_TurretSystem>().playerExitPlace.transform.position;
@@ -626,8 +631,10 @@ public class PlayerInteractShip : NetworkBehaviour
                 element.enabled = !value;
             }
 
-            if (currentShip != null)
+            if (!value)
                 currentShip.GetComponent<SP_ShipSystem>().camMainObjectif.GetUniversalAdditionalCameraData().cameraStack.Add(GetComponent<GroundPlayerSystem>().ObjectifCamera);
+            else
+                currentShip.GetComponent<SP_ShipSystem>().camMainObjectif.GetUniversalAdditionalCameraData().cameraStack.Remove(GetComponent<GroundPlayerSystem>().ObjectifCamera);
         }
 
         if(currentTurret != null)

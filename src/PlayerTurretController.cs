@@ -82,10 +82,10 @@ public class PlayerTurretController : NetworkBehaviour
         }
 
 
-        // Aim below the base plane is flattened to horizontal, keeping the view out of the mount.
+        // Aim below the base plane is flattened onto that plane, keeping the view out of the mount.
         if (Vector3.Dot(viewVector, turret.Referential.up) < 0)
         {
-            viewVector = new Vector3(viewVector.x, 0, viewVector.z);
+            viewVector = Vector3.ProjectOnPlane(viewVector, turret.Referential.up);
         }
         // A rotation that leaves the view nearly perpendicular to or behind the pitch pivot's
         // forward is undone.

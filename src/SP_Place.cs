@@ -2,7 +2,7 @@ using UnityEngine;
 using Mirror;
 
 [System.Serializable]
-public class SP_Place
+public class SP_Place : NetworkBehaviour
 {
     public GameObject slot;
     public Transform exit;

@@ -281,9 +281,8 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
         {
             foreach (uint turretId in GetComponent<TurretSpawner>().turretsId)
             {
-                // The dictionary indexer throws if a turret id is not spawned on this client, so
-                // the null check does not cover missing ids.
-                if (NetworkClient.spawned[turretId] != null)
+                // A turret id not yet spawned on this client is skipped.
+                if (NetworkClient.spawned.ContainsKey(turretId) && NetworkClient.spawned[turretId] != null)
                 {
                     foreach (Transform part in NetworkClient.spawned[turretId].GetComponentsInChildren<Transform>())
                     {
@@ -321,7 +320,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
         {
             foreach (uint turretId in GetComponent<TurretSpawner>().turretsId)
             {
-                if (NetworkClient.spawned[turretId] != null)
+                if (NetworkClient.spawned.ContainsKey(turretId) && NetworkClient.spawned[turretId] != null)
                 {
                     foreach (Transform part in NetworkClient.spawned[turretId].GetComponentsInChildren<Transform>())
                     {
@@ -488,7 +487,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
                 // until it leaves the area or is destroyed.
                 if (countBeforeDeath < 0)
                 {
-                    CmdTakeDamage(150, Vector3.zero, gameObject);
+                    CmdTakeBorderDamage();
                 }
                 else
                 {
@@ -506,6 +505,13 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
             outBorderAreaImg.SetActive(false);
             outBorderAreaImg.transform.parent.gameObject.SetActive(false);
         }
+    }
+
+    // The owning client counts down; the server applies the out-of-bounds damage.
+    [Command]
+    void CmdTakeBorderDamage()
+    {
+        CmdTakeDamage(150, Vector3.zero, gameObject);
     }
 
     private void Update()
@@ -558,9 +564,8 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
         }
 
 
-        // The owning client can run the free-look controller twice in one frame here, because
-        // SetFreeLook has already set isFreeLook.
-        if (isFreeLook && !gamePaused)
+        // Passengers run the free-look controller here; the owning client has run it above.
+        if (isFreeLook && !gamePaused && !hasAuthority)
         {
             freeLookController.FreeLookController();
         }
@@ -1059,7 +1064,7 @@ public class SP_ShipSystem : NetworkBehaviour, IDamageable, ITargetable
     /// <summary>
     /// At hit command to client to client enable hitmarker
     /// </summary>
-    [Client]
+    [ClientRpc]
     private void ClientHitMarker(GameObject _damager, string _mode)
     {
         // Sets the hit feedback flag on the attacker's own HUD, so the damager must carry the

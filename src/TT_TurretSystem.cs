@@ -184,7 +184,7 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
 
         if(link != null) foreach(Transform c in link.transform.root.GetComponentsInChildren<Transform>()) c.gameObject.layer = LayerMask.NameToLayer("RemoteShip");
                                 
-        localUi.GetComponentInChildren<SP_IconTargetUi>().ClearListShipTarget();
+        localUi.GetComponentInChildren<SP_IconTargetUi>(true).ClearListShipTarget();
         localUi.SetActive(false);
         // PlayerExitShip is skipped when the ship is already destroyed.
         if(link != null && link.GetComponent<SP_ShipSystem>() != null && !link.GetComponent<SP_ShipSystem>().IsDestroy)
@@ -244,7 +244,7 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
     {
         // The AI drives the turret only while no gunner is inside, and it is no longer re-enabled
         // after destruction.
-        if(!isDestroy) turretIA.enabled = !isOccupiedByGunner;
+        if(!isDestroy && turretIA != null) turretIA.enabled = !isOccupiedByGunner;
 
         SoftParenting();
         
@@ -324,22 +324,22 @@ public class TT_TurretSystem : NetworkBehaviour, IDamageable
     }
 
     /// <summary>
-    /// Client only
+    /// Sent by the server to every client
     /// </summary>
     /// <param name="_damager"></param>
     /// <param name="_mode"></param>    
-    [Client]
+    [ClientRpc]
     private void ClientHitMarker(GameObject _damager, string _mode)
     {
-        // Sets the hit flag on the damager's own HUD feedback; _mode picks which system component
-        // to read.
+        // Sets the hit flag on the damager's own HUD feedback, hidden or not; _mode picks which
+        // system component to read.
         if(_mode == "Ship")
         {
-            _damager.GetComponent<SP_ShipSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>().hasHit = true;
+            _damager.GetComponent<SP_ShipSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>(true).hasHit = true;
         }
         else if (_mode == "Turret")
         {
-            _damager.GetComponent<TT_TurretSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>().hasHit = true;
+            _damager.GetComponent<TT_TurretSystem>().localUi.GetComponentInChildren<SP_DammageFeedBack>(true).hasHit = true;
         }
     }
 

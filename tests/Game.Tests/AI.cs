@@ -180,7 +180,7 @@ public static class AIShips
         {
             Transform exit = World.Obj("Exit " + i, ship).transform;
             exit.localPosition = new Vector3(i % 2 == 0 ? -4 : 4, 1, 2 - 2 * (i / 2));
-            places.Add(new SP_Place { slot = World.Obj("Seat " + i, hold, false), exit = exit });
+            places.Add(Ships.C<SP_Place>(ship, ("slot", World.Obj("Seat " + i, hold, false)), ("exit", exit)));
         }
         SP_PlaceManager seats = Ships.C<SP_PlaceManager>(ship, ("system", system), ("places", places));
         ShipSpawnIAGround troops = Ships.C<ShipSpawnIAGround>(ship, ("system", system), ("placeManager", seats));

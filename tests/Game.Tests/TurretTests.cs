@@ -85,7 +85,7 @@ public static class Turrets
         GameObject turret = Prefab();
         List<Transform> slots = Enumerable.Range(0, 3).Select(i => Child(ship, "TurretSlot" + i, true, new Vector3(i * 4 - 4, 1, 0)).transform).ToList();
         C<TurretSpawner>(ship, ("systeme", system), ("pfTurret", turret), ("pfTurretCanon", turret), ("pfTurretDropShipUp", turret)).posToSpawns = slots;
-        List<SP_Place> places = Enumerable.Range(0, seats).Select(i => new SP_Place { slot = Child(ship, "Seat" + i, false, new Vector3(i, 0, -2)), exit = Child(ship, "SeatExit" + i, true, new Vector3(i, 0, -5)).transform }).ToList();
+        List<SP_Place> places = Enumerable.Range(0, seats).Select(i => C<SP_Place>(ship, ("slot", Child(ship, "Seat" + i, false, new Vector3(i, 0, -2))), ("exit", Child(ship, "SeatExit" + i, true, new Vector3(i, 0, -5)).transform))).ToList();
         SP_PlaceManager manager = C<SP_PlaceManager>(ship, ("system", system), ("places", places));
         GameObject door = Child(ship, "PlaceDoor", true, new Vector3(0, 1.6f, -3.5f));
         door.layer = LayerMask.NameToLayer("Interactable");
@@ -192,6 +192,9 @@ public class TurretTests : World
         Assert.Equal(20f, turret.GetYRotationPoint.localEulerAngles.y, 1);
         Assert.Equal(15f, turret.GetXRotationPoint.localEulerAngles.x, 1);
 
+        turret.hideHUD = true;
+        Frames(1);
+        Assert.False(turret.localUi.activeSelf);
         control.onExit(new Ctx(InputActionPhase.Performed, 1f));
         Seconds(0.5f);
         Assert.Equal(PlayerState.GROUND, player.playerState);
@@ -224,6 +227,10 @@ public class TurretTests : World
             Assert.True(Vector3.Angle(t.GetXRotationPoint.forward, enemy.transform.position - t.GetXRotationPoint.position) < 3f);
         Assert.True(enemy.curDurability < 500f);
         Assert.Equal(500f, ally.curDurability);
+        // A hit from a ship with no pilot (its HUD off) counts too.
+        float life = turrets[0].GetLife();
+        ((IDamageable)turrets[0]).TakeDamage(10f, turrets[0].transform.position, enemy.gameObject);
+        Assert.Equal(life - 10f, turrets[0].GetLife());
         NoErrors();
     }
 
@@ -247,6 +254,33 @@ public class TurretTests : World
         Assert.Equal(1, player.playerDeath);
         Seconds(2f);
         Assert.True(turret == null);
+        NoErrors();
+    }
+
+    [Fact]
+    public void AWallTurretWithNoAIGunnerKeepsTheAimOffItsMountAndLetsItsGunnerLeave()
+    {
+        NetworkPlayer player = Turrets.Enter(Team.BLUE);
+        GameObject prefab = Turrets.Prefab();
+        Object.Destroy(prefab.GetComponent<TurretIA>());
+        prefab.GetComponent<TT_TurretSystem>().turretIA = null;
+        Frames(1);
+        GameObject go = Object.Instantiate(prefab, new Vector3(0, 1.6f, 30), Quaternion.Euler(0, 0, 90));
+        NetworkServer.Spawn(go);
+        Frames(1);
+        TT_TurretSystem turret = go.GetComponent<TT_TurretSystem>();
+        Turrets.HoldInteract(player.groundPlayer, turret.cockpit.transform);
+        Frames(1);
+        Assert.Equal(PlayerState.SHIP, player.playerState);
+
+        PlayerTurretController control = turret.GetComponent<PlayerTurretController>();
+        control.XYRotation(new Ctx(InputActionPhase.Performed, new Vector2(0, -60)));
+        Assert.True(Vector3.Dot(control.viewVector, turret.Referential.up) > -0.01f, $"{control.viewVector}");
+
+        control.onExit(new Ctx(InputActionPhase.Performed, 1f));
+        Seconds(0.5f);
+        Assert.Equal(PlayerState.GROUND, player.playerState);
+        Assert.True(player.groundPlayer.GetComponent<GroundPlayerMovement>().enabled);
         NoErrors();
     }
 
