@@ -227,10 +227,12 @@ public class Airlock : NetworkBehaviour
 
     private void Update()
     {
-        // Re-arms the smoke whenever the first door is shutting and no sequence is running.
+        // Re-arms the smoke and the depressurisation timer whenever the first door is shutting and
+        // no sequence is running; clients never get the server's timer reset.
         if (!beginSequences && firstDoorIsClose)
         {
             activeSmoke = true;
+            curTimeToDepress = 0f;
         }
         // Order matters: the door state must update before the sequence reads isClose, and the
         // sequence sets activeLights before the lights react.

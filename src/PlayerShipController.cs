@@ -400,7 +400,7 @@ public class PlayerShipController : NetworkBehaviour
 
             accel += -Vector3.forward * SCB.sets.maxZAxisInvertPropForce * SCB.front.Evaluate * GetComponent<SP_ShipSystem>().landFactor;
         }
-        else
+        else if (!SCB.thruster.IsActive)
         {
             SP_Systeme.soundManager.DecreaseSound("ThrusterForward", 0.3f, 0);
             SP_Systeme.soundManager.DecreasePitch("ThrusterForward", 0.5f, 0);
@@ -452,6 +452,10 @@ public class PlayerShipController : NetworkBehaviour
         if (!GetComponent<SP_ShipSystem>().isFreeLook)
         {
             UpdateMouse();
+        }
+        else
+        {
+            rotAcceleration = new Vector3(0, 0, rotAcceleration.z);
         }
 
         if (SP_Systeme.type == SP_ShipSystem.ShipType.HUNTER)

@@ -20,12 +20,16 @@ public class SP_BoostUi : MonoBehaviour
     {
         if(playerShipController.GetComponent<Mirror.NetworkIdentity>().hasAuthority)
         {
-            // At full boost the bar is not updated and keeps its last height. For example, 30 of
-            // 100 boost with a height of 200 gives 60.
+            // At full boost the bar takes the full height. For example, 30 of 100 boost with a
+            // height of 200 gives 60.
             if(playerShipController.curBoost < playerShipController.boostAmount)
             {
                 float heightCur = playerShipController.curBoost / playerShipController.boostAmount * height;
                 cur.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, heightCur);
+            }
+            else
+            {
+                cur.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
             }
         }
     }

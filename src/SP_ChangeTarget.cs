@@ -117,7 +117,7 @@ public class SP_ChangeTarget : MonoBehaviour
                 {
                     infoTxt.color = Color.green;
                 }
-                else if (currentTarget.GetComponent<SP_ShipSystem>().team != root.GetComponent<SP_ShipSystem>().team)
+                else if (currentTarget.GetComponent<SP_ShipSystem>().team != root.GetComponent<SP_ShipSystem>().team && currentTarget.GetComponent<SP_ShipSystem>().team != Team.NONE)
                 {
                     infoTxt.color = Color.red;
                 }
@@ -132,7 +132,7 @@ public class SP_ChangeTarget : MonoBehaviour
                 {
                     infoTxt.color = Color.green;
                 }
-                else if (currentTarget.GetComponent<SP_ShipSystem>().team != root.GetComponent<TT_TurretSystem>().team)
+                else if (currentTarget.GetComponent<SP_ShipSystem>().team != root.GetComponent<TT_TurretSystem>().team && currentTarget.GetComponent<SP_ShipSystem>().team != Team.NONE)
                 {
                     infoTxt.color = Color.red;
                 }

@@ -85,7 +85,14 @@ public class SP_IconTargetUi : MonoBehaviour
     {
         for (int i = 0; i < _iconList.Count; i++)
         {
-            if (_iconList[i].icon != null && _iconList[i].ship != null)
+            // A ship destroyed or despawned without IsDestroy loses its icon here.
+            if (_iconList[i].ship == null)
+            {
+                if (_iconList[i].icon != null)
+                    Destroy(_iconList[i].icon.gameObject);
+                _iconList.Remove(_iconList[i]);
+            }
+            else if (_iconList[i].icon != null && _iconList[i].ship != null)
             {
                 if (Camera.main != null)
                 {

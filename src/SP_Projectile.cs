@@ -75,7 +75,7 @@ public class SP_Projectile : NetworkBehaviour
         {
             if (Physics.Raycast(transform.position, transform.forward * speed * Time.fixedDeltaTime, out RaycastHit hit, speed * Time.fixedDeltaTime, layerMask))
             {
-                if (hit.collider != null && dammager != null && hit.collider.GetComponentsInChildren<Collider>() != dammager.GetComponentsInChildren<Collider>())
+                if (hit.collider != null && dammager != null && System.Array.IndexOf(dammager.GetComponentsInChildren<Collider>(), hit.collider) < 0)
                 {
                     IDamageable hitComp = hit.collider.transform.GetComponentInParent<IDamageable>();
                     if (hitComp == null)

@@ -242,10 +242,8 @@ public class SP_WeaponsUi : MonoBehaviour
         {
             foreach (ShipGun gun in gunManager.missileScripts)
             {
-                // The text is set before currentAmmo is refreshed, so the missile count shown lags
-                // one update behind.
-                weaponUiList[2].ammoTxt.text = weaponUiList[2].currentAmmo.ToString();
                 weaponUiList[2].currentAmmo = gun.GetCurrentAmmo();
+                weaponUiList[2].ammoTxt.text = weaponUiList[2].currentAmmo.ToString();
             }
 
             // Marks the icon at the new ammo index red; with 3 of 4 missiles left, icon 3 turns

@@ -82,9 +82,6 @@ public class ShipControlBehaviour : NetworkBehaviour
     #region Scripts Functions
     public void AddTorqueForce(Vector3 dir)
     {
-        //Converti les dir de local en world
-        dir = transform.localToWorldMatrix * dir;
-
         // Caps each axis separately and keeps its sign, e.g. x = −12 with a maximum of 5 becomes
         // −5.
         float xAbs = Mathf.Min(Mathf.Abs(dir.x), sets.maxPitchForce);
@@ -95,7 +92,10 @@ public class ShipControlBehaviour : NetworkBehaviour
         float y = dir.y < 0 ? -yAbs : yAbs;
         float z = dir.z < 0 ? -zAbs : zAbs;
 
-        rb.AddTorque(x, y, z, ForceMode.Acceleration);
+        //Converti les dir de local en world
+        dir = transform.localToWorldMatrix * new Vector3(x, y, z);
+
+        rb.AddTorque(dir.x, dir.y, dir.z, ForceMode.Acceleration);
     }
 
     public void AddForce(Vector3 dir)

@@ -136,7 +136,7 @@ public class ShipGunManagement : NetworkBehaviour
         }
 
         // Every weapon in the selected group fires together; unselected groups are left untouched.
-        if (fireInput == true && isDestroy == false)
+        if (fireInput == true && isDestroy == false && canFire)
         {
             switch (currentWeapon)
             {

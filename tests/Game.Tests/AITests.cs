@@ -222,6 +222,7 @@ public class AITests : World
         Assert.True(nearest[2] < 1, "the first ship is free of the queue at the path's third point");
         while (a.state == ShipIAState.takeOff && Time.time < 60) { Frames(1); Track(); }
         Assert.All(nearest, d => Assert.True(d < 1));
+        EngineLoop.Send(AIShips.blueZone.gameObject, "OnTriggerExit", first.globalColliders[0].GetComponent<Collider>()); // out of the landing zone: it may fire
 
         Assert.Contains(a.state, new[] { ShipIAState.protectPatrol, ShipIAState.attackPatrol });
         Transform point = Get<Transform>(a, "targetPatrol");

@@ -88,6 +88,10 @@ public class CapitalShipTests : World
         AirlockLastDoor last = Add<AirlockLastDoor>("LastDoorTrigger", go);
         go.SetActive(true);
         NetworkManager.singleton.StartHost();
+        // A client's view of the airlock: a copy that gets only the server's synced flags, each frame.
+        Airlock view = Object.Instantiate(go).GetComponent<Airlock>();
+        System.Action sync = () => { view.firstDoorIsClose = airlock.firstDoorIsClose; view.beginSequences = airlock.beginSequences; Set(view, "isClose", Get<bool>(airlock, "isClose")); };
+        EngineLoop.onBeforeUpdate += sync;
         Frames(1);
         GameObject player = Walker("Player", "GroundPlayer"), soldier = Walker("Soldier", "Entity");
 
@@ -121,6 +125,13 @@ public class CapitalShipTests : World
         Frames(62);
         Assert.InRange(lastDoor.transform.position.y, 3f, 3.1f);
         Assert.False(airlock.beginSequences || airlock.firstDoorIsClose);
+
+        // A second cycle: the client's view depressurises again before its last door opens.
+        Stay(90, (first, player));
+        Stay(60 + 62 + 30, (last, player));
+        Assert.True(lights.All(l => l.activeSelf) && Get<List<GameObject>>(view, "lights").All(l => l.activeSelf));
+        Assert.Equal(3f, Get<GameObject>(view, "lastDoorVisual").transform.position.y);
+        EngineLoop.onBeforeUpdate -= sync;
         NoErrors();
     }
 

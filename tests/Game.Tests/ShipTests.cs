@@ -20,12 +20,14 @@ public class ShipTests : World
         Frames(2);
         return ship;
     }
-    /// <summary>The host (BLUE) and a second player (RED) in the match, each in a ship: the host's at `mine`, the other's at `theirs`.</summary>
+    /// <summary>The host (BLUE) and a second player (RED) in the match, each in a ship out of its hangar's landing zone: the host's at `mine`, the other's at `theirs`.</summary>
     static (SP_ShipSystem mine, SP_ShipSystem theirs) Dogfight(Vector3 mine, Vector3 theirs)
     {
         NetworkPlayer host = Match.Enter(0, Team.BLUE);
         NetworkPlayer other = Match.SecondPlayer(1, "Vasquez", Team.RED);
-        return (Board(host.groundPlayer, mine), Board(other.groundPlayer, theirs));
+        var (a, b) = (Board(host.groundPlayer, mine), Board(other.groundPlayer, theirs));
+        a.canLand = b.canLand = false;
+        return (a, b);
     }
 
     static T Hud<T>(SP_ShipSystem ship, string name) where T : Component => ship.localUi.GetComponentsInChildren<T>(true).First(c => c.name == name);
@@ -128,6 +130,11 @@ public class ShipTests : World
         EngineLoop.Send(capital, "OnTriggerEnter", ship.globalColliders[0].GetComponent<Collider>());
         Frames(1);
         Assert.True(ship.anim.GetBool("DeployLanding"));
+        // In the landing zone the guns don't fire.
+        pilot.onFire(Performed());
+        Frames(10);
+        pilot.onFire(Canceled());
+        Assert.All(ship.GetComponents<ShipGun>(), g => Assert.Equal(g.GetAmmoMax(), g.curAmmo));
         EngineLoop.Send(capital, "OnTriggerExit", ship.globalColliders[0].GetComponent<Collider>());
 
         foreach (var (input, value, axis) in new (System.Action<InputAction.CallbackContext>, float, Vector3)[] {
@@ -178,6 +185,23 @@ public class ShipTests : World
         Frames(1);
         Vector3 roll = Spin() - yaw;
         Assert.True(roll.z < -0.1f && Mathf.Abs(roll.x) + Mathf.Abs(roll.y) < 0.05f, $"{roll}");
+
+        // Free look taken while steering: the steering stops pushing.
+        pilot.onPitchYaw(Performed(new Vector2(300, 0)));
+        Frames(2);
+        Input.SetKey(KeyCode.LeftAlt, true);
+        Frames(3);
+        Vector3 held = Spin();
+        Seconds(0.3f);
+        Assert.True(Spin().y <= held.y, $"{held} {Spin()}");
+        Input.SetKey(KeyCode.LeftAlt, false);
+
+        // Rolled harder than the limit on a ship turned 45 degrees: the limit holds about the ship's own axis.
+        rb.angularVelocity = Vector3.zero;
+        ship.transform.rotation = Quaternion.Euler(0, 45, 0);
+        for (int i = 0; i < 3; i++) pilot.onRoll(Performed(1f));
+        Seconds(0.3f);
+        Assert.True(Spin().z > 1.1f * roll.z, $"{roll} {Spin()}");
         NoErrors();
     }
 
@@ -198,6 +222,19 @@ public class ShipTests : World
             Assert.Equal(1f, hud.weaponUiList[(int)type].bg.color.a);
             Assert.Equal(4, hud.weaponUiList.Count(w => w.bg.color.a < 0.5f));
         }
+
+        // The enemy fires with its guns turned back over its own hull: its bullets don't hit it (no shield flash).
+        Transform mount = enemy.GetComponent<ShipControlBehaviour>().weapons[0].WeaponRotationPoint;
+        mount.localPosition = new Vector3(0, 3, 3);
+        mount.localRotation = Quaternion.Euler(150, 0, 0);
+        enemy.shipGunManagement.SetWeapon(ShipWeapons.GunType.Repeater);
+        var flashes = Get<ForceShieldController>(enemy, "shieldController").hits;
+        int before = flashes.Count;
+        enemy.GetComponent<ShipControlBehaviour>().fireInput = true;
+        Frames(10);
+        enemy.GetComponent<ShipControlBehaviour>().fireInput = false;
+        Assert.True(Ammo(enemy, ShipWeapons.GunType.Repeater) < 5);
+        Assert.Equal(before, flashes.Count);
 
         SP_SimpleWeaponOnUi repeater = hud.weaponUiList[(int)ShipWeapons.GunType.Repeater];
         GameObject marker = Hud<Transform>(ship, "HitMarker").gameObject;
@@ -227,7 +264,9 @@ public class ShipTests : World
         enemy.transform.position = new Vector3(20, 2, 60);
         pilot.onWeaponMissile(Performed());
         pilot.onFire(Performed());
-        Frames(2);
+        Frames(1);
+        Assert.Equal("1", hud.weaponUiList[(int)ShipWeapons.GunType.Missile].ammoTxt.text);
+        Frames(1);
         pilot.onFire(Canceled());
         Transform missile = GameObject.Find("Missile(Clone)").transform;
         float AngleOff() => Vector3.Angle(missile.forward, enemy.transform.position - missile.position);
@@ -238,6 +277,13 @@ public class ShipTests : World
         Seconds(1f);
         Assert.Equal(hull - 200, enemy.curDurability);
         Assert.Equal(1, Ammo(ship, ShipWeapons.GunType.Missile));
+
+        // The enemy's ship is despawned: its icon goes with it.
+        SP_IconTargetUi icons = ship.localUi.GetComponentInChildren<SP_IconTargetUi>();
+        Image icon = icons.Enemies.Single(e => e.ship == enemy.gameObject).icon;
+        NetworkServer.Destroy(enemy.gameObject);
+        Frames(2);
+        Assert.True(icon == null && icons.Enemies.Count == 0);
         NoErrors();
     }
 

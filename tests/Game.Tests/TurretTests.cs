@@ -178,6 +178,7 @@ public class TurretTests : World
         Assert.Equal((enemy.name + "\n500", Color.red), (info.text, info.color));
 
         PlayerTurretController control = turret.GetComponent<PlayerTurretController>();
+        ship.canLand = false; // out of the landing zone, where its turrets may not fire
         control.onFire(new Ctx(InputActionPhase.Started, 1f));
         Seconds(0.5f);
         control.onFire(new Ctx(InputActionPhase.Canceled, 0f));
