@@ -487,6 +487,19 @@ public class WeaponController : NetworkBehaviour
         ServerShootHitGroundPlayer(_netId, _hitBoxType, _hitPoint);
     }
 
+    /// <summary>
+    /// The server casts the shot again from the shooter toward the hit point, within the gun's range:
+    /// the collider it meets first when that belongs to the target, else null
+    /// </summary>
+    [Server]
+    private Collider ServerSeenHit(Vector3 _hitPoint, NetworkIdentity _target)
+    {
+        if (Physics.Raycast(shootPoint.position, _hitPoint - shootPoint.position, out RaycastHit _seen, equippedGun.shootDistance, ~LayerMask.GetMask("Targetable", "Ignore Raycast", "Interactable", "DroppedGun"))
+            && _seen.collider.GetComponentInParent<NetworkIdentity>() == _target)
+            return _seen.collider;
+        return null;
+    }
+
     [Server]
     private void ServerShootHitGroundPlayer(uint _netId, GroundPlayerHitboxType _hitBoxType, Vector3 _hitPoint)
     {
@@ -495,9 +508,9 @@ public class WeaponController : NetworkBehaviour
 
         NetworkIdentity _identity = NetworkServer.spawned[_netId];
 
-        // The server casts the shot again from the shooter toward the hit point: it must meet this hitbox first, within the gun's range
-        if (!Physics.Raycast(shootPoint.position, _hitPoint - shootPoint.position, out RaycastHit _seen, equippedGun.shootDistance, ~LayerMask.GetMask("Targetable", "Ignore Raycast", "Interactable", "DroppedGun"))
-            || _seen.collider.GetComponentInParent<NetworkIdentity>() != _identity || !_seen.collider.TryGetComponent(out GroundPlayerHitbox _hitbox) || _hitbox.type != _hitBoxType)
+        // The shot must meet this hitbox first
+        Collider _seen = ServerSeenHit(_hitPoint, _identity);
+        if (_seen == null || !_seen.TryGetComponent(out GroundPlayerHitbox _hitbox) || _hitbox.type != _hitBoxType)
             return;
 
         GroundPlayerSystem _groundPlayerSystem;
@@ -583,9 +596,8 @@ public class WeaponController : NetworkBehaviour
         if (_damageable == null)
             return;
 
-        // The server casts the shot again from the shooter toward the hit point: it must meet this target first, within the gun's range
-        if (!Physics.Raycast(shootPoint.position, _hitPoint - shootPoint.position, out RaycastHit _seen, equippedGun.shootDistance, ~LayerMask.GetMask("Targetable", "Ignore Raycast", "Interactable", "DroppedGun"))
-            || _seen.collider.GetComponentInParent<NetworkIdentity>() != NetworkServer.spawned[_netId])
+        // The shot must meet this target first
+        if (ServerSeenHit(_hitPoint, NetworkServer.spawned[_netId]) == null)
             return;
 
         // Check for ai
