@@ -26,7 +26,8 @@ public class AsteroidRandomMesh : NetworkBehaviour
 
     public override void OnStartClient()
     {
-        StartCoroutine(InitAsteroid());
+        // A host has started it in OnStartServer.
+        if (!isServer) StartCoroutine(InitAsteroid());
     }
 
     WaitForSeconds cd = new WaitForSeconds(0.1f);
