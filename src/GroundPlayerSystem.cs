@@ -258,10 +258,11 @@ public class GroundPlayerSystem : NetworkBehaviour, IDamageable
     [Command]
     public void CmdHeal(float _healPower)
     {
-        // The server heals only by the power of a terminal off cooldown within the player's interact range
+        // The server heals only by the power of a terminal off its server cooldown within the player's interact range
         foreach (Collider _near in Physics.OverlapSphere(fpsCamera.transform.position, GetComponent<GroundPlayerInteract>().interactRange))
-            if (_near.TryGetComponent(out HealingTerminal _terminal) && !_terminal.onCd && _terminal.healPower == _healPower)
+            if (_near.TryGetComponent(out HealingTerminal _terminal) && Time.time >= _terminal.serverCdEnd && _terminal.healPower == _healPower)
             {
+                _terminal.serverCdEnd = Time.time + HealingTerminal.cooldown;
                 HealPlayer(_healPower);
                 return;
             }

@@ -5,6 +5,9 @@ using UnityEngine;
 public class HealingTerminal : MonoBehaviour, IInteractable
 {
     public bool onCd;
+    // onCd is set only on the interacting client; the server keeps its own cooldown end
+    [HideInInspector] public float serverCdEnd;
+    public const float cooldown = 20f;
 
     [SerializeField] private GameObject visu;
     [SerializeField] public float healPower;
@@ -22,7 +25,7 @@ public class HealingTerminal : MonoBehaviour, IInteractable
 
         // After a heal the terminal stays unusable for 20 seconds. Each use starts its own
         // coroutine.
-        yield return new WaitForSeconds(20f);
+        yield return new WaitForSeconds(cooldown);
         onCd = false;
     }
 
