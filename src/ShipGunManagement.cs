@@ -61,7 +61,7 @@ public class ShipGunManagement : NetworkBehaviour
     public bool fireInput;
 
     private bool isDestroy;
-    private bool canFire;
+    private bool canFire = true;
 
 
 
@@ -109,7 +109,7 @@ public class ShipGunManagement : NetworkBehaviour
         {
             case Where.PILOT:
                 // With no pilot or gunner, canFire and isDestroy keep their last values from when
-                // someone was seated.
+                // someone was seated; an AI ship that never has a pilot may fire.
                 if (SP_systeme.currentPilot != null)
                 {
                     // A pilot cannot fire while the ship is inside a landing zone.

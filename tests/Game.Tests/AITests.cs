@@ -315,6 +315,10 @@ public class AITests : World
         BaseShipIA next = Object.FindObjectsOfType<BaseShipIA>().Single();
         Assert.True(next.enabled);
         Assert.Equal(Ships.spawners[0].spawnPoint.position, next.transform.position);
+
+        // With no pilot it fires at the enemy objective it engages
+        while (!Object.FindObjectsOfType<SP_Projectile>().Any(p => p.dammager == next.gameObject) && Time.time < 30) Frames(1);
+        Assert.Contains(Object.FindObjectsOfType<SP_Projectile>(), p => p.dammager == next.gameObject);
         NoErrors();
     }
 
