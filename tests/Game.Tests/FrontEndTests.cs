@@ -1,4 +1,4 @@
-// Jobs 1-5 and 7: title screen, menu navigation, player name, host, join, settings.
+// Title screen, menu navigation, player name, host, join, settings.
 using Mirror;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 6: loadouts in the main menu: browse, edit with both menu sets, save and load through PlayerPrefs.
+// Loadouts in the main menu: browse, edit with both menu sets, save and load through PlayerPrefs.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
