@@ -1,4 +1,4 @@
-// Jobs 29-31: the asteroid field spawned by a running host, the SoundManager, and the effect scripts, each
+// The asteroid field spawned by a running host, the SoundManager, and the effect scripts, each
 // stepped frame by frame.
 using System;
 using System.Collections.Generic;

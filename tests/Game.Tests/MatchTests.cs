@@ -1,4 +1,4 @@
-// Jobs 8, 9, 16, 17 and 28: lobby, entering the match (loadout and team), scoreboard, pause and quit, match end.
+// Lobby, entering the match (loadout and team), scoreboard, pause and quit, match end.
 using System.Linq;
 using Mirror;
 using TMPro;

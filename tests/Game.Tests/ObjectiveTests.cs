@@ -1,4 +1,4 @@
-// Job 27: the capital ships' objectives, spawned by a running host; their icons on the local player's HUD, the
+// The capital ships' objectives, spawned by a running host; their icons on the local player's HUD, the
 // points they cost and the capital ship's damage levels and ambience.
 using System.Collections.Generic;
 using System.Linq;

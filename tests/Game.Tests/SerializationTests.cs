@@ -1,4 +1,4 @@
-// Job 32: the readers and writers that GeneratedNetworkCode registers at start-up read back what they wrote.
+// The readers and writers that GeneratedNetworkCode registers at start-up read back what they wrote.
 using System;
 using System.Linq;
 using System.Reflection;
