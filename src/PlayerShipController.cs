@@ -335,12 +335,12 @@ public class PlayerShipController : NetworkBehaviour
 
         Vector3 accel = Vector3.zero;
 
-        float _pitch = 0.4f;
+        float thrusterVolume = 0.4f;
 
         if (SCB.thruster.IsActive)
         {
             SP_Systeme.soundManager.PlaySoundOneTime("ThrusterForward");
-            SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.thruster.Evaluate * 3, _pitch);
+            SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.thruster.Evaluate * 3, thrusterVolume);
             SP_Systeme.soundManager.IncreasePitch("ThrusterForward", SCB.thruster.Evaluate * 3, 2);
 
             // Left Shift boosts only while not reloading; the force is 1.5 × 2 = 3 times normal,
@@ -395,7 +395,7 @@ public class PlayerShipController : NetworkBehaviour
         if (SCB.front.IsActive )
         {
             SP_Systeme.soundManager.PlaySoundOneTime("ThrusterForward");
-            SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.front.Evaluate * 3, _pitch);
+            SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.front.Evaluate * 3, thrusterVolume);
             SP_Systeme.soundManager.IncreasePitch("ThrusterForward", SCB.front.Evaluate * 3, 1);
 
             accel += -Vector3.forward * SCB.sets.maxZAxisInvertPropForce * SCB.front.Evaluate * GetComponent<SP_ShipSystem>().landFactor;
@@ -410,7 +410,7 @@ public class PlayerShipController : NetworkBehaviour
         if (SCB.left.IsActive)
         {
             SP_Systeme.soundManager.PlaySoundOneTime("ThrusterLeft");
-            SP_Systeme.soundManager.IncreaseSound("ThrusterLeft", SCB.left.Evaluate * 3, _pitch/2);
+            SP_Systeme.soundManager.IncreaseSound("ThrusterLeft", SCB.left.Evaluate * 3, thrusterVolume/2);
             SP_Systeme.soundManager.IncreasePitch("ThrusterLeft", SCB.left.Evaluate * 3, 2);
 
             accel += -Vector3.right * SCB.sets.maxXAxisPropForce * SCB.left.Evaluate * GetComponent<SP_ShipSystem>().landFactor;
@@ -424,7 +424,7 @@ public class PlayerShipController : NetworkBehaviour
         if (SCB.right.IsActive)
         {
             SP_Systeme.soundManager.PlaySoundOneTime("ThrusterRight");
-            SP_Systeme.soundManager.IncreaseSound("ThrusterRight", SCB.right.Evaluate * 3, _pitch/2);
+            SP_Systeme.soundManager.IncreaseSound("ThrusterRight", SCB.right.Evaluate * 3, thrusterVolume/2);
             SP_Systeme.soundManager.IncreasePitch("ThrusterRight", SCB.right.Evaluate * 3, 2);
             accel += Vector3.right * SCB.sets.maxXAxisPropForce * SCB.right.Evaluate * GetComponent<SP_ShipSystem>().landFactor; 
         }
@@ -436,12 +436,12 @@ public class PlayerShipController : NetworkBehaviour
 
 
         // Up pushes along −Y and down along +Y, matching the sign inversion in onUpDown.
-        if (SCB.up.IsActive)  { accel += -Vector3.up * SCB.sets.maxYAxisPropForce * SCB.up.Evaluate * SP_Systeme.landFactor; SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.up.Evaluate * 3, _pitch); }
-        else                  { SP_Systeme.soundManager.DecreaseSound("ThrusterForward", SCB.up.Evaluate * 3, _pitch); }
+        if (SCB.up.IsActive)  { accel += -Vector3.up * SCB.sets.maxYAxisPropForce * SCB.up.Evaluate * SP_Systeme.landFactor; SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.up.Evaluate * 3, thrusterVolume); }
+        else                  { SP_Systeme.soundManager.DecreaseSound("ThrusterForward", SCB.up.Evaluate * 3, thrusterVolume); }
         
         
-        if (SCB.down.IsActive)    { SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.down.Evaluate * 3, _pitch); accel += Vector3.up * SCB.sets.maxYAxisPropForce * SCB.down.Evaluate * SP_Systeme.landFactor; }
-        else                      { SP_Systeme.soundManager.DecreaseSound("ThrusterForward", SCB.down.Evaluate * 3, _pitch); }
+        if (SCB.down.IsActive)    { SP_Systeme.soundManager.IncreaseSound("ThrusterForward", SCB.down.Evaluate * 3, thrusterVolume); accel += Vector3.up * SCB.sets.maxYAxisPropForce * SCB.down.Evaluate * SP_Systeme.landFactor; }
+        else                      { SP_Systeme.soundManager.DecreaseSound("ThrusterForward", SCB.down.Evaluate * 3, thrusterVolume); }
 
 
         SCB.AddForce(accel);

@@ -29,19 +29,19 @@ public class SPTT_WeaponChooser : MonoBehaviour
             switch (weapon.gunType)
             {
                 case ShipWeapons.GunType.Laser:
-                    shipGunManagement.laserScripts.Add((ShipWeapons)weapon.scriptGun);
+                    shipGunManagement.laserScripts.Add(weapon.scriptGun);
                     break;
                 case ShipWeapons.GunType.Repeater:
-                    shipGunManagement.repeaterScripts.Add((ShipWeapons)weapon.scriptGun);
+                    shipGunManagement.repeaterScripts.Add(weapon.scriptGun);
                     break;
                 case ShipWeapons.GunType.Missile:
-                    shipGunManagement.missileScripts.Add((ShipWeapons)weapon.scriptGun);
+                    shipGunManagement.missileScripts.Add(weapon.scriptGun);
                     break;
                 case ShipWeapons.GunType.Gatling:
-                    shipGunManagement.gatlingScripts.Add((ShipWeapons)weapon.scriptGun);
+                    shipGunManagement.gatlingScripts.Add(weapon.scriptGun);
                     break;
                 case ShipWeapons.GunType.Canon:
-                    shipGunManagement.canonScripts.Add((ShipWeapons)weapon.scriptGun);
+                    shipGunManagement.canonScripts.Add(weapon.scriptGun);
                     break;
             }
 

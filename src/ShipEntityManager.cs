@@ -26,8 +26,8 @@ public class ShipEntityManager : NetworkBehaviour
             // gets one on demand.
             if (instance == null) //auto-generate
             {
-                GameObject ShipIAManager = new GameObject("@ShipEntityManager");
-                instance = ShipIAManager.AddComponent<ShipEntityManager>();
+                GameObject managerObject = new GameObject("@ShipEntityManager");
+                instance = managerObject.AddComponent<ShipEntityManager>();
             }
             return instance;
         }
