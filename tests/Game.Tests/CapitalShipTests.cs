@@ -1,4 +1,4 @@
-// Job 24: the capital ship: hangar landing and the inside models, the airlock, the hangar's ship respawn.
+// The capital ship: hangar landing and the inside models, the airlock, the hangar's ship respawn.
 using System.Collections.Generic;
 using System.Linq;
 using Mirror;

@@ -1,4 +1,4 @@
-// Jobs 19-21: board, fly and leave a ship; ship weapons; shield, hull, crash, out of bounds, destruction.
+// Board, fly and leave a ship; ship weapons; shield, hull, crash, out of bounds, destruction.
 using System.Linq;
 using Mirror;
 using TMPro;

@@ -1,4 +1,4 @@
-// Jobs 22 and 23: turrets on a ship (spawned, manned, aimed, locked, fired, left, defending their ship) and passenger seats.
+// Turrets on a ship (spawned, manned, aimed, locked, fired, left, defending their ship) and passenger seats.
 using System.Collections.Generic;
 using System.Linq;
 using Mirror;
