@@ -1,4 +1,4 @@
-// Jobs 25 and 26: AI soldiers (spawn, patrol, fight, help, death and respawn, boarding), AI ships (take-off, patrol, attack,
+// AI soldiers (spawn, patrol, fight, help, death and respawn, boarding), AI ships (take-off, patrol, attack,
 // obstacles) and dropships, run by the host each frame.
 using System.Linq;
 using Mirror;
