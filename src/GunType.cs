@@ -1,6 +1,3 @@
-using UnityEngine;
-using Mirror;
-
 /// <summary>
 /// Firing mode, kept separate from GunCategorie so any category can use any mode.
 /// </summary>
