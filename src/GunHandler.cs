@@ -92,7 +92,7 @@ public class GunHandler : MonoBehaviour
     /// </summary>
     public Gun CloneGun(Gun _gun)
     {
-        return Instantiate(_gun) as Gun;
+        return Instantiate(_gun);
     }
 
     /// <summary>
@@ -195,7 +195,7 @@ public class GunHandler : MonoBehaviour
 
     public GunSight CloneSight(GunSight _sight)
     {
-        return Instantiate(_sight) as GunSight;
+        return Instantiate(_sight);
     }
 
     public GameObject GetSightModel(string _name) //Модель
