@@ -1,4 +1,4 @@
-// Jobs 12, 13 and 15: switch weapons, dropped guns, hold to interact, grenades, healing at a terminal.
+// Switch weapons, dropped guns, hold to interact, grenades, healing at a terminal.
 using System;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;

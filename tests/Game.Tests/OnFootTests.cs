@@ -1,4 +1,4 @@
-// Jobs 10, 11, 14 and 18: moving and looking on foot, shooting, damage, death and respawn, the on-foot HUD.
+// Moving and looking on foot, shooting, damage, death and respawn, the on-foot HUD.
 using System;
 using System.Linq;
 using Object = UnityEngine.Object;
