@@ -125,9 +125,9 @@ public class ShieldPortatif : NetworkBehaviour, IDamageable
     private void HitShield(Vector3 hitPos, float damage)
     {
         // Flash size grows with damage, 100 damage gives 2. Only zero damage is raised to 0.1.
-        float var = damage / 50;
-        if(var == 0) { var = 0.1f; }
-        shieldController.AddHit(hitPos, var, var);
+        float hitSize = damage / 50;
+        if(hitSize == 0) { hitSize = 0.1f; }
+        shieldController.AddHit(hitPos, hitSize, hitSize);
     }
 
     void IDamageable.TakeDamage(float _damage, Vector3 hitPos, GameObject _damager)
