@@ -337,8 +337,8 @@ public class GroundPlayerThrow : NetworkBehaviour
 
                 if (tLstSlotThrowable[i].nbCurThrowable == 0)
                 {
-                    SlotThrowable slotFrag = new SlotThrowable(EnumToStringThrowable(_typeThrow), 1);
-                    tLstSlotThrowable.Insert(i + 1, slotFrag);
+                    SlotThrowable newSlot = new SlotThrowable(EnumToStringThrowable(_typeThrow), 1);
+                    tLstSlotThrowable.Insert(i + 1, newSlot);
                     tLstSlotThrowable.Remove(tLstSlotThrowable[i]);
                     SetUiCountLst();
                     return;
